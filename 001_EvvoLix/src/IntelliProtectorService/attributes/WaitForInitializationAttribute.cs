@@ -1,0 +1,14 @@
+using System;
+
+namespace IntelliProtectorService.attributes
+{
+    /// <summary>
+    /// Internal marker with no data; without AttributeUsage it may tag any target once.
+    /// </summary>
+    class WaitForInitializationAttribute : Attribute
+    {
+        public WaitForInitializationAttribute()
+        {
+        }
+    }
+}
