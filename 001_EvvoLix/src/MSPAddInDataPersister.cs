@@ -589,19 +589,19 @@ namespace EvvoLix
         {
             m_listFullMontePercentileFields = new List<FullMonteFieldSpec>();
             for (MSPDataAccess.PercentileDateFields e = MSPDataAccess.PercentileDateFields.PERC_ES;
-                    e < MSPDataAccess.PercentileDateFields.NUM_PERCENTILE_DATE_USER_FIELDS; e++)
+                    e < MSPDataAccess.PercentileDateFields.PERC_COUNT; e++)
             {
                 m_listFullMontePercentileFields.Add(new FullMonteFieldSpec('P', (int)e,
                         MSPDataAccess.PercentileDateUserFieldNames[(int)e]));
             }
             for (MSPDataAccess.PercentileDurationFields e = MSPDataAccess.PercentileDurationFields.PERC_FF;
-                    e < MSPDataAccess.PercentileDurationFields.NUM_PERCENTILE_DURATION_USER_FIELDS; e++)
+                    e < MSPDataAccess.PercentileDurationFields.PERC_COUNT; e++)
             {
                 m_listFullMontePercentileFields.Add(new FullMonteFieldSpec('Q', (int)e,
                         MSPDataAccess.PercentileDurationUserFieldNames[(int)e]));
             }
             for (MSPDataAccess.PercentileCostFields e = MSPDataAccess.PercentileCostFields.PERC_COST;
-                    e < MSPDataAccess.PercentileCostFields.NUM_PERCENTILE_COST_USER_FIELDS; e++)
+                    e < MSPDataAccess.PercentileCostFields.PERC_COUNT; e++)
             {
                 m_listFullMontePercentileFields.Add(new FullMonteFieldSpec('R', (int)e,
                         MSPDataAccess.PercentileCostUserFieldNames[(int)e]));

@@ -140,7 +140,7 @@ namespace EvvoLix
             p_project.Activate();
             UpdateUserFieldNamesStatic(m_newDataAccess);
 
-            foreach (Subproject l_sub in p_project.Subprojects)
+            foreach (Microsoft.Office.Interop.MSProject.Subproject l_sub in p_project.Subprojects)
             {
                 UpdateUserFieldNames(l_sub.SourceProject);
             }

@@ -1182,7 +1182,7 @@ namespace EvvoLix
                 bool bDatafieldPopulated;
                 bool bInputDataPopulated = false;
                 Dictionary<String, MappingData> map = new Dictionary<string, MappingData>();
-                for (MSPDataAccess.DateFields e = MSPDataAccess.DateFields.MEAN_ES; e < MSPDataAccess.DateFields.MAX_DATES; e++)
+                for (MSPDataAccess.DateFields e = MSPDataAccess.DateFields.MEAN_ES; e < MSPDataAccess.DateFields.DATEFIELD_COUNT; e++)
                 {
                     if (m_dataAccess.IsDateFieldMapped(e))
                     {
@@ -1190,7 +1190,7 @@ namespace EvvoLix
                     }
                     progressBar.Value = ++nPos;
                 }
-                for (MSPDataAccess.DurationFields e = MSPDataAccess.DurationFields.SDEV_ES; e < MSPDataAccess.DurationFields.MAX_DURATIONS; e++)
+                for (MSPDataAccess.DurationFields e = MSPDataAccess.DurationFields.SDEV_ES; e < MSPDataAccess.DurationFields.DURNFIELD_COUNT; e++)
                 {
                     if (m_dataAccess.IsDurationFieldMapped(e))
                     {
@@ -1198,7 +1198,7 @@ namespace EvvoLix
                     }
                     progressBar.Value = ++nPos;
                 }
-                for (MSPDataAccess.TextFields e = MSPDataAccess.TextFields.DURN_DIST; e < MSPDataAccess.TextFields.MAX_TEXTS; e++)
+                for (MSPDataAccess.TextFields e = MSPDataAccess.TextFields.DURN_DIST; e < MSPDataAccess.TextFields.TEXTFIELD_COUNT; e++)
                 {
                     if (m_dataAccess.IsTextFieldMapped(e))
                     {
@@ -1211,7 +1211,7 @@ namespace EvvoLix
                     }
                     progressBar.Value = ++nPos;
                 }
-                for (MSPDataAccess.CostFields e = MSPDataAccess.CostFields.MEAN_COST; e < MSPDataAccess.CostFields.MAX_COSTS; e++)
+                for (MSPDataAccess.CostFields e = MSPDataAccess.CostFields.MEAN_COST; e < MSPDataAccess.CostFields.COSTFIELD_COUNT; e++)
                 {
                     if (m_dataAccess.IsCostFieldMapped(e))
                     {
@@ -1219,7 +1219,7 @@ namespace EvvoLix
                     }
                     progressBar.Value = ++nPos;
                 }
-                for (MSPDataAccess.NumericFields e = MSPDataAccess.NumericFields.ACTIVE; e < MSPDataAccess.NumericFields.MAX_NUMERICS; e++)
+                for (MSPDataAccess.NumericFields e = MSPDataAccess.NumericFields.ACTIVE; e < MSPDataAccess.NumericFields.NUMFIELD_COUNT; e++)
                 {
                     if (m_dataAccess.IsNumericFieldMapped(e))
                     {
@@ -1317,11 +1317,11 @@ namespace EvvoLix
                             break;
                     }
                 }
-                char[] cDatafieldMappings = new char[(int)MSPDataAccess.DateFields.MAX_DATES];
-                char[] cDurationfieldMappings = new char[(int)MSPDataAccess.DurationFields.MAX_DURATIONS];
-                char[] cTextfieldMappings = new char[(int)MSPDataAccess.TextFields.MAX_TEXTS];
-                char[] cCostfieldMappings = new char[(int)MSPDataAccess.CostFields.MAX_COSTS];
-                char[] cNumericfieldMappings = new char[(int)MSPDataAccess.NumericFields.MAX_NUMERICS];
+                char[] cDatafieldMappings = new char[(int)MSPDataAccess.DateFields.DATEFIELD_COUNT];
+                char[] cDurationfieldMappings = new char[(int)MSPDataAccess.DurationFields.DURNFIELD_COUNT];
+                char[] cTextfieldMappings = new char[(int)MSPDataAccess.TextFields.TEXTFIELD_COUNT];
+                char[] cCostfieldMappings = new char[(int)MSPDataAccess.CostFields.COSTFIELD_COUNT];
+                char[] cNumericfieldMappings = new char[(int)MSPDataAccess.NumericFields.NUMFIELD_COUNT];
                 for (int i = 0; i < cDatafieldMappings.Length; i++)
                 {
                     cDatafieldMappings[i] = '0';

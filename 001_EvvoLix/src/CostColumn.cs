@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using MSP = Microsoft.Office.Interop.MSProject;
+
+namespace EvvoLix
+{
+    public class CostColumn : ZenvilioColumn
+    {
+        public CostColumn(MSPDataAccess.CostFields p_eField, MSPDataAccess p_dataAccess)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
