@@ -23,11 +23,11 @@ namespace EvvoLix
                     try
                     {
                         var task = GetTaskFromUID(kvp.Key);
-                        // An actual start is only pulled back to the early start when that early
+                        // A missing actual start is set to the early start only when that early
                         // start lies before the status date.
-                        if (task.ActualStart is DateTime && task.EarlyStart < m_dateStatus)
+                        if (!(task.ActualStart is DateTime) && task.EarlyStart < m_dateStatus)
                             task.ActualStart = task.EarlyStart;
-                        if (task.ActualFinish is DateTime && task.EarlyFinish < m_dateStatus)
+                        if (!(task.ActualFinish is DateTime) && task.EarlyFinish < m_dateStatus)
                             task.ActualFinish = task.EarlyFinish;
                     }
                     catch (Exception) { errorCount++; }

@@ -17,10 +17,12 @@ namespace EvvoLix
         private void Checker_Enter(object sender, EventArgs e)
         {
             Microsoft.Office.Interop.MSProject.Project project = TopLevelObject.GetApplication().ActiveProject;
-            // With no active project or an empty task list, the form closes; the ProjectChanged
-            // check below still runs.
+            // With no active project or an empty task list, the form closes.
             if (null == project || project.Tasks.Count == 0) 
+            {
                 Close();
+                return;
+            }
             if (ProjectChanged(project))
                 Restart(project);
         }
@@ -463,6 +465,7 @@ private void toolStripMenuItem1_Click(object sender, EventArgs e)
 {
     string filename = Path.Combine(TopLevelObject.s_sLocalDir, "ScheduleInspectorSystemDefaultSettings.txt");
     string settings = m_config.ToString() + GetOptionString();
+    Directory.CreateDirectory(TopLevelObject.s_sLocalDir);
     using (TextWriter tw = File.CreateText(filename))
     {
         tw.Write(settings);

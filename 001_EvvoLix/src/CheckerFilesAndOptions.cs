@@ -107,8 +107,8 @@ namespace EvvoLix
 
         /// <summary>
         /// Layout: separator, hide flag, sort column as one char, 'D' or 'A' for direction,
-        /// auto-run flag, DCMA flag, then the per-test fields. SetOptionsFromString reads positions
-        /// 0 to 4 of the first field in this same order.
+        /// auto-run flag, DCMA flag, CIOB flag, then the per-test fields. SetOptionsFromString reads
+        /// positions 0 to 5 of the first field in this same order.
         /// </summary>
         private string GetOptionString()
         {
@@ -118,6 +118,7 @@ namespace EvvoLix
                  + (dataGridView1.SortOrder==SortOrder.Descending ? 'D' : 'A').ToString()
                  + (m_bAutoRun ? "T" : "F")
                  + (m_bIncludeDCMANumber ? "T" : "F")
+                 + (m_bIncludeCIOBNumber ? "T" : "F")
                  + CheckerTest.GetOptionString(m_cSplit2New);
         }
 
@@ -248,12 +249,10 @@ namespace EvvoLix
             try
             {
                 string sConfig = m_project.ProjectSummaryTask.Notes;
-                // The prefix checked here has eleven characters but twelve are compared and cut,
-                // so the length of the prefix must agree with both numbers for the notes to be
-                // recognised.
-                if (sConfig.Length > 12 && sConfig.Substring(0, 12) == @"ZenvilioSI:")
+                // The eleven-character prefix is compared and cut, so the settings follow it.
+                if (sConfig.Length > 11 && sConfig.Substring(0, 11) == @"ZenvilioSI:")
                 {
-                    sConfig = sConfig.Substring(12);
+                    sConfig = sConfig.Substring(11);
                     bFormattedConfig = true;
                 }
 
@@ -467,6 +466,10 @@ namespace EvvoLix
                 if (sVersion.Length > 4)
                 {
                     m_bIncludeDCMANumber = sVersion[4] == 'T';
+                }
+                if (sVersion.Length > 5)
+                {
+                    m_bIncludeCIOBNumber = sVersion[5] == 'T';
                 }
 
                 // A stored column outside the grid falls back to the sort-order column.

@@ -210,7 +210,7 @@ namespace EvvoLix
             }
             sText += @", Milestone Definition: " + MilestoneDefinition.GetText(m_eMilestoneDef);
             sText += @", LOE/PP Field: " + sLOE;
-            sText += @", \n\rPlanning Package Cutoff: " + m_datePlanningPackageCutoff.ToLongDateString() + @".";
+            sText += ", \n\rPlanning Package Cutoff: " + m_datePlanningPackageCutoff.ToLongDateString() + @".";
 
             return sText;
         }
@@ -283,7 +283,7 @@ namespace EvvoLix
                         r = dataGridView1.Rows[m_nRowCount];
 
                         bool bChecked = r.Cells[ColumnTest.Index].Value is bool && (bool)r.Cells[ColumnTest.Index].Value;
-                        sTest = t.GetTestText(false, m_bIncludeDCMANumber, this);
+                        sTest = t.GetTestText(m_bIncludeDCMANumber, m_bIncludeCIOBNumber, this);
                         m_nRowHeight = (int)g.MeasureString(sTest, font, rectTest.Width).Height;
 
                         rectExcep.X = rectTest.X + m_nColWid1;

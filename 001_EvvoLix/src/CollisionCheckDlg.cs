@@ -1,22 +1,61 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
 {
+    /// <summary>
+    /// Modeless progress window shown while the fields of a new project are searched for
+    /// existing data.
+    /// </summary>
     public class CollisionCheckDlg : Form
     {
+        private Label labelText;
+        private ProgressBar progressBar1;
+
+        public CollisionCheckDlg()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Names the project being checked and sets the number of progress steps.
+        /// </summary>
         public void Initialize(MSP.Project p_project, int p_nPos)
         {
-            throw new NotImplementedException();
+            this.labelText.Text = "Checking the fields used by Full Monte for existing data in " + p_project.Name + "...";
+            this.progressBar1.Minimum = 0;
+            this.progressBar1.Maximum = p_nPos;
+            this.progressBar1.Value = 0;
         }
 
         public ProgressBar GetProgressBar()
         {
-            throw new NotImplementedException();
+            return this.progressBar1;
+        }
+
+        private void InitializeComponent()
+        {
+            this.labelText = new Label();
+            this.progressBar1 = new ProgressBar();
+            this.SuspendLayout();
+            this.labelText.Location = new Point(12, 12);
+            this.labelText.Size = new Size(360, 32);
+            this.progressBar1.Location = new Point(12, 50);
+            this.progressBar1.Size = new Size(360, 20);
+            this.Controls.Add(this.labelText);
+            this.Controls.Add(this.progressBar1);
+            this.ControlBox = false;
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.ClientSize = new Size(384, 84);
+            // A window without a caption keeps this client size only once it is shown.
+            this.Load += delegate { this.ClientSize = new Size(384, 84); };
+            this.Name = "CollisionCheckDlg";
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = "Collision Check";
+            this.ResumeLayout(false);
         }
     }
 }

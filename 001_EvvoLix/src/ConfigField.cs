@@ -1,22 +1,87 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
 {
+    /// <summary>
+    /// A task field chosen in the checker's configuration, stored by its name ("Text5", "Flag3",
+    /// "Number2") or "(None)". The field constant is that of the custom field of the same name.
+    /// </summary>
     public class ConfigField
     {
-        public bool IsFlag()
+        public const string s_sNone = "(None)";
+
+        private string m_sName;
+        private MSP.PjField m_eField;
+
+        /// <summary>
+        /// No field: "(None)".
+        /// </summary>
+        public ConfigField()
         {
-            throw new NotImplementedException();
+            m_sName = s_sNone;
         }
 
+        public ConfigField(string p_sName)
+            : this()
+        {
+            MSP.PjCustomField eCustom;
+            if (p_sName != null && Enum.TryParse("pjCustomTask" + p_sName.Trim(), true, out eCustom))
+            {
+                SetField(eCustom);
+            }
+        }
+
+        public ConfigField(MSP.PjField p_eField)
+            : this()
+        {
+            MSP.PjCustomField eCustom = (MSP.PjCustomField)(int)p_eField;
+            if (Enum.IsDefined(typeof(MSP.PjCustomField), eCustom) && eCustom.ToString().StartsWith("pjCustomTask"))
+            {
+                SetField(eCustom);
+            }
+        }
+
+        private void SetField(MSP.PjCustomField p_eCustom)
+        {
+            m_eField = (MSP.PjField)(int)p_eCustom;
+            m_sName = p_eCustom.ToString().Substring("pjCustomTask".Length);
+        }
+
+        public bool IsFlag()
+        {
+            return m_eField > 0 && m_sName.StartsWith("Flag");
+        }
+
+        /// <summary>
+        /// The field constant; 0 for "(None)".
+        /// </summary>
         public MSP.PjField GetEnum()
         {
-            throw new NotImplementedException();
+            return m_eField;
+        }
+
+        /// <summary>
+        /// True when the field is set and the task's value is p_sValue, ignoring case and
+        /// surrounding blanks; a flag field matches when it is Yes.
+        /// </summary>
+        public bool Matches(MSP.Task p_task, string p_sValue)
+        {
+            if (m_eField <= 0)
+            {
+                return false;
+            }
+            string sField = (p_task.GetField(m_eField) ?? string.Empty).Trim();
+            if (IsFlag())
+            {
+                return sField.Equals("Yes", StringComparison.OrdinalIgnoreCase) || sField.Equals(TopLevelObject.localFilterYes, StringComparison.OrdinalIgnoreCase);
+            }
+            return sField.Equals((p_sValue ?? string.Empty).Trim(), StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override string ToString()
+        {
+            return m_sName;
         }
     }
 }

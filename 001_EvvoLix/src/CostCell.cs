@@ -1,22 +1,41 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
 {
-    public class CostCell : ZenvilioCell
+    /// <summary>
+    /// A cost in the project's currency format; NaN means not available and sorts lowest.
+    /// </summary>
+    public class CostCell : ZenvilioCell, IComparable
     {
+        private double m_dCost;
+
         public CostCell(double p_dCost)
         {
-            throw new NotImplementedException();
+            m_dCost = p_dCost;
         }
 
         public double GetCost()
         {
-            throw new NotImplementedException();
+            return m_dCost;
+        }
+
+        public override double GetDouble()
+        {
+            return m_dCost;
+        }
+
+        public override string ToString()
+        {
+            if (Double.IsNaN(m_dCost))
+            {
+                return MSPDataAccess.NotAvailableStringLocal;
+            }
+            return Formatting.FormatCurrency(m_dCost);
+        }
+
+        int IComparable.CompareTo(object p_other)
+        {
+            return m_dCost.CompareTo(((CostCell)p_other).m_dCost);
         }
     }
 }

@@ -1,22 +1,26 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
 {
+    /// <summary>
+    /// Base of the checks that measure a metric of the DCMA 14-point assessment. They are the
+    /// checks the DCMA reset and the DCMA view take, and with the baseline required they skip
+    /// tasks that have no baseline.
+    /// </summary>
     public abstract class DCMATest : CheckerTest
     {
         protected DCMATest(CheckerTest.Tests p_eTest) : base(p_eTest)
         {
-            throw new NotImplementedException();
+            m_bDCMA = true;
         }
 
+        /// <summary>
+        /// The task's total slack with the text Project shows for it.
+        /// </summary>
         protected DurationObject GetSlackAsDurationObject(MSP.Task p_task)
         {
-            throw new NotImplementedException();
+            return MSPAddInDataPersister.GetMSPFieldValueAsObject(p_task, MSP.PjField.pjTaskTotalSlack) as DurationObject ?? new DurationObject();
         }
     }
 }

@@ -1,22 +1,40 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
 {
-    public class DateCell : ZenvilioCell
+    /// <summary>
+    /// A date value as Project gives it: a DateTime, or the "NA" text. It shows in the report's
+    /// body date format when it is shown, so a format change needs only a repaint.
+    /// </summary>
+    public class DateCell : ZenvilioCell, IComparable
     {
+        private DateTime m_date;
+        private bool m_bValid;
+
         public DateCell(object p_oValue)
         {
-            throw new NotImplementedException();
+            m_bValid = (p_oValue is DateTime) && Date.IsValidMSPDate((DateTime)p_oValue);
+            // Dates that are not available sort before every real date.
+            m_date = m_bValid ? (DateTime)p_oValue : DateTime.MinValue;
         }
 
         public DateTime GetDate()
         {
-            throw new NotImplementedException();
+            return m_date;
+        }
+
+        public override string ToString()
+        {
+            if (!m_bValid)
+            {
+                return MSPDataAccess.NotAvailableStringLocal;
+            }
+            return Date.FormatDate(m_date, Form1.m_sDateFormatBody);
+        }
+
+        int IComparable.CompareTo(object p_other)
+        {
+            return m_date.CompareTo(((DateCell)p_other).m_date);
         }
     }
 }

@@ -497,6 +497,8 @@ namespace EvvoLix
                 {
                     m_sDateFormatFooter = s;
                 }
+                m_header = new PrintedReportHeader(m_project, this, m_listLeftHeader, m_listRightHeader, m_sDateFormatHeader, m_bSurroundHeader);
+                m_footer = new PrintedReportHeader(m_project, this, m_listLeftFooter, m_listRightFooter, m_sDateFormatFooter, m_bSurroundFooter);
 
                 while (r.Peek() > -1)
                 {
@@ -608,8 +610,7 @@ namespace EvvoLix
                 InterpretSort(sAll[nOffset++]);
 
                 // The printed header and footer are built from the lists and date formats present
-                // now, before the TextReader overload reads the file's own date formats and header
-                // lines.
+                // now; the TextReader overload builds them again with the file's date formats.
                 m_header = new PrintedReportHeader(m_project, this, m_listLeftHeader, m_listRightHeader, m_sDateFormatHeader, m_bSurroundHeader);
                 m_footer = new PrintedReportHeader(m_project, this, m_listLeftFooter, m_listRightFooter, m_sDateFormatFooter, m_bSurroundFooter);
 
@@ -1110,7 +1111,7 @@ namespace EvvoLix
         }
         private DateColumn CreateDateColumn(int p_nIndex)
         {
-            if (p_nIndex < 0 || p_nIndex > 6)
+            if (p_nIndex < 0 || p_nIndex > 5)
             {
                 return null;
             }
@@ -1118,7 +1119,7 @@ namespace EvvoLix
         }
         private DurationColumn CreateDurationColumn(int p_nIndex)
         {
-            if (p_nIndex < 0 || p_nIndex > 9)
+            if (p_nIndex < 0 || p_nIndex > 8)
             {
                 return null;
             }
@@ -1126,7 +1127,7 @@ namespace EvvoLix
         }
         private NumericColumn CreateNumericColumn(int p_nIndex)
         {
-            if (p_nIndex < 0 || p_nIndex > 5)
+            if (p_nIndex < 0 || p_nIndex > 4)
             {
                 return null;
             }
@@ -1134,7 +1135,7 @@ namespace EvvoLix
         }
         private CostColumn CreateCostColumn(int p_nIndex)
         {
-            if (p_nIndex < 0 || p_nIndex > 4)
+            if (p_nIndex < 0 || p_nIndex > 3)
             {
                 return null;
             }
@@ -1142,7 +1143,7 @@ namespace EvvoLix
         }
         private TextColumn CreateTextColumn(int p_nIndex)
         {
-            if (p_nIndex < 0 || p_nIndex > 10)
+            if (p_nIndex < 0 || p_nIndex > 9)
             {
                 return null;
             }
@@ -1150,7 +1151,7 @@ namespace EvvoLix
         }
         private GraphButtonColumn CreateGraphButtonColumn(int p_nIndex)
         {
-            if (p_nIndex < 2 || p_nIndex > 9)
+            if (p_nIndex < 2 || p_nIndex > 8)
             {
                 return null;
             }
@@ -1163,7 +1164,7 @@ namespace EvvoLix
         }
         private InputDataColumn CreateInputDataColumn(int p_nIndex)
         {
-            if (p_nIndex < 0 || p_nIndex > 7)
+            if (p_nIndex < 0 || p_nIndex > 6)
             {
                 return null;
             }
@@ -2743,7 +2744,7 @@ namespace EvvoLix
                     int nFreezeMarker = 0;
                     int nSortMarker = 0;
                     int nDataGridIndex;
-                    if (nSortColumn >= 0)
+                    if (nVisibleColumns > 0)
                     {
                         for (int n = 0; n < nMaxIndex; n++)
                         {
@@ -2765,7 +2766,6 @@ namespace EvvoLix
                     w.Write(";");
                     w.Write(nFreezeMarker); // 	freeze
                     w.Write(";");
-                    w.Write(";"); // no use
                     w.Write(";"); // no use
                     w.Write(";F");
                     w.Write((int)m_eFilter); // 	filter

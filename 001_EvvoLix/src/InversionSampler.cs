@@ -21,6 +21,11 @@ namespace EvvoLix
 
         NewSensitivity m_sensitivity;
 
+        public NewSensitivity GetSensitivity()
+        {
+            return m_sensitivity;
+        }
+
         /// <summary>
         /// The value of the saved Double is the value most
         /// recently drawn.

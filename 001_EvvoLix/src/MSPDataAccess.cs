@@ -40,6 +40,7 @@ namespace EvvoLix
         public const int COST_FIELD_COUNT = 10;
         public const int TEXT_FIELD_COUNT = 30;
         public const int FLAG_FIELD_COUNT = 20;
+        public const string MAPPING_FILE_NAME = "FieldMappings.txt";
         public enum MappingStatus
         {
             NO_PROJECT,		// no current project, defaults used
@@ -618,9 +619,10 @@ namespace EvvoLix
 
 	    public void ReadMappings()
 	    {
-		    // There is one parameter file per installation. Its content has the form "<mapping
-		    // string>;<checker string>".
-		    string sFileName = Path.Combine(TopLevelObject.s_sLocalDir, TopLevelObject.s_sParameterFileName);
+		    // There is one mapping file per installation. Its content has the form "<mapping
+		    // string>;<checker string>". The checker keeps its own lines in the parameter file, so
+		    // the mappings have a file of their own.
+		    string sFileName = Path.Combine(TopLevelObject.s_sLocalDir, MAPPING_FILE_NAME);
 		    if ( File.Exists(sFileName) )
 		    {
                 string contents;
@@ -647,7 +649,7 @@ namespace EvvoLix
 		    // MappingString is rebuilt before writing so that the file never holds a stale string.
 		    CreateMappingString();
             Directory.CreateDirectory(TopLevelObject.s_sLocalDir);
-		    string sFileName = Path.Combine(TopLevelObject.s_sLocalDir, TopLevelObject.s_sParameterFileName);
+		    string sFileName = Path.Combine(TopLevelObject.s_sLocalDir, MAPPING_FILE_NAME);
 		    string s = MappingString + ";" + CheckerString;
             using (TextWriter tw = File.CreateText(sFileName))
             {

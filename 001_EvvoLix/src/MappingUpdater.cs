@@ -79,11 +79,11 @@ namespace EvvoLix
             this.m_listNumericFields = this.m_oldDataAccess.GetChangedNumericMappings(this.m_newDataAccess);
             this.m_listTextFields = this.m_oldDataAccess.GetChangedTextMappings(this.m_newDataAccess);
 
-            this.m_listNullCostFields = this.m_oldDataAccess.GetNullCostMappings(this.m_newDataAccess);
-            this.m_listNullDateFields = this.m_oldDataAccess.GetNullDateMappings(this.m_newDataAccess);
-            this.m_listNullDurationFields = this.m_oldDataAccess.GetNullDurationMappings(this.m_newDataAccess);
-            this.m_listNullNumericFields = this.m_oldDataAccess.GetNullNumericMappings(this.m_newDataAccess);
-            this.m_listNullTextFields = this.m_oldDataAccess.GetNullTextMappings(this.m_newDataAccess);
+            this.m_listNullCostFields = this.m_newDataAccess.GetNullCostMappings(this.m_oldDataAccess);
+            this.m_listNullDateFields = this.m_newDataAccess.GetNullDateMappings(this.m_oldDataAccess);
+            this.m_listNullDurationFields = this.m_newDataAccess.GetNullDurationMappings(this.m_oldDataAccess);
+            this.m_listNullNumericFields = this.m_newDataAccess.GetNullNumericMappings(this.m_oldDataAccess);
+            this.m_listNullTextFields = this.m_newDataAccess.GetNullTextMappings(this.m_oldDataAccess);
             // Labels are renamed before any values move, so each result already sits under its new
             // label.
             UpdateUserFieldNames();
@@ -240,7 +240,9 @@ namespace EvvoLix
                         {
                             continue;
                         }
-                        l_app.CustomFieldRename(field, "", Type.Missing);
+                        // A result renamed above may already have put its own label on this field.
+                        if (l_app.CustomFieldGetName(field) == name)
+                            l_app.CustomFieldRename(field, "", Type.Missing);
                     }
 
                     // A mapping that resolves to pjCustomTaskOutlineCode10 is never renamed. This
@@ -262,7 +264,8 @@ namespace EvvoLix
                         {
                             continue;
                         }
-                        l_app.CustomFieldRename(field, "", Type.Missing);
+                        if (l_app.CustomFieldGetName(field) == name)
+                            l_app.CustomFieldRename(field, "", Type.Missing);
                     }
                     if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
                     {
@@ -281,7 +284,8 @@ namespace EvvoLix
                         {
                             continue;
                         }
-                        l_app.CustomFieldRename(field, "", Type.Missing);
+                        if (l_app.CustomFieldGetName(field) == name)
+                            l_app.CustomFieldRename(field, "", Type.Missing);
                     }
                     if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
                     {
@@ -299,7 +303,8 @@ namespace EvvoLix
                         {
                             continue;
                         }
-                        l_app.CustomFieldRename(field, "", Type.Missing);
+                        if (l_app.CustomFieldGetName(field) == name)
+                            l_app.CustomFieldRename(field, "", Type.Missing);
                     }
                     if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
                     {
@@ -318,7 +323,8 @@ namespace EvvoLix
                         {
                             continue;
                         }
-                        l_app.CustomFieldRename(field, "", Type.Missing);
+                        if (l_app.CustomFieldGetName(field) == name)
+                            l_app.CustomFieldRename(field, "", Type.Missing);
                     }
                     if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
                     {

@@ -87,8 +87,7 @@ namespace EvvoLix
       {
         DataStrings storedStrings = new DataStrings(p_dataAccess, p_project, true);
         // The stored preference string is comma separated: simulations, three percents, a flag
-        // string, a four character code string, up to four color fields and the sensitivity
-        // target.
+        // string, a four character code string, the color fields and the sensitivity target.
         string[] pre = storedStrings.m_sPreferences.Split(',');
         
         // Fewer than six fields means the record is absent or truncated; the current values are
@@ -167,19 +166,13 @@ namespace EvvoLix
         // accepted.
         if (colorPrefs.Length > 3)
           s_eDistType = (Sampler.DistributionTypeIndices)CharToInt(colorPrefs.ElementAt(3));
-        // The color string may itself contain commas, so up to four split fields are joined back
-        // together.
-        if (pre.Length >= 7)
-          s_sColorString = pre[6];
+        // The color string may itself contain commas, so every field between the codes and the
+        // last one, the sensitivity target, is joined back together.
         if (pre.Length >= 8)
-          s_sColorString += "," + pre[7];
-        if (pre.Length >= 9)
-          s_sColorString += "," + pre[8];
-        if (pre.Length >= 10)
-          s_sColorString += "," + pre[9];
-        // The sensitivity target is only read when present; otherwise the current value is kept.
-        if (pre.Length >= 11)
-          s_nSensitivityTarget = int.Parse(pre[10]);
+        {
+          s_sColorString = string.Join(",", pre, 6, pre.Length - 7);
+          s_nSensitivityTarget = int.Parse(pre[pre.Length - 1]);
+        }
       }
       catch (Exception exc)
       {
@@ -233,8 +226,8 @@ namespace EvvoLix
                               +  IntToChar((int)s_eDistType).ToString();
       storedStrings.m_sPreferences += homeMade + ",";
 
-      // This field ends with a comma, so an empty color string still gives a field and keeps the
-      // sensitivity target at index 10 when there are no more than four color fields.
+      // This field ends with a comma, so an empty color string still gives a field and the
+      // sensitivity target is always the last field.
       storedStrings.m_sPreferences += s_sColorString + ",";
       storedStrings.m_sPreferences += s_nSensitivityTarget.ToString();
       

@@ -653,8 +653,8 @@ namespace EvvoLix
                 
                 int ef;
 
-                // Negative lag can only turn bFinished on. It does so once the lead-shifted
-                // predecessor early finish is on or before the status date.
+                // Negative lag can only turn on the flag the link reads (bStarted for SS and SF).
+                // It does so once the lead-shifted predecessor date is on or before the status date.
                 if (m_nLag < 0)
                 {
                     // Negative lag
@@ -682,23 +682,23 @@ namespace EvvoLix
                                 bFinished = true;
                             break;
                         case PjTaskLinkType.pjStartToStart:
-                            if (bFinished)
+                            if (bStarted)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyFinish);
+                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyStart);
                             if (!Date.IsValidMSPDate(ef))
                                 return;
                             if (m_actSucc.GetCalendar().AddLatest(ef, m_nLag) <= p_dateStatus)
-                                bFinished = true;
+                                bStarted = true;
                             break;
                         case PjTaskLinkType.pjStartToFinish:
                             // can't determine since bs could be for planned or can't start for unavailable resource or constraint.
-                            if (bFinished)
+                            if (bStarted)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyFinish);
+                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyStart);
                             if (!Date.IsValidMSPDate(ef))
                                 return;
                             if (m_actSucc.GetCalendar().AddEarliest(ef, m_nLag) <= p_dateStatus)
-                                bFinished = true;
+                                bStarted = true;
                             break;
                     }
                 }
@@ -707,8 +707,9 @@ namespace EvvoLix
                     // Positive lag
                     switch (m_type)
                     {
-                        // Positive lag can only turn bFinished off. It does so when the actual
-                        // date plus the lag is still after the status date.
+                        // Positive lag can only turn off the flag the link reads (bStarted for SS
+                        // and SF). It does so when the actual date plus the lag is still after the
+                        // status date.
                         case PjTaskLinkType.pjFinishToStart:
                             // can't determine since we could start FS, but the actual start date was inside the lag.
                             if (!bFinished)
@@ -731,22 +732,22 @@ namespace EvvoLix
                             }
                             break;
                         case PjTaskLinkType.pjStartToStart:
-                            if (!bFinished)
+                            if (!bStarted)
                                 return;
                             ef = Date.DateTimeToDate(m_actPred.GetTask().ActualStart);
                             // The actual start is not checked for validity here before the
                             // calendar is used.
                             if (m_actSucc.GetCalendar().AddLatest(ef, m_nLag) > p_dateStatus)
-                                bFinished = false;
+                                bStarted = false;
                             break;
                         case PjTaskLinkType.pjStartToFinish:
-                            if (!bFinished)
+                            if (!bStarted)
                                 return;
                             ef = Date.DateTimeToDate(m_actPred.GetTask().ActualStart);
                             if (Date.IsValidMSPDate(ef))
                             {
                                 if (m_actSucc.GetCalendar().AddEarliest(ef, m_nLag) > p_dateStatus)
-                                    bFinished = false;
+                                    bStarted = false;
                             }
                             break;
                     }

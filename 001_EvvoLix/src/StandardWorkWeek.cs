@@ -83,7 +83,7 @@ namespace EvvoLix
             
             // If fewer than five slots were used, the next slot must read as negative minutes,
             // meaning no extra shift is defined.
-            if (nShiftIndex < 5)
+            if (nShiftIndex <= 5)
             {
                 shift = GetShift(p_wwd, nShiftIndex);
                 if (Calendar.GetMinutesFromShift(shift.Start) >= 0
@@ -129,7 +129,7 @@ namespace EvvoLix
                 nShiftIndex++;
             }
 
-            if (nShiftIndex < 5)
+            if (nShiftIndex <= 5)
             {
                 shift = GetShift(p_pd, nShiftIndex);
                 if (Calendar.GetMinutesFromShift(shift.Start) >= 0

@@ -97,6 +97,7 @@ namespace EvvoLix
 			{
 				p_nMean = m_nValue;
 				p_dVar = 0;
+				return;
 			}
 			double dMean = m_dSum / p_nActive;
 			// Population variance from running sums; rounding can make it slightly negative, so it

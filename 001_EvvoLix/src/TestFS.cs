@@ -133,7 +133,7 @@ namespace EvvoLix
             GoalType eGoalType = GoalType.EQ;
             // The goal is stated for FS links, but this output describes the non-FS share, so each
             // comparison is flipped (LT becomes GT, LE becomes GE). EQ and EQPC stay as they are.
-            // The difference is m_nTotal - m_nGoal in every branch.
+            // The difference is m_nTotal - m_nGoal for a count, 100 - m_nGoal for a percentage.
             switch (m_eGoalType)
             {
                 case GoalType.LT:
@@ -168,30 +168,31 @@ namespace EvvoLix
                 case GoalType.LTPC:
                     {
                         eGoalType = GoalType.GTPC;
-                        nGoalDifference = m_nTotal - m_nGoal;
+                        nGoalDifference = 100 - m_nGoal;
                         break;
                     }
                 case GoalType.LEPC:
                     {
                         eGoalType = GoalType.GEPC;
-                        nGoalDifference = m_nTotal - m_nGoal;
+                        nGoalDifference = 100 - m_nGoal;
                         break;
                     }
                 case GoalType.EQPC:
                     {
-                        nGoalDifference = m_nTotal - m_nGoal;
+                        eGoalType = GoalType.EQPC;
+                        nGoalDifference = 100 - m_nGoal;
                         break;
                     }
                 case GoalType.GEPC:
                     {
                         eGoalType = GoalType.LEPC;
-                        nGoalDifference = m_nTotal - m_nGoal;
+                        nGoalDifference = 100 - m_nGoal;
                         break;
                     }
                 case GoalType.GTPC:
                     {
-                        eGoalType = GoalType.LT;
-                        nGoalDifference = m_nTotal - m_nGoal;
+                        eGoalType = GoalType.LTPC;
+                        nGoalDifference = 100 - m_nGoal;
                         break;
                     }
                 default:

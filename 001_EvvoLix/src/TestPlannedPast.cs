@@ -13,6 +13,11 @@ namespace EvvoLix
 		{
 		}
 		//************************************************************
+        public override bool CanFixAll()
+        {
+            return true;
+        }
+		//************************************************************
         public override bool FixAll(Checker p_inspector)
         {
             bool bContinue = true;

@@ -1373,10 +1373,10 @@ namespace EvvoLix
                 f.Initialize();
                 if (f.ShowDialog() == DialogResult.OK)
                 {
-                    if (f.GetApplyToCurrentProject())
-                    {
-                        UpdateMappings();
-                    }
+                    // The accepted mapping is now the installation's, and a new project has no
+                    // results yet to move into it.
+                    m_dataAccess = MSPDataAccess.GetCurrentDataAccess();
+                    return true;
                 }
             }
             catch (System.Exception e)
@@ -2013,7 +2013,7 @@ namespace EvvoLix
 
             string sDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\Zenvilio\\Full Monte\\";
             Directory.CreateDirectory(sDir);
-            string fileName = System.IO.Path.Combine(sDir, sName);
+            string fileName = System.IO.Path.Combine(sDir, sName + ".mpp");
 
             s_Application.FileOpenEx(fileName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                 Type.Missing, Type.Missing, Type.Missing, PjPoolOpen.pjPromptPool, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);

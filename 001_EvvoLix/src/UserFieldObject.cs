@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
 {
+    /// <summary>
+    /// One result (virtual field) as the mapping dialog lists it: its user name, the kind of
+    /// Project custom field it can be mapped to, and whether it must be mapped.
+    /// </summary>
     public class UserFieldObject
     {
         public enum DataTypes
@@ -18,9 +17,15 @@ namespace EvvoLix
             TEXT,
         }
 
+        public string m_sName;
+        public DataTypes m_eType;
+        public bool m_bRequired;
+
         public UserFieldObject(string p_sName, UserFieldObject.DataTypes p_eType, bool p_bRequired)
         {
-            throw new NotImplementedException();
+            m_sName = p_sName;
+            m_eType = p_eType;
+            m_bRequired = p_bRequired;
         }
     }
 }

@@ -140,7 +140,7 @@ namespace ScheduleInspector
             }
           }
 
-          object oLicensee2 = rkProgram.GetValue("licensee");
+          object oLicensee2 = rkProgram.GetValue("Licensee");
           if (oLicensee2 is string)
             return CheckSingleUserLicense((string)oKey, (string)oLicensee2);
 

@@ -1,3 +1,4 @@
+// Stands in for Microsoft Project: the interfaces and enums of its object model that the add-in calls.
 using System;
 using MSP = Microsoft.Office.Interop.MSProject;
 
@@ -20,12 +21,29 @@ namespace Microsoft.Office.Interop.MSProject
 
     public interface Calendar
     {
+        MSP.Exceptions Exceptions { get; }
 
+        MSP.Period Period(dynamic FromDate, dynamic ToDate = null);
+
+        MSP.WeekDays WeekDays { get; }
+
+        MSP.WorkWeeks WorkWeeks { get; }
+    }
+
+    public interface Calendars : System.Collections.IEnumerable
+    {
+        [System.Runtime.CompilerServices.IndexerName("Item_")]
+        MSP.Calendar this[object Index] { get; }
     }
 
     public interface Cell
     {
         MSP.Task Task { get; }
+    }
+
+    public interface Exceptions : System.Collections.IEnumerable
+    {
+
     }
 
     public interface Period
@@ -45,6 +63,8 @@ namespace Microsoft.Office.Interop.MSProject
     {
         void Activate();
 
+        MSP.Calendars BaseCalendars { get; }
+
         MSP.Calendar Calendar { get; }
 
         dynamic Company { get; set; }
@@ -61,11 +81,23 @@ namespace Microsoft.Office.Interop.MSProject
 
         double HoursPerDay { get; set; }
 
+        double HoursPerWeek { get; set; }
+
+        double DaysPerMonth { get; set; }
+
+        dynamic StatusDate { get; set; }
+
+        dynamic ProjectStart { get; set; }
+
+        dynamic ProjectFinish { get; }
+
         string Name { get; set; }
 
         string Path { get; }
 
         MSP.Task ProjectSummaryTask { get; }
+
+        MSP.PjWeekday StartWeekOn { get; set; }
 
         MSP.Subprojects Subprojects { get; }
 
@@ -106,6 +138,8 @@ namespace Microsoft.Office.Interop.MSProject
 
     public interface Task
     {
+        dynamic Active { get; set; }
+
         dynamic ActualCost { get; set; }
 
         dynamic ActualDuration { get; set; }
@@ -284,6 +318,8 @@ namespace Microsoft.Office.Interop.MSProject
 
         dynamic LateStart { get; }
 
+        dynamic Manual { get; set; }
+
         dynamic Milestone { get; set; }
 
         string Name { get; set; }
@@ -338,7 +374,7 @@ namespace Microsoft.Office.Interop.MSProject
 
         void OutlineShowAllTasks();
 
-        dynamic Parent { get; set; }
+        dynamic Parent { get; }
 
         dynamic PercentComplete { get; set; }
 
@@ -496,6 +532,35 @@ namespace Microsoft.Office.Interop.MSProject
         MSP.View this[object Index] { get; }
     }
 
+    public interface WeekDay
+    {
+        short Index { get; }
+
+        MSP.Shift Shift1 { get; }
+
+        MSP.Shift Shift2 { get; }
+
+        MSP.Shift Shift3 { get; }
+
+        MSP.Shift Shift4 { get; }
+
+        MSP.Shift Shift5 { get; }
+    }
+
+    public interface WeekDays : System.Collections.IEnumerable
+    {
+
+    }
+
+    public interface WorkWeek
+    {
+        dynamic Finish { get; }
+
+        dynamic Start { get; }
+
+        MSP.WorkWeekDays WeekDays { get; }
+    }
+
     public interface WorkWeekDay
     {
         short Index { get; }
@@ -511,13 +576,23 @@ namespace Microsoft.Office.Interop.MSProject
         MSP.Shift Shift5 { get; }
     }
 
+    public interface WorkWeekDays : System.Collections.IEnumerable
+    {
+
+    }
+
+    public interface WorkWeeks : System.Collections.IEnumerable
+    {
+
+    }
+
     public interface _MSProject
     {
-        MSP.Cell ActiveCell { get; set; }
+        MSP.Cell ActiveCell { get; }
 
-        MSP.Project ActiveProject { get; set; }
+        MSP.Project ActiveProject { get; }
 
-        MSP.Selection ActiveSelection { get; set; }
+        MSP.Selection ActiveSelection { get; }
 
         MSP.PjCalculation Calculation { get; set; }
 
@@ -539,11 +614,11 @@ namespace Microsoft.Office.Interop.MSProject
 
         bool FilterEdit(string name, bool taskFilter, dynamic create = null, dynamic overwriteExisting = null, dynamic parenthesis = null, dynamic newName = null, dynamic fieldName = null, dynamic newFieldName = null, dynamic test = null, dynamic value = null, dynamic operation = null, dynamic showInMenu = null, dynamic showSummaryTasks = null);
 
-        MSP.Projects Projects { get; set; }
+        MSP.Projects Projects { get; }
 
         bool ScreenUpdating { get; set; }
 
-        string Version { get; set; }
+        string Version { get; }
     }
 
     public enum PjCalculation
@@ -807,7 +882,11 @@ namespace Microsoft.Office.Interop.MSProject
 
     public enum PjStatusType
     {
-
+        pjComplete = 0,
+        pjOnSchedule = 1,
+        pjLate = 2,
+        pjFutureTask = 3,
+        pjNoData = 4,
     }
 
     public enum PjSummaryCalc
@@ -835,5 +914,11 @@ namespace Microsoft.Office.Interop.MSProject
     public enum PjWeekday
     {
         pjSunday = 1,
+        pjMonday = 2,
+        pjTuesday = 3,
+        pjWednesday = 4,
+        pjThursday = 5,
+        pjFriday = 6,
+        pjSaturday = 7,
     }
 }

@@ -1,0 +1,521 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using EvvoLix;
+using Microsoft.Office.Interop.MSProject;
+using Microsoft.Win32;
+using ScheduleInspector;
+using Xunit;
+using T = EvvoLix.CheckerTest.Tests;
+
+namespace Tests
+{
+    /// <summary>
+    /// What the checker does with its results: the task list of a check, flag and filter, the
+    /// fixes, the CSV files, printing, the DCMA view, the traces and redundant links, each on a
+    /// stand-in project with known faults and through the checker's own code. Modal dialogs are
+    /// answered by a timer.
+    /// </summary>
+    [Collection("Checker")]
+    public class CheckerDetailTests : IDisposable
+    {
+        private static readonly DateTime s_dtStart = new DateTime(2024, 1, 1, 8, 0, 0);
+        private static readonly DateTime s_dtStatus = new DateTime(2024, 3, 1, 8, 0, 0);
+
+        private string m_sSavedSubKey;
+        private string m_sLocalDir;
+        private MSProjectApplication m_app;
+        private ThisAddIn m_addIn;
+        private Project m_project;
+        private Checker m_checker;
+        private Timer m_timer;
+        /// <summary>
+        /// One-shot answers for the next dialog of each type; message boxes are answered Yes.
+        /// </summary>
+        private Dictionary<Type, Action<Form>> m_mapAnswers = new Dictionary<Type, Action<Form>>();
+        private Exception m_exception;
+
+        public CheckerDetailTests()
+        {
+            m_sSavedSubKey = LicenseKey.s_sRegistrySubKey;
+            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey + " " + Guid.NewGuid().ToString("N");
+            m_app = new MSProjectApplication();
+            m_addIn = new ThisAddIn(m_app);
+            m_addIn.ThisAddIn_Startup(m_addIn, EventArgs.Empty);
+            Assert.True(m_addIn.IsLicensed());
+            m_sLocalDir = Path.Combine(Path.GetTempPath(), "detail" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_sLocalDir);
+            TopLevelObject.s_sLocalDir = m_sLocalDir;
+            m_project = m_app.Projects.Add();
+            m_project.Name = "Faults";
+            m_project.ProjectStart = s_dtStart;
+            m_project.StatusDate = s_dtStatus;
+            m_timer = new Timer();
+            m_timer.Interval = 50;
+            m_timer.Tick += delegate
+            {
+                foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
+                {
+                    Action<Form> answer;
+                    if (form.GetType().Name.Contains("MessageBox"))
+                    {
+                        form.DialogResult = DialogResult.Yes;
+                    }
+                    else if (form.Visible && m_mapAnswers.TryGetValue(form.GetType(), out answer))
+                    {
+                        m_mapAnswers.Remove(form.GetType());
+                        // The answer runs outside the tick, so that the timer can answer the
+                        // dialogs it opens; a failed answer closes its dialog and fails the test
+                        // afterwards.
+                        form.BeginInvoke((MethodInvoker)delegate
+                        {
+                            try
+                            {
+                                answer(form);
+                            }
+                            catch (Exception ex)
+                            {
+                                m_exception = m_exception ?? ex;
+                                form.Close();
+                            }
+                        });
+                    }
+                }
+            };
+            m_timer.Start();
+        }
+
+        public void Dispose()
+        {
+            foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
+            {
+                form.Dispose();
+            }
+            m_timer.Stop();
+            m_addIn.ThisAddIn_Shutdown(m_addIn, EventArgs.Empty);
+            Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
+            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey;
+            Directory.Delete(m_sLocalDir, true);
+        }
+
+        /// <summary>
+        /// Appends a task of p_dDays days starting p_dStart days after the project start, planned
+        /// as its baseline, with work and no slack; p_asPreds are rows, optionally with type and
+        /// lag ("2SS").
+        /// </summary>
+        private ProjectTask Add(string p_sName, double p_dStart, double p_dDays, params string[] p_asPreds)
+        {
+            ProjectTask task = (ProjectTask)m_project.Tasks.Add(p_sName);
+            DateTime dtStart = s_dtStart.AddDays(p_dStart);
+            DateTime dtFinish = s_dtStart.AddDays(p_dStart + p_dDays);
+            task.Duration = (int)(p_dDays * 480);
+            task.Start = task.EarlyStart = task.BaselineStart = dtStart;
+            task.Finish = task.EarlyFinish = task.BaselineFinish = dtFinish;
+            task.BaselineDuration = task.Duration;
+            task.TotalSlack = 0;
+            task.FreeSlack = 0;
+            task.Work = Math.Max(1, (int)(p_dDays * 480));
+            task.Milestone = p_dDays == 0;
+            task.UniqueIDPredecessors = string.Join(CultureInfo.CurrentCulture.TextInfo.ListSeparator,
+                p_asPreds.Select(s => m_project.Tasks[int.Parse(new string(s.TakeWhile(char.IsDigit).ToArray()))].UniqueID + new string(s.SkipWhile(char.IsDigit).ToArray())));
+            return task;
+        }
+
+        private Task Row(int p_nRow)
+        {
+            return m_project.Tasks[p_nRow];
+        }
+
+        /// <summary>
+        /// Opens the checker from the add-in, selects exactly the given checks with no exclusions
+        /// and runs them with "Run now".
+        /// </summary>
+        private void Run(params T[] p_aeTests)
+        {
+            if (m_checker == null)
+            {
+                TopLevelObject tlo = m_addIn.GetTopLevelObject();
+                tlo.RunChecker(null);
+                m_checker = (Checker)typeof(TopLevelObject).GetField("m_checker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tlo);
+            }
+            for (T e = T.SUMMARY_RELS; (int)e < 31; e++)
+            {
+                CheckerTest.GetTestObject(e).SetSelected(p_aeTests.Contains(e));
+                CheckerTest.GetTestObject(e).SetExclusions(string.Empty);
+            }
+            DataGridView grid = Get<DataGridView>(m_checker, "dataGridView1");
+            foreach (DataGridViewRow row in grid.Rows)
+            {
+                row.Cells[Get<DataGridViewColumn>(m_checker, "ColumnTest").Index].Value = ((CheckerTest)row.Cells[Get<DataGridViewColumn>(m_checker, "ColumnCondition").Index].Value).Selected();
+            }
+            Call(m_checker, "HideOrShowRows");
+            Call(m_checker, "runNowToolStripMenuItem_Click", null, EventArgs.Empty);
+        }
+
+        private static object Call(object p_target, string p_sMethod, params object[] p_args)
+        {
+            return p_target.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)
+                .First(m => m.Name == p_sMethod && m.GetParameters().Length == p_args.Length).Invoke(p_target, p_args);
+        }
+
+        private static T2 Get<T2>(object p_target, string p_sField)
+        {
+            return (T2)p_target.GetType().GetField(p_sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(p_target);
+        }
+
+        private int[] Flagged(T p_eTest)
+        {
+            return m_project.Tasks.Cast<Task>().Where(t => CheckerTest.CheckTest(m_checker.GetFlags(t.UniqueID), p_eTest)).Select(t => t.ID).ToArray();
+        }
+
+        /// <summary>
+        /// Clicks the check's result cell, which opens its task list; p_answer works the list
+        /// while it is shown, then the list is closed.
+        /// </summary>
+        private void ShowDetail(T p_eTest, Action<SIDetail> p_answer)
+        {
+            DataGridView grid = Get<DataGridView>(m_checker, "dataGridView1");
+            int nRow = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells[Get<DataGridViewColumn>(m_checker, "ColumnCondition").Index].Value == CheckerTest.GetTestObject(p_eTest)).Index;
+            bool bShown = false;
+            m_mapAnswers[typeof(SIDetail)] = delegate(Form form)
+            {
+                bShown = true;
+                p_answer((SIDetail)form);
+                form.Close();
+            };
+            Call(m_checker, "dataGridView1_CellClick", grid, new DataGridViewCellEventArgs(Get<DataGridViewColumn>(m_checker, "ColumnResult").Index, nRow));
+            if (m_exception != null)
+            {
+                throw m_exception;
+            }
+            Assert.True(bShown);
+        }
+
+        private static string[][] Rows(DataGridView p_grid)
+        {
+            return p_grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells.Cast<DataGridViewCell>().Where(c => c.OwningColumn.Visible).Select(c => Convert.ToString(c.Value)).ToArray()).ToArray();
+        }
+
+        [Fact]
+        public void DetailListsFlaggedTasksInOutlineOrderSortedByTheCheck()
+        {
+            Add("Alpha", 0, 5).TotalSlack = 10 * 480;
+            Add("Stage", 0, 9).TotalSlack = 30 * 480;
+            ProjectTask a = Add("Child A", 0, 4);
+            a.OutlineLevel = 2;
+            a.TotalSlack = 40 * 480;
+            Add("Child B", 4, 2).OutlineLevel = 2;
+            ProjectTask c = Add("Child C", 6, 3);
+            c.OutlineLevel = 2;
+            c.TotalSlack = 20 * 480;
+            ProjectTask omega = Add("Omega", 9, 1);
+            omega.OutlineLevel = 1;
+            omega.TotalSlack = 50 * 480;
+            Run(T.HIGH_FLOAT);
+            Assert.True(CheckerTest.GetTestObject(T.HIGH_FLOAT).SetThreshold(5 * 480));
+            Run(T.HIGH_FLOAT);
+            string[][] asRows = null;
+            bool bFixAll = true;
+            ShowDetail(T.HIGH_FLOAT, delegate(SIDetail dlg)
+            {
+                asRows = Rows(Get<DataGridView>(dlg, "m_grid"));
+                bFixAll = Get<Button>(dlg, "m_buttonFixAll").Enabled;
+            });
+            // Slack descending among siblings, children right under their summary.
+            Assert.Equal(new[] { "6", "2", "3", "5", "1" }, asRows.Select(r => r[0]));
+            Assert.Equal(new[] { "Omega", "Stage", "Child A", "Child C", "Alpha" }, asRows.Select(r => r[1]));
+            Assert.Equal(new[] { 6, 2, 3, 5, 1 }.Select(n => Row(n).GetField(PjField.pjTaskTotalSlack)), asRows.Select(r => r[2]));
+            Assert.False(bFixAll);
+        }
+
+        [Fact]
+        public void FlagAndFilterMarkExactlyTheFlaggedTasks()
+        {
+            Add("Fixed", 0, 5).ConstraintType = PjConstraint.pjMSO;
+            Add("Free", 5, 5, "1").Flag5 = true;
+            Add("Late", 10, 5, "2").ConstraintType = PjConstraint.pjFNLT;
+            Run(T.HARD_CONSTRAINTS);
+            // Project refuses the filter words of another language until the dialog gives its own.
+            TopLevelObject.localFilterEquals = "gleich";
+            m_mapAnswers[typeof(FilterLanguageDialog)] = delegate(Form form)
+            {
+                Assert.Equal("gleich", Get<TextBox>(form, "m_textBoxEquals").Text);
+                Get<TextBox>(form, "m_textBoxEquals").Text = "equals";
+                Get<Button>(form, "m_buttonOK").PerformClick();
+            };
+            ShowDetail(T.HARD_CONSTRAINTS, delegate(SIDetail dlg)
+            {
+                Get<ComboBox>(dlg, "m_comboBoxFlagField").SelectedIndex = 5;
+                Get<Button>(dlg, "m_buttonHighlight").PerformClick();
+            });
+            Assert.Equal(new[] { true, false, true }, m_project.Tasks.Cast<Task>().Select(t => (bool)t.Flag5));
+            Assert.Equal("equals", TopLevelObject.localFilterEquals);
+            FilterDefinition filter = m_app.AppliedFilter;
+            Assert.Equal("Zenvilio SI", filter.Name);
+            Assert.True(m_app.AppliedFilterHighlights);
+            Assert.Equal(new[] { "Flag5 equals Yes" }, filter.Criteria.Select(k => k.Field.Name + " " + k.Test + " " + k.Value));
+            Assert.Equal("Schedule Inspector Flag 5", m_app.CustomFieldGetName(PjCustomField.pjCustomTaskFlag5));
+            // The field chosen in the list becomes the checker's, and Filter hides the others.
+            ShowDetail(T.HARD_CONSTRAINTS, delegate(SIDetail dlg)
+            {
+                Assert.Equal(5, Get<ComboBox>(dlg, "m_comboBoxFlagField").SelectedIndex);
+                Get<Button>(dlg, "m_buttonFilter").PerformClick();
+            });
+            Assert.False(m_app.AppliedFilterHighlights);
+            Call(m_checker, "cancelHighlightFilterToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Null(m_app.AppliedFilter);
+        }
+
+        /// <summary>
+        /// The fix of the check, from its task list; then the values the fix writes, read on
+        /// every task, change on the flagged tasks (or the rows given) only and the rerun flags
+        /// none.
+        /// </summary>
+        private void AssertFixAll(T p_eTest, Func<Task, object> p_value, params int[] p_anChanged)
+        {
+            Run(p_eTest);
+            int[] anFlagged = Flagged(p_eTest);
+            Assert.True(anFlagged.Length > 0, p_eTest.ToString());
+            List<object> listBefore = m_project.Tasks.Cast<Task>().Select(p_value).ToList();
+            ShowDetail(p_eTest, dlg => Get<Button>(dlg, "m_buttonFixAll").PerformClick());
+            List<object> listAfter = m_project.Tasks.Cast<Task>().Select(p_value).ToList();
+            Assert.Equal(p_anChanged.Length > 0 ? p_anChanged : anFlagged, Enumerable.Range(1, listBefore.Count).Where(n => !Equals(listBefore[n - 1], listAfter[n - 1])));
+            Assert.False(CheckerTest.GetTestObject(p_eTest).GetCurrent());
+            Run(p_eTest);
+            Assert.Empty(Flagged(p_eTest));
+        }
+
+        [Fact]
+        public void EachFixChangesExactlyTheFlaggedTasks()
+        {
+            // A milestone with a resource comes from a file, as assignments do.
+            Add("Handover", 80, 0);
+            string sPath = Path.Combine(m_sLocalDir, "faults.xml");
+            m_app.Save(m_project, sPath);
+            XDocument doc = XDocument.Load(sPath);
+            XNamespace ns = doc.Root.Name.Namespace;
+            doc.Root.Element(ns + "Assignments").Add(new XElement(ns + "Assignment", new XElement(ns + "UID", 1),
+                new XElement(ns + "TaskUID", Row(1).UniqueID), new XElement(ns + "ResourceUID", 1)));
+            doc.Save(sPath);
+            m_project = m_app.Open(sPath);
+            m_project.StatusDate = s_dtStatus;
+            ProjectTask fixedTask = Add("Fixed", 0, 5);                   // 2
+            fixedTask.ConstraintType = PjConstraint.pjMSO;
+            fixedTask.ConstraintDate = s_dtStart;
+            Add("Due", 5, 5, "2").Deadline = s_dtStart.AddDays(20);      // 3
+            Add("Ahead", 70, 5, "3").ActualStart = s_dtStart.AddDays(70);
+            ProjectTask done = Add("Done", 10, 5, "3");                   // 5
+            done.ActualStart = s_dtStart.AddDays(10);
+            done.ActualFinish = s_dtStart.AddDays(15);
+            Add("Stale", 20, 5, "5");                                     // 6
+            Add("Manual", 70, 5, "6").Manual = true;
+            Add("Off", 70, 5, "7").Active = false;
+            ProjectTask noBase = Add("No base", 70, 5, "8");              // 9
+            noBase.BaselineStart = "NA";
+            noBase.BaselineFinish = "NA";
+            Add("Pour", 70, 5, "9");
+            Add("Pour", 75, 5, "10");
+
+            AssertFixAll(T.HARD_CONSTRAINTS, t => t.ConstraintType + " " + t.Deadline);
+            AssertFixAll(T.INVALID_ACTUAL, t => Convert.ToString(t.ActualStart) + Convert.ToString(t.ActualFinish));
+            AssertFixAll(T.INVALID_FORECAST, t => Convert.ToString(t.ActualStart) + Convert.ToString(t.ActualFinish));
+            Assert.Equal(s_dtStart.AddDays(25), Row(6).ActualFinish);
+            AssertFixAll(T.TASKMODE, t => t.Manual);
+            AssertFixAll(T.MODE, t => t.Active);
+            AssertFixAll(T.MISSING_BASELINE, t => Convert.ToString(t.BaselineStart));
+            AssertFixAll(T.MILESTONE_RESOURCES, t => t.Assignments.Count);
+            m_mapAnswers[typeof(RenameTask)] = form => Get<Button>(form, "m_buttonOK").PerformClick();
+            // The first of the duplicates keeps its name.
+            AssertFixAll(T.DUPLICATE_NAMES, t => t.Name, 11);
+            Assert.Equal(new[] { "Pour", "Pour (1)" }, new[] { Row(10).Name, Row(11).Name });
+        }
+
+        [Fact]
+        public void ResultsAndDetailsGoToCsvFiles()
+        {
+            Add("Fixed, first", 0, 5).ConstraintType = PjConstraint.pjMSO;
+            Add("Free", 5, 5, "1");
+            Add("Late", 10, 5, "2SS").ConstraintType = PjConstraint.pjSNLT;
+            Run(T.HARD_CONSTRAINTS, T.REL_TYPES);
+            DataGridView grid = Get<DataGridView>(m_checker, "dataGridView1");
+            string sResults = Path.Combine(m_sLocalDir, "results.csv");
+            CSVWriter.SaveToCSV(sResults, grid);
+            string[] asLines = File.ReadAllLines(sResults);
+            List<DataGridViewColumn> listColumns = grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).ToList();
+            Assert.Equal(string.Join(",", listColumns.Select(c => c.HeaderText)), asLines[0]);
+            // Unchecked checks are hidden, so the file has the two rows that were run.
+            Assert.Equal(3, asLines.Length);
+            int nResult = listColumns.IndexOf(Get<DataGridViewColumn>(m_checker, "ColumnResult"));
+            System.Drawing.Color color;
+            Assert.Contains(asLines, s => s.Split(',')[nResult] == CheckerTest.GetTestObject(T.HARD_CONSTRAINTS).GetResultText(CheckerTest.ResultFormat.BOTH, true, out color));
+
+            string sDetails = Path.Combine(m_sLocalDir, "details.csv");
+            Call(m_checker, "SaveDetailToCSV", sDetails, grid);
+            asLines = File.ReadAllLines(sDetails);
+            Assert.Equal("Task ID,Task UID,Taskname,Test Name,(Test Parameters),Value", asLines[0]);
+            CheckerTest constraints = CheckerTest.GetTestObject(T.HARD_CONSTRAINTS);
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells[Get<DataGridViewColumn>(m_checker, "ColumnCondition").Index].Value == constraints);
+            string sParameters = "(Threshold:" + row.Cells[Get<DataGridViewColumn>(m_checker, "ColumnThreshold").Index].Value + " / Exclusions:"
+                + row.Cells[Get<DataGridViewColumn>(m_checker, "ColumnExclude").Index].Value + " / Goal:" + constraints.GetGoalString() + ")";
+            Assert.Contains("1,1,Fixed  first,Hard constraints," + sParameters + "," + constraints.GetDetail(Row(1), m_checker).ToString().Replace(",", "."), asLines);
+            Assert.Contains(asLines, l => l.StartsWith("3,3,Late,Hard constraints,") && l.EndsWith(constraints.GetDetail(Row(3), m_checker).ToString()));
+            Assert.Contains(asLines, l => l.StartsWith("3,3,Late,Finish-Start relationships,") && l.EndsWith(",0/1/0"));
+            Assert.Equal(4, asLines.Length);
+        }
+
+        [Fact]
+        public void PrintedReportRunsOverThePages()
+        {
+            for (int n = 0; n < 3; n++)
+            {
+                Add("Task " + n, 5 * n, 5).ConstraintType = PjConstraint.pjMSO;
+            }
+            Run(Enumerable.Range(0, 31).Select(n => (T)n).ToArray());
+            DataGridView grid = Get<DataGridView>(m_checker, "dataGridView1");
+            int nVisible = grid.Rows.Cast<DataGridViewRow>().Count(r => r.Visible);
+            // Pages are printed on bitmaps of a small page, so the checks take several.
+            PrintDocument document = new PrintDocument();
+            m_checker.printDocument_BeginPrint(document, new PrintEventArgs());
+            Rectangle rectPage = new Rectangle(0, 0, 600, 500);
+            int nPages = 0;
+            PrintPageEventArgs e;
+            do
+            {
+                using (Graphics g = Graphics.FromImage(new Bitmap(rectPage.Width, rectPage.Height)))
+                {
+                    e = new PrintPageEventArgs(g, new Rectangle(50, 50, 500, 400), rectPage, document.DefaultPageSettings);
+                    m_checker.printDocument_PrintPage(document, e);
+                    nPages++;
+                }
+            } while (e.HasMorePages && nPages < 20);
+            Assert.True(nPages > 1 && nPages < 20, nPages.ToString());
+            Assert.Equal(grid.Rows.Count, Get<int>(m_checker, "m_nRowCount"));
+            Assert.True(nVisible > 20);
+            Assert.Equal(nPages, Get<int>(m_checker, "m_nPageNumber"));
+        }
+
+        [Fact]
+        public void DcmaViewShowsTheLinkTypes()
+        {
+            Add("Start", 0, 0);
+            Add("Dig", 0, 5, "1");
+            Add("Pour", 2, 5, "2SS");
+            Add("Cure", 3, 5, "3FF", "2");
+            Run(T.REL_TYPES, T.HARD_CONSTRAINTS);
+            DCMAView view = new DCMAView();
+            view.Populate(m_checker);
+            string[][] asRows = Rows(Get<DataGridView>(view, "m_grid"));
+            System.Drawing.Color color;
+            string[] asFS = asRows.First(r => r[0] == "Finish-Start relationships (DCMA metric # 4)");
+            Assert.Equal(CheckerTest.GetTestObject(T.REL_TYPES).GetResultText(CheckerTest.ResultFormat.BOTH, true, out color), asFS[1]);
+            Assert.Equal(new[] { "1 (25.00%)", "1 (25.00%)", "0 (0.00%)" }, asRows.Where(r => r[0].EndsWith("relationships") && r[0].StartsWith(" ")).Select(r => r[1]));
+            Assert.Contains(asRows, r => r[0] == "Hard constraints (DCMA metric # 5)");
+            view.Dispose();
+        }
+
+        private RichTextOutput Output(string p_sTitle)
+        {
+            return System.Windows.Forms.Application.OpenForms.OfType<RichTextOutput>().Last(f => f.Text == p_sTitle);
+        }
+
+        [Fact]
+        public void TraceLogicNumbersAndListsTheLinkedTasks()
+        {
+            Add("Start", 0, 0);
+            Add("Dig", 0, 5, "1");
+            Add("Pour", 5, 5, "2");
+            Add("Cure", 5, 5, "2");
+            Add("Unrelated", 0, 5).TotalSlack = 480;
+            Run(T.NO_PREDS);
+            Assert.True(Get<ToolStripMenuItem>(m_checker, "TraceToolStripMenuItem").Enabled, "menu");
+            m_app.Select(new[] { Row(2) }, Row(2));
+            TraceLogic trace = new TraceLogic(m_project);
+            Assert.Equal("2 (Dig)", Get<ComboBox>(trace, "comboboxTraceFrom").SelectedItem.ToString());
+            Get<ComboBox>(trace, "comboBoxResultField").SelectedIndex = 3;
+            Get<CheckBox>(trace, "checkBoxDisplayTrace").Checked = true;
+            Call(trace, "buttonOK_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { 1.0, 2, 3, 3, 0 }, m_project.Tasks.Cast<Task>().Select(t => t.Number3));
+            RichTextBox box = Get<RichTextBox>(Output("Trace Logic Results"), "m_richTextBox");
+            string[] asLines = box.Lines;
+            Assert.StartsWith("Project: Faults", asLines[0]);
+            Assert.Equal("Logic traced from task: 2 (Dig)", asLines[2]);
+            Assert.Equal(new[] { "Predecessors", "2 \tDig", "1 \tStart", "Successors", "2 \tDig", "3 \tPour", "4 \tCure" },
+                asLines.Skip(3).Where(s => s.Length > 0));
+            box.Select(box.Text.IndexOf("3 \tPour"), 1);
+            Assert.Equal(System.Drawing.Color.Red, box.SelectionColor);
+            box.Select(0, 1);
+            Assert.True(box.SelectionFont.Bold, "bold");
+        }
+
+        [Fact]
+        public void TraceFloatNumbersAndListsThePaths()
+        {
+            Add("Start", 0, 0);
+            Add("Dig", 0, 5, "1");
+            Add("Pour", 5, 5, "2");
+            Add("Paint", 2, 3, "1").TotalSlack = 2 * 480;
+            Add("Finish", 10, 0, "3", "4");
+            Run(T.NO_PREDS);
+            m_app.Select(new[] { Row(5) }, Row(5));
+            TraceFloat trace = new TraceFloat(m_project);
+            Get<ComboBox>(trace, "comboBoxResultField").SelectedIndex = 4;
+            Get<NumericUpDown>(trace, "numericNumberOfPaths").Value = 0;
+            Get<CheckBox>(trace, "checkBoxDisplayTrace").Checked = true;
+            Call(trace, "buttonOK_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { 1.0, 1, 1, 2, 1 }, m_project.Tasks.Cast<Task>().Select(t => t.Number4));
+            string[] asLines = Get<RichTextBox>(Output("Trace Float Results"), "m_richTextBox").Lines.Where(s => s.Length > 0).ToArray();
+            Assert.Equal("Float traced from task: 5 (Finish)  Total Slack: 0 days", asLines[1]);
+            Assert.Equal(new[] { "Tasks on Path 1  Total Slack: 0 days", "5\tFinish", "3\tPour", "2\tDig", "1\tStart", "Tasks on Path 2  Total Slack: 2 days", "4\tPaint" },
+                asLines.Skip(3));
+        }
+
+        [Fact]
+        public void RedundantLinkIsListedAndRemovedFromTheTaskDetail()
+        {
+            Add("Start", 0, 0);
+            Add("Dig", 0, 5, "1");
+            Add("Pour", 5, 5, "2", "1");
+            Run(T.REDUNDANT);
+            Assert.Equal(new[] { 3 }, Flagged(T.REDUNDANT));
+            Assert.Contains(File.ReadAllLines(Path.Combine(m_sLocalDir, "RedundantRelationshps.txt")), s => s == "3, 1=>3");
+            string[][] asPath = null;
+            string sDetailAfter = null;
+            m_mapAnswers[typeof(RedundantPath)] = delegate(Form form)
+            {
+                asPath = Rows(Get<DataGridView>(form, "dataGridView1"));
+                Get<Button>(form, "buttonDeleteRedundant").PerformClick();
+            };
+            m_mapAnswers[typeof(SITaskDetail)] = delegate(Form form)
+            {
+                Assert.Equal(2, Get<TabControl>(form, "m_tabControl").SelectedIndex);
+                DataGridView preds = Get<DataGridView>(form, "m_gridPredecessors");
+                Assert.Equal(new[] { "R" }, preds.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[4].Value)).Where(s => s.Length > 0));
+                int nRow = preds.Rows.Cast<DataGridViewRow>().First(r => r.Cells[4] is DataGridViewButtonCell).Index;
+                Call(form, "m_gridPredecessors_CellContentClick", preds, new DataGridViewCellEventArgs(4, nRow));
+                Assert.Equal(new[] { "2 (Dig)" }, preds.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[1].Value)));
+                form.Close();
+            };
+            ShowDetail(T.REDUNDANT, delegate(SIDetail dlg)
+            {
+                DataGridView grid = Get<DataGridView>(dlg, "m_grid");
+                Assert.Equal(new[] { "3", "Pour" }, Rows(grid)[0].Take(2));
+                Call(dlg, "ShowTaskDetail", grid.Rows[0]);
+                sDetailAfter = Rows(grid)[0][2];
+            });
+            Assert.Equal(new[] { "", "1 (Start)", "FS", "0 days", "=>", "2 (Dig)", "FS", "0 days", "=>", "3 (Pour)", "", "" },
+                asPath.SelectMany(r => r.Take(4)));
+            Assert.Equal(string.Empty, sDetailAfter);
+            Assert.Equal(Row(2).UniqueID.ToString(), Row(3).UniqueIDPredecessors);
+            Assert.False(CheckerTest.GetTestObject(T.REDUNDANT).GetCurrent());
+            Run(T.REDUNDANT);
+            Assert.Empty(Flagged(T.REDUNDANT));
+        }
+    }
+}
