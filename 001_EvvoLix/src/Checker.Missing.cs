@@ -310,6 +310,7 @@ namespace EvvoLix
                 UpdateResult(test);
             }
             ClearFlags(uMask);
+            EnableControls();
         }
 
         /// <summary>

@@ -358,13 +358,19 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// The task of a sensitivity target UID; the project summary task for 0 or a UID no task
-        /// has.
+        /// The task of a sensitivity target, given by its ID as the run dialog stores it and
+        /// Form1 reads it; the project summary task for 0 or an ID no task has.
         /// </summary>
-        Activity GetTarget(int p_nUID)
+        Activity GetTarget(int p_nID)
         {
-            Activity act = GetActivityFromId(p_nUID, false);
-            return (act != null && act.GetTask() != null) ? act : m_actProject;
+            foreach (Activity act in m_listActivities)
+            {
+                if (p_nID > 0 && act.GetTask() != null && act.GetTask().ID == p_nID)
+                {
+                    return act;
+                }
+            }
+            return m_actProject;
         }
 
         #endregion

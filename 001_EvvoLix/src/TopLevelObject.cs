@@ -2013,7 +2013,7 @@ namespace EvvoLix
 
             string sDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\Zenvilio\\Full Monte\\";
             Directory.CreateDirectory(sDir);
-            string fileName = System.IO.Path.Combine(sDir, sName + ".mpp");
+            string fileName = System.IO.Path.Combine(sDir, sName);
 
             s_Application.FileOpenEx(fileName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                 Type.Missing, Type.Missing, Type.Missing, PjPoolOpen.pjPromptPool, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);

@@ -89,10 +89,14 @@ namespace Microsoft.Office.Interop.MSProject
             dynamic databasePassWord, dynamic formatID, dynamic map, dynamic openPool = null, dynamic password = null, dynamic writeResPassword = null,
             dynamic ignoreReadOnlyRecommended = null, dynamic xMLName = null, dynamic doNotLoadFromEnterprise = null)
         {
+            // Like Project, a name without its extension finds the project file.
             string sPath = (string)name;
-            if (!File.Exists(sPath) && File.Exists(sPath + ".xml"))
+            foreach (string sExtension in new string[] { ".mpp", ".xml" })
             {
-                sPath += ".xml";
+                if (!File.Exists(sPath) && File.Exists(sPath + sExtension))
+                {
+                    sPath += sExtension;
+                }
             }
 
             if (!File.Exists(sPath))
