@@ -24,7 +24,7 @@ namespace EvvoLix
         /// </summary>
         public void Initialize(MSP.Project p_project, int p_nPos)
         {
-            this.labelText.Text = "Checking the fields used by Full Monte for existing data in " + p_project.Name + "...";
+            this.labelText.Text = "Checking the risk analysis result fields for existing data in " + p_project.Name + "...";
             this.progressBar1.Minimum = 0;
             this.progressBar1.Maximum = p_nPos;
             this.progressBar1.Value = 0;

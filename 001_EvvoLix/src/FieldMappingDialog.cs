@@ -263,8 +263,8 @@ namespace EvvoLix
             this.labelExplain.Location = new Point(12, 9);
             this.labelExplain.Size = new Size(436, 30);
             this.labelExplain.Text = m_bMigrate
-                ? "Choose the Project fields that hold the Risk+ data to be turned into Full Monte input data."
-                : "Choose the Project field in which each Full Monte result is stored.";
+                ? "Choose the Project fields that hold the Risk+ data to be turned into risk analysis input data."
+                : "Choose the Project field in which each risk analysis result is stored.";
 
             this.ColumnResult.HeaderText = "Result";
             this.ColumnResult.ReadOnly = true;

@@ -132,7 +132,7 @@ namespace EvvoLix
             StoreOptions();
             if (!HasInputData())
             {
-                DialogResult r = MessageBox.Show("None of the tasks has any Full Monte input data, so every duration would be fixed. "
+                DialogResult r = MessageBox.Show("None of the tasks has any risk analysis input data, so every duration would be fixed. "
                     + "Do you want to enter a distribution for all tasks with Global Edit first?",
                     "Risk Analysis", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (r == DialogResult.Cancel)
@@ -337,7 +337,7 @@ namespace EvvoLix
             this.Name = "RiskAnalysisDialog";
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "Full Monte Risk Analysis";
+            this.Text = "Risk Analysis";
             this.FormClosing += new FormClosingEventHandler(this.RiskAnalysisDialog_FormClosing);
             ((System.ComponentModel.ISupportInitialize)this.numericUpDownIterations).EndInit();
             this.groupBoxShow.ResumeLayout(false);

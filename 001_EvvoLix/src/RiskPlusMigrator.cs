@@ -7,7 +7,7 @@ namespace EvvoLix
     /// <summary>
     /// Turns the Risk+ data of each task (minimum, most likely and maximum remaining durations,
     /// the curve type and the branch definition, read through the project's Risk+ mappings) into
-    /// Full Monte input data: a distribution in percent of the remaining duration, in the form
+    /// risk analysis input data: a distribution in percent of the remaining duration, in the form
     /// GlobalEditDialog2 writes, and the branching data.
     /// </summary>
     public class RiskPlusMigrator

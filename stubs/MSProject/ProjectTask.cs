@@ -512,7 +512,22 @@ namespace Microsoft.Office.Interop.MSProject
                 case TaskField.Kind.Flag:
                     return bHeld ? (bool)o : (p_nField == s_nActive);
                 case TaskField.Kind.Duration:
-                    return bHeld ? ((DurationValue)o).WholeMinutes : 0;
+                    if (bHeld)
+                    {
+                        return ((DurationValue)o).WholeMinutes;
+                    }
+
+                    // Unless the file held them, actual and remaining duration split the duration
+                    // by the percent complete, as Project keeps them.
+                    switch ((F)p_nField)
+                    {
+                        case F.pjTaskActualDuration:
+                            return (int)Get(F.pjTaskDuration) * (int)PercentComplete / 100;
+                        case F.pjTaskRemainingDuration:
+                            return (int)Get(F.pjTaskDuration) - (int)Get(F.pjTaskActualDuration);
+                    }
+
+                    return 0;
                 case TaskField.Kind.Date:
                     if (bHeld)
                     {
