@@ -21,7 +21,7 @@ namespace Tests
     /// What the checker does with its results: the task list of a check, flag and filter, the
     /// fixes, the CSV files, printing, the DCMA view, the traces and redundant links, each on a
     /// stand-in project with known faults and through the checker's own code. Modal dialogs are
-    /// answered by a timer.
+    /// answered by a timer; one it has no answer for is cancelled and fails the test.
     /// </summary>
     [Collection("Checker")]
     public class CheckerDetailTests : IDisposable
@@ -40,7 +40,9 @@ namespace Tests
         /// One-shot answers for the next dialog of each type; message boxes are answered Yes.
         /// </summary>
         private Dictionary<Type, Action<Form>> m_mapAnswers = new Dictionary<Type, Action<Form>>();
+        private HashSet<Form> m_setAnswered = new HashSet<Form>();
         private Exception m_exception;
+        private string m_sFilterEquals = TopLevelObject.localFilterEquals;
 
         public CheckerDetailTests()
         {
@@ -71,6 +73,7 @@ namespace Tests
                     else if (form.Visible && m_mapAnswers.TryGetValue(form.GetType(), out answer))
                     {
                         m_mapAnswers.Remove(form.GetType());
+                        m_setAnswered.Add(form);
                         // The answer runs outside the tick, so that the timer can answer the
                         // dialogs it opens; a failed answer closes its dialog and fails the test
                         // afterwards.
@@ -86,6 +89,11 @@ namespace Tests
                                 form.Close();
                             }
                         });
+                    }
+                    else if (form.Visible && form.Modal && !m_setAnswered.Contains(form))
+                    {
+                        m_exception = m_exception ?? new InvalidOperationException("Unexpected dialog " + form.GetType().Name);
+                        form.DialogResult = DialogResult.Cancel;
                     }
                 }
             };
@@ -103,6 +111,11 @@ namespace Tests
             Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
             LicenseKey.s_sRegistrySubKey = m_sSavedSubKey;
             Directory.Delete(m_sLocalDir, true);
+            TopLevelObject.localFilterEquals = m_sFilterEquals;
+            if (m_exception != null)
+            {
+                throw m_exception;
+            }
         }
 
         /// <summary>
@@ -460,7 +473,7 @@ namespace Tests
             Add("Start", 0, 0);
             Add("Dig", 0, 5, "1");
             Add("Pour", 5, 5, "2");
-            Add("Paint", 2, 3, "1").TotalSlack = 2 * 480;
+            Add("Paint", 2, 3, "1").TotalSlack = 480;
             Add("Finish", 10, 0, "3", "4");
             Run(T.NO_PREDS);
             m_app.Select(new[] { Row(5) }, Row(5));
@@ -472,7 +485,7 @@ namespace Tests
             Assert.Equal(new[] { 1.0, 1, 1, 2, 1 }, m_project.Tasks.Cast<Task>().Select(t => t.Number4));
             string[] asLines = Get<RichTextBox>(Output("Trace Float Results"), "m_richTextBox").Lines.Where(s => s.Length > 0).ToArray();
             Assert.Equal("Float traced from task: 5 (Finish)  Total Slack: 0 days", asLines[1]);
-            Assert.Equal(new[] { "Tasks on Path 1  Total Slack: 0 days", "5\tFinish", "3\tPour", "2\tDig", "1\tStart", "Tasks on Path 2  Total Slack: 2 days", "4\tPaint" },
+            Assert.Equal(new[] { "Tasks on Path 1  Total Slack: 0 days", "5\tFinish", "3\tPour", "2\tDig", "1\tStart", "Tasks on Path 2  Total Slack: 1 day", "4\tPaint" },
                 asLines.Skip(3));
         }
 

@@ -526,6 +526,7 @@ namespace Tests
         {
             Add("Plain", 62, 2).ConstraintType = PjConstraint.pjMSO;
             Add("Level of effort", 62, 2).Text1 = "LOE";
+            Add("Far", 130, 60);                                            // 3 a planning package at 60 days
             Row(2).ConstraintType = PjConstraint.pjMSO;
             Checker checker = Open();
             ConfigurationObject config = Field<ConfigurationObject>(checker, "m_config");
@@ -535,7 +536,9 @@ namespace Tests
             typeof(Configuration).GetMethod("m_buttonOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
             Assert.Equal(DialogResult.OK, dlg.DialogResult);
             Assert.Equal("Text1", config.m_cfLOEField.ToString());
+            config.m_nPlanningPackageDays = 0;
             Call(checker, "TranslateConfig");
+            Call(checker, "SetPPDate");
             CheckerTest test = CheckerTest.GetTestObject(T.HARD_CONSTRAINTS);
             test.SetExclusions("L");
             Run(checker, T.HARD_CONSTRAINTS);
@@ -544,6 +547,9 @@ namespace Tests
             Call(checker, "toolStripMenuItem1_Click", null, EventArgs.Empty);
             Call(checker, "forBasicBestPracticeMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal("(None)", Field<ConfigurationObject>(checker, "m_config").m_cfLOEField.ToString());
+            // The preset runs its checks on its own configuration: the long task lies beyond its
+            // planning package cutoff.
+            Assert.Equal("0 of 2 tasks (0.00%)", Result(T.PLANNED_DURATION));
             Assert.Equal("=0%", test.GetGoalString());
             Call(checker, "ToSystemDefaultMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal("Text1", Field<ConfigurationObject>(checker, "m_config").m_cfLOEField.ToString());

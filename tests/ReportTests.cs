@@ -74,7 +74,7 @@ namespace Tests
 
         private Task T(string p_sName)
         {
-            return m_project.Tasks[p_sName];
+            return m_project.Tasks.Cast<Task>().First(t => t != null && t.Name == p_sName);
         }
 
         /// <summary>
@@ -277,6 +277,8 @@ namespace Tests
                 Assert.Equal(new[] { sSummary, "Phase", "Design", "Build", "Test" }, VisibleTaskNames(form));
                 Assert.Equal("Graph", Row(form, "Build").Cells[Column(form, "Early Finish Histogram").Index].Value);
                 Assert.Null(Row(form, "Phase").Cells[Column(form, "Early Finish Histogram").Index].Value);
+                // A shown graph column is not offered again (its code carries the graph options).
+                Assert.DoesNotContain(((ToolStripMenuItem)Get(form, "fullMonteColumnToolStripMenuItem")).DropDownItems.Cast<ToolStripItem>(), i => (i.Tag as string) == "G2");
 
                 Open(form, "Message Log");
                 Assert.Equal(new[] { sSummary, "Build" }, VisibleTaskNames(form));
@@ -319,9 +321,17 @@ namespace Tests
             Close(form);
         }
 
+        /// <summary>
+        /// Also the mended slip where the first bin was interpolated over a whole bin from the
+        /// lowest value, past the bin's end, away from the S-curve.
+        /// </summary>
         [Fact]
         public void PercentileColumnAgreesWithHistogram()
         {
+            // Test finishes at 17:00 on day 0 (18%) or on day 3, as around a weekend.
+            int nStart = Date.DateTimeToDate(m_dtLow);
+            m_dataAccess.SetTextField(T("Test"), MSPDataAccess.TextFields.HIST_EF, "FMSRAH,2,D,0,1000,FF," + (nStart + 2880) + ",1889,"
+                + nStart + ",1440," + (nStart + 1020) + "," + (nStart + 5340) + ",505050");
             Form1 form = OpenReport("Default");
             Set(form, "m_RightMouseColumn", Column(form, "Name"));
             Set(form, "m_sPercentileDataCode", "P1");
@@ -333,7 +343,10 @@ namespace Tests
             DataGridViewColumn column10 = Column(form, "Early Finish Percentile 10%");
             DataGridViewColumn column90 = Column(form, "Early Finish Percentile 90%");
             Assert.Equal(m_dtLow.AddDays(1), ((DateCell)Row(form, "Design").Cells[column10.Index].Value).GetDate());
-            Assert.Equal(m_dtLow.AddDays(19), ((DateCell)Row(form, "Test").Cells[column90.Index].Value).GetDate());
+            // The S-curve runs from the lowest value to 18% at the first bin's end, and from the
+            // last bin's start to 100% at the highest value.
+            Assert.Equal(m_dtLow.AddMinutes(1020 + 420 * 10 / 18), ((DateCell)Row(form, "Test").Cells[column10.Index].Value).GetDate());
+            Assert.Equal(m_dtLow.AddDays(3).AddMinutes(1020 * 72 / 82), ((DateCell)Row(form, "Test").Cells[column90.Index].Value).GetDate());
             // A record of one value gives that value at every percentile; no record gives NA.
             Assert.Equal(m_dtLow.AddDays(21), ((DateCell)Row(form, "Done").Cells[column10.Index].Value).GetDate());
             Assert.Equal("NA", Row(form, "Phase").Cells[column90.Index].Value.ToString());
@@ -374,6 +387,21 @@ namespace Tests
             Assert.Equal("50", Row(form, "Build").Cells[Column(form, "Percent Critical").Index].Value.ToString());
             Call(form, "SaveReportSpec", "Again");
             Assert.Equal(arrSaved, File.ReadAllLines(Path.Combine(m_sDir, "Again.fmr")));
+            Close(form);
+        }
+
+        /// <summary>
+        /// The mended slip where a window narrower than its columns squeezed the bar chart into
+        /// what little room was left.
+        /// </summary>
+        [Fact]
+        public void BarChartKeepsItsWidthInAFullGrid()
+        {
+            Form1 form = OpenReport("Tornado (Schedule)");
+            BarchartColumn bars = Columns(form).OfType<BarchartColumn>().Single();
+            int nWidth = bars.Width;
+            form.Width = 600;
+            Assert.Equal(nWidth, bars.Width);
             Close(form);
         }
 

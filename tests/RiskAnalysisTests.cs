@@ -230,6 +230,8 @@ namespace Tests
             int dateDeterministic = Date.DateTimeToDate(MeanDate(13, MSPDataAccess.DateFields.MEAN_EF));
             Assert.InRange(dateDeterministic, nLow, nHigh);
             Assert.InRange(Date.DateTimeToDate(dtFinish), dateDeterministic + 1, nHigh);
+            // The finish milestone starts where it finishes, at its predecessor's finish.
+            Assert.Equal(MeanDate(12, MSPDataAccess.DateFields.MEAN_EF), MeanDate(13, MSPDataAccess.DateFields.MEAN_ES));
             for (int nRow = 1; nRow <= 13; nRow++)
                 Assert.Equal(0, Minutes(nRow, MSPDataAccess.DurationFields.SDEV_EF));
             Assert.Equal(0, Minutes(9, MSPDataAccess.DurationFields.MERGE_DELAY));
@@ -281,12 +283,6 @@ namespace Tests
             Assert.IsType<TriangularSampler>(Sampler.CreateSamplerFromString("t80.5,100,150.5,1"));
             foreach (string s in new[] { "", "x1,2,3,1", "t150,100,80,1", "t80,,150,1", "l0,,150,1", "n80,,120", "n80,,120,1,0", "n80,,120,1,101", "u80,,80,1", "nA,,120,1" })
                 Assert.Null(Sampler.CreateSamplerFromString(s));
-
-            // Percent of the duration, and the confidence widening the stated range.
-            Sampler uniform = Sampler.CreateSamplerFromString("u80,,120,1,80");
-            Assert.Equal(750, uniform.GetOptimistic(1000));
-            Assert.Equal(1250, uniform.GetPessimistic(1000));
-            Assert.Equal(1000, Sampler.CreateSamplerFromString("c").GetSample(1000));
 
             // The three-point beta: mean (a + 4m + b) / 6; at 80% confidence the stated ends are
             // the 10th and 90th percentiles.

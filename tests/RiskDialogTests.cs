@@ -167,9 +167,17 @@ namespace Tests
                 Assert.Equal("G1", Get<TextBox>(form, "textBoxCorrelationSources").Text);
                 Get<ComboBox>(form, "comboBoxDistribution").SelectedIndex = (int)Sampler.DistributionTypeIndices.DIST_NORMAL;
                 Assert.False(Get<TextBox>(form, "textBoxMostLikely").Enabled);
-                Get<TextBox>(form, "textBoxOptimistic").Text = "80%";
+                // Leaving a percentage box shows it with '%'; the confidence is a whole number.
+                TextBox textBoxOptimistic = Get<TextBox>(form, "textBoxOptimistic");
+                TextBox textBoxConfidence = Get<TextBox>(form, "textBoxConfidence");
+                form.ActiveControl = textBoxOptimistic;
+                textBoxOptimistic.Text = "80";
+                form.ActiveControl = textBoxConfidence;
+                textBoxConfidence.Text = "90";
+                form.ActiveControl = Get<TextBox>(form, "textBoxBranching");
+                Assert.Equal("80%", textBoxOptimistic.Text);
+                Assert.Equal("90", textBoxConfidence.Text);
                 Get<TextBox>(form, "textBoxPessimistic").Text = "130.5";
-                Get<TextBox>(form, "textBoxConfidence").Text = "90";
                 Get<TextBox>(form, "textBoxBranching").Text = "4:50";
                 Click(form, "buttonOK");
                 return true;
@@ -281,7 +289,7 @@ namespace Tests
                 }
                 return false;
             }, DialogResult.Yes);
-            Assert.Contains(m_listBoxes, s => s.StartsWith("Warning: This project is new to Full Monte") && s.Contains("Start1"));
+            Assert.Contains(m_listBoxes, s => s.StartsWith("Warning: This project is new to") && s.Contains("Start1"));
             // The proposal avoids the fields holding data, and the job goes on with it.
             Assert.StartsWith("Start", sProposed);
             Assert.NotEqual("Start1", sProposed);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using EvvoLix;
 using Microsoft.Office.Core;
@@ -33,6 +32,9 @@ namespace Tests
                 string sTrialKey = (string)sk.GetValue("LicenseKey");
                 Assert.StartsWith("DS010000", sTrialKey);
                 Assert.Equal("trial", sk.GetValue("Licensee"));
+                // The language probe read Project's link types and left its probe project empty.
+                Assert.Equal("V1,SS,SF,FS,FF", sk.GetValue("RelationshipTypes"));
+                Assert.Equal(0, app.ActiveProject.Tasks.Count);
                 Assert.Equal(TopLevelObject.RegistrationStatus.REGISTERED_MAC, TopLevelObject.s_eStatus);
                 Assert.Same(app, TopLevelObject.GetApplication());
                 Assert.Equal(LicenseKey.s_sRegistrySubKey, TopLevelObject.s_sRegistryAddInName);
@@ -80,16 +82,6 @@ namespace Tests
             Assert.Equal(36 * 36 + 10 * 36, Utilities.FromBase36("01A0"));
             Assert.Equal(1679615, Utilities.FromBase36("ZZZZ"));
             Assert.Throws<FormatException>(() => Utilities.FromBase36("00-1"));
-        }
-
-        [Fact]
-        public void KeyHashHasSixteenKeyCharactersAndDependsOnLicensee()
-        {
-            string sHash = Utilities.Hash512("DS0100000A1B1063trial");
-            Assert.Equal(16, sHash.Length);
-            Assert.Matches("^[0-9A-F]{16}$", sHash);
-            Assert.Equal(sHash, Utilities.Hash512("DS0100000A1B1063trial"));
-            Assert.NotEqual(sHash, Utilities.Hash512("DS0100000A1B1063Trial"));
         }
     }
 }

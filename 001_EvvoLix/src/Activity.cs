@@ -145,20 +145,8 @@ namespace EvvoLix
             }
             m_nDuration = m_bFinished ? 0 : (int)p_task.RemainingDuration;
             m_nSample = m_nDuration;
-            m_dCostRemaining = m_bFinished ? 0.0 : ToDouble(p_task.RemainingCost);
-            m_dCostActual = ToDouble(p_task.Cost) - m_dCostRemaining;
-        }
-
-        static double ToDouble(object p_o)
-        {
-            try
-            {
-                return (p_o == null) ? 0.0 : Convert.ToDouble(p_o);
-            }
-            catch (Exception)
-            {
-                return 0.0;
-            }
+            m_dCostRemaining = m_bFinished ? 0.0 : Convert.ToDouble(p_task.RemainingCost);
+            m_dCostActual = Convert.ToDouble(p_task.Cost) - m_dCostRemaining;
         }
 
         public MSP.Task GetTask()
@@ -547,10 +535,7 @@ namespace EvvoLix
         /// </summary>
         public void CalculateEarlyDates()
         {
-            if (m_listPreds.Count == 0 && (m_parent == null || m_parent.m_bActive))
-            {
-                m_bActive = true;
-            }
+            ActivateWithoutPredecessors();
             if (m_bFixed || m_bFinished)
             {
                 m_dateES = m_dateActualStart;
@@ -565,6 +550,12 @@ namespace EvvoLix
             }
             else
             {
+                if (m_nSample == 0)
+                {
+                    // A task without work stays at the moment its links give, as Project puts a
+                    // milestone at its predecessor's finish and not at the next shift's start.
+                    m_dateES = m_cal.AddEarliestSpecial(m_dateES, 0);
+                }
                 m_dateES = Math.Max(m_dateES, s_dateNow);
                 if (m_parent != null)
                 {
@@ -589,15 +580,23 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// Start of a summary task, before its children: the latest of its links and its own
-        /// summary's start. The children read it as their earliest start.
+        /// A task no link reaches takes part in the pass when its summary does.
         /// </summary>
-        public void CalculateSummaryStart()
+        void ActivateWithoutPredecessors()
         {
             if (m_listPreds.Count == 0 && (m_parent == null || m_parent.m_bActive))
             {
                 m_bActive = true;
             }
+        }
+
+        /// <summary>
+        /// Start of a summary task, before its children: the latest of its links and its own
+        /// summary's start. The children read it as their earliest start.
+        /// </summary>
+        public void CalculateSummaryStart()
+        {
+            ActivateWithoutPredecessors();
             if (m_parent != null)
             {
                 m_dateES = Math.Max(m_dateES, m_parent.m_dateES);
@@ -686,12 +685,7 @@ namespace EvvoLix
         /// </summary>
         public void CalculateLateDates(int p_dateProjectFinish)
         {
-            SetLateFinish(p_dateProjectFinish);
-            SetFreeLateFinish(p_dateProjectFinish);
-            if (m_parent != null)
-            {
-                SetLateFinish(m_parent.m_dateLF);
-            }
+            LimitLateFinish(p_dateProjectFinish);
             if (m_bFixed || m_bFinished)
             {
                 m_dateLS = m_dateES;
@@ -717,9 +711,10 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// Late finish of a summary task, before its children read it as their latest finish.
+        /// The late finish the project finish and the summary allow; for a summary task, before
+        /// its children read it as their latest finish.
         /// </summary>
-        public void CalculateSummaryLateFinish(int p_dateProjectFinish)
+        public void LimitLateFinish(int p_dateProjectFinish)
         {
             SetLateFinish(p_dateProjectFinish);
             SetFreeLateFinish(p_dateProjectFinish);
@@ -787,6 +782,20 @@ namespace EvvoLix
         }
 
         /// <summary>
+        /// A date of this task moved by working minutes: a start to a shift's start and a finish
+        /// to a shift's finish. A task without work has one date for start and finish, which
+        /// stays where the pass put it unless the minutes move it.
+        /// </summary>
+        public int MoveDate(int p_date, int p_nMinutes, bool p_bStart)
+        {
+            if (m_nDuration > 0)
+            {
+                return p_bStart ? m_cal.AddLatest(p_date, p_nMinutes) : m_cal.AddEarliest(p_date, p_nMinutes);
+            }
+            return (p_nMinutes == 0) ? p_date : m_cal.AddEarliest(p_date, p_nMinutes);
+        }
+
+        /// <summary>
         /// Working minutes from the early to the late finish.
         /// </summary>
         public int GetTotalSlack()
@@ -847,7 +856,7 @@ namespace EvvoLix
         /// The cost of the pass: what is spent, and the remaining cost in proportion to the
         /// remaining duration drawn. A summary task costs what its active children cost.
         /// </summary>
-        public double CalculateCost()
+        public void CalculateCost()
         {
             if (!m_bActive)
             {
@@ -865,7 +874,6 @@ namespace EvvoLix
             {
                 m_dCost = m_dCostActual + ((m_nDuration > 0) ? m_dCostRemaining * m_nSample / m_nDuration : m_dCostRemaining);
             }
-            return m_dCost;
         }
 
         public double GetCost()

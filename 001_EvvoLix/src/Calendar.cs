@@ -186,8 +186,8 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// AddLatest for the forward pass, where the date comes from the predecessor: a
-        /// predecessor without a date (not a valid Project date) gives none either.
+        /// AddLatest for a date of the forward pass, which may be none yet: a date that is not a
+        /// valid Project date (a predecessor or a task without one) stays as it is.
         /// </summary>
         public int AddLatestSpecial(int p_date, int p_nDuration)
         {
@@ -197,8 +197,8 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// AddEarliest for the forward pass, where the date comes from the predecessor: a
-        /// predecessor without a date (not a valid Project date) gives none either.
+        /// AddEarliest for a date of the forward pass, which may be none yet: a date that is not a
+        /// valid Project date (a predecessor or a task without one) stays as it is.
         /// </summary>
         public int AddEarliestSpecial(int p_date, int p_nDuration)
         {

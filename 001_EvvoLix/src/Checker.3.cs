@@ -228,13 +228,13 @@ namespace EvvoLix
             m_bHideUnchecked = true;
             m_bIncludeDCMANumber = false;
             m_bIncludeCIOBNumber = false;
-            RunTestsOrResetFlag();
             SetMenuCheckedItems();
             HideOrShowRows();
             m_bSettingsChanged = true;
             // The standard set never requires a baseline.
             m_config.m_bBaselineRequired = false;
             m_bRequireBaseline = false;
+            RunTestsOrResetFlag();
         }
 
         private void buttonResetDCMA_Click(object sender, EventArgs e)

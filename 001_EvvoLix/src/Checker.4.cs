@@ -494,15 +494,15 @@ private void ToSystemDefaultMenuItem_Click(object sender, EventArgs e)
             m_config = new ConfigurationObject(m_cSplit2New);
             m_config.InitializeFromString(s, m_project, m_eProjectMatch == ProjectMatch.GENERIC);
             SetOptionsFromString(s);
-            // Settings are applied before the reset and test run, and the config is translated and
-            // rows hidden or shown after, matching the preset handlers below.
+            // Settings are applied before the reset, the config is translated and rows hidden or
+            // shown after it, and the tests run last on the new config, as in the preset handlers.
             Reset();
             m_bSettingsChanged = true;
-            RunTestsOrResetFlag();
             SetMenuCheckedItems();
             TranslateConfig();
             HideOrShowRows();
             SetPPDate();
+            RunTestsOrResetFlag();
         }
     }
 }
@@ -813,11 +813,11 @@ m_bIncludeCIOBNumber = false;
 includeCIOBMetricToolStripMenuItem.Checked = false;
 m_bIncludeDCMANumber = false;
 includeDCMAMetricNumberToolStripMenuItem.Checked = false;
-RunTestsOrResetFlag();
 SetMenuCheckedItems();
 TranslateConfig();
 HideOrShowRows();
 SetPPDate();
+RunTestsOrResetFlag();
 m_eSortDirection = ListSortDirection.Ascending;
 // The grid is put back in ascending order of its first column after loading a preset.
 this.dataGridView1.Sort(this.dataGridView1.Columns[0], m_eSortDirection);
@@ -837,11 +837,11 @@ m_bIncludeCIOBNumber = false;
 includeCIOBMetricToolStripMenuItem.Checked = false;
 m_bIncludeDCMANumber = false;
 includeDCMAMetricNumberToolStripMenuItem.Checked = false;
-RunTestsOrResetFlag();
 SetMenuCheckedItems();
 TranslateConfig();
 HideOrShowRows();
 SetPPDate();
+RunTestsOrResetFlag();
 m_eSortDirection = ListSortDirection.Ascending;
 dataGridView1.Sort(this.dataGridView1.Columns[0], m_eSortDirection);
         }
@@ -861,11 +861,11 @@ m_bIncludeCIOBNumber = true;
 includeCIOBMetricToolStripMenuItem.Checked = true;
 m_bIncludeDCMANumber = false;
 includeDCMAMetricNumberToolStripMenuItem.Checked = false;
-RunTestsOrResetFlag();
 SetMenuCheckedItems();
 TranslateConfig();
 HideOrShowRows();
 SetPPDate();
+RunTestsOrResetFlag();
 m_eSortDirection = ListSortDirection.Ascending;
 dataGridView1.Sort(this.dataGridView1.Columns[0], m_eSortDirection);
         }
@@ -894,11 +894,11 @@ if (regHKCU != null)
     SetOptionsFromString(settings);
     Reset();
     includeDCMAMetricNumberToolStripMenuItem.Checked = m_bIncludeDCMANumber;
-    RunTestsOrResetFlag();
     SetMenuCheckedItems();
     TranslateConfig();
     HideOrShowRows();
     SetPPDate();
+    RunTestsOrResetFlag();
     m_bSettingsChanged = true;
 }
 

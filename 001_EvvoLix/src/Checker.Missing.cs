@@ -157,6 +157,8 @@ namespace EvvoLix
             SetPPDate();
             PopulateGrid();
             EnableCheckBoxes();
+            // The rows of checks EnableCheckBoxes has deselected show no result.
+            BlankOutResults();
             SetMenuCheckedItems();
             RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"Software\Zenvilio\Schedule Inspector\MSP");
             ForUserDefaultTestsToolStripMenuItem.Enabled = regKey != null && regKey.GetValue("UserDefaultSettings") is string;
@@ -345,18 +347,14 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// Menu items that need current results, and the line below the grid with the options
-        /// and the state of the results.
+        /// Run now (and its F5 key), and the line below the grid with the options and whether the
+        /// results are current: not after an edit that marked them stale (m_bTestCurrent) or while
+        /// a selected check has not run.
         /// </summary>
         private void EnableControls()
         {
-            bool bAllTestsCurrent = AreAllSelectedTestsCurrent();
             runNowToolStripMenuItem.Enabled = !m_bRunning && !m_bAutoRun;
-            saveResultsToCSVToolStripMenuItem.Enabled = bAllTestsCurrent;
-            saveDetailsToCSVToolStripMenuItem.Enabled = bAllTestsCurrent;
-            copyToClipboardToolStripMenuItem.Enabled = bAllTestsCurrent;
-            printToolStripMenuItem.Enabled = bAllTestsCurrent;
-            string sState = bAllTestsCurrent
+            string sState = m_bTestCurrent && AreAllSelectedTestsCurrent()
                 ? "Run at " + m_dateStartComplete.ToShortTimeString() + " in " + m_dateFinishComplete.Subtract(m_dateStartComplete).TotalSeconds.ToString("F2") + " seconds. Click a result for its tasks."
                 : "Results are not current: Run Tests, Run Now (F5).";
             try

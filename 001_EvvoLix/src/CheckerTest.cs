@@ -313,6 +313,51 @@ namespace EvvoLix
         }
 
         /// <summary>
+        /// For a check that judges each predecessor link (ApplyLinkTest): true for a link it flags.
+        /// </summary>
+        protected virtual bool FlagsLink(CheckerRelationship p_rel, MSP.Task p_task, Checker p_inspector)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Counts every predecessor link of the task in the total and each link FlagsLink flags in
+        /// the count; true when one is flagged.
+        /// </summary>
+        protected bool ApplyLinkTest(MSP.Task p_task, Checker p_inspector, bool p_bForceRefresh)
+        {
+            bool bFail = false;
+            GetPredecessors(p_task, p_bForceRefresh);
+            foreach (CheckerRelationship rel in s_listPreds)
+            {
+                ++m_nTotal;
+                if (FlagsLink(rel, p_task, p_inspector))
+                {
+                    ++m_nCount;
+                    bFail = true;
+                }
+            }
+            return bFail;
+        }
+
+        /// <summary>
+        /// The links FlagsLink flags, as Project writes them: "12FS-1 day; 14SS".
+        /// </summary>
+        protected string GetFlaggedLinks(MSP.Task p_task, Checker p_inspector)
+        {
+            List<CheckerRelationship> list = new List<CheckerRelationship>();
+            GetPredecessors(p_task, true);
+            foreach (CheckerRelationship rel in s_listPreds)
+            {
+                if (FlagsLink(rel, p_task, p_inspector))
+                {
+                    list.Add(rel);
+                }
+            }
+            return string.Join("; ", list);
+        }
+
+        /// <summary>
         /// The tool tip of a check that needs both a baseline and a status date.
         /// </summary>
         protected bool GetBaselineAndStatusToolTip(out string p_sToolTipText, Checker p_inspector)

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 using MSP = Microsoft.Office.Interop.MSProject;
@@ -46,11 +45,10 @@ namespace EvvoLix
             this.progressBar1.Size = new Size(360, 20);
             this.Controls.Add(this.labelText);
             this.Controls.Add(this.progressBar1);
-            this.ControlBox = false;
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.ClientSize = new Size(384, 84);
-            // A window without a caption keeps this client size only once it is shown.
-            this.Load += delegate { this.ClientSize = new Size(384, 84); };
+            // Set after the size, so that the caption stays counted in it.
+            this.ControlBox = false;
             this.Name = "CollisionCheckDlg";
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterScreen;

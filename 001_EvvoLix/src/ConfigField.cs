@@ -32,16 +32,6 @@ namespace EvvoLix
             }
         }
 
-        public ConfigField(MSP.PjField p_eField)
-            : this()
-        {
-            MSP.PjCustomField eCustom = (MSP.PjCustomField)(int)p_eField;
-            if (Enum.IsDefined(typeof(MSP.PjCustomField), eCustom) && eCustom.ToString().StartsWith("pjCustomTask"))
-            {
-                SetField(eCustom);
-            }
-        }
-
         private void SetField(MSP.PjCustomField p_eCustom)
         {
             m_eField = (MSP.PjField)(int)p_eCustom;

@@ -56,7 +56,7 @@ namespace EvvoLix
         /// <summary>
         /// "(None)", then Text1 to Text30 and Flag1 to Flag20, or only the flag fields.
         /// </summary>
-        private static void FillFieldCombo(ComboBox p_combo, ConfigField p_field, bool p_bText)
+        internal static void FillFieldCombo(ComboBox p_combo, ConfigField p_field, bool p_bText)
         {
             p_combo.Items.Add(ConfigField.s_sNone);
             for (int i = 1; p_bText && i <= 30; ++i)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix

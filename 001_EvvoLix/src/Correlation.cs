@@ -90,8 +90,12 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// The spread factor of a handle. Mixing normal scores keeps each task's own
-        /// distribution, so no handle stretches or shrinks the spread and the factor is 1.
+        /// The spread factor of a handle, by which the samplers stretch the gap above their low
+        /// end. CorrelatedNextDouble already carries the whole correlation in the draw, and its
+        /// draw is uniform for every handle, so each task keeps the distribution it was given
+        /// (the optimistic, pessimistic, mean and percentiles its sampler reports, and the ends
+        /// NewSensitivity fits at draws 0 and 1). A factor other than 1 would change that
+        /// distribution, so every handle has the factor 1.
         /// </summary>
         public static double GetFactor(char p_cCorrelation)
         {

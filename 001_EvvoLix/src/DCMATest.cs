@@ -1,4 +1,3 @@
-using System;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix

@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using MSP = Microsoft.Office.Interop.MSProject;
 
@@ -19,7 +18,7 @@ namespace EvvoLix
     /// </summary>
     public class DataStrings
     {
-        public const string SUMMARY_TAG = "FMSRA,";
+        const string SUMMARY_TAG = "FMSRA,";
         const string SUMMARY_VERSION = "1";
         const char SEGMENT_SEPARATOR = ';';
 

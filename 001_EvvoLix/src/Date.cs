@@ -52,16 +52,15 @@ namespace EvvoLix
 
         /// <summary>
         /// Writes a date by a format of letter codes; other characters are copied as they are.
-        /// A format starting with "V" is the culture's own: "VDay" its short date, any other its
-        /// short date and time. The codes: W weekday, w short weekday, o month, O short month,
-        /// m month number, l day of the month, Y year, y two-digit year, H hour (1-12), G hour
-        /// (0-23), T minutes (two digits), P AM or PM. So "W, o l Y" gives "Friday, March 1 2024"
-        /// and "H:T P" gives "2:05 PM".
+        /// "VDay" is the culture's own short date. The codes: W weekday, w short weekday, o
+        /// month, O short month, m month number, l day of the month, Y year, y two-digit year, H
+        /// hour (1-12), G hour (0-23), T minutes (two digits), P AM or PM. So "W, o l Y" gives
+        /// "Friday, March 1 2024" and "H:T P" gives "2:05 PM".
         /// </summary>
         public static string FormatDate(DateTime p_dateTime, string p_sFormat)
         {
-            if (p_sFormat.StartsWith("V"))
-                return p_dateTime.ToString(p_sFormat == "VDay" ? "d" : "g");
+            if (p_sFormat == "VDay")
+                return p_dateTime.ToString("d");
 
             DateTimeFormatInfo info = DateTimeFormatInfo.CurrentInfo;
             StringBuilder sb = new StringBuilder();

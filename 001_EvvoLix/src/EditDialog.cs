@@ -14,7 +14,6 @@ namespace EvvoLix
     /// </summary>
     public class EditDialog : ZenvilioForm
     {
-        private MSP.Project m_project;
         private MSPDataAccess m_dataAccess;
         private MSP.Task m_task;
         private string[] m_saSegments;
@@ -42,7 +41,6 @@ namespace EvvoLix
 
         public EditDialog(MSP.Project p_project, MSPDataAccess p_dataAccess)
         {
-            m_project = p_project;
             m_dataAccess = p_dataAccess;
             InitializeComponent();
             for (int i = 0; i < Sampler.arrDistributionTypeStrings.Length; i++)
@@ -288,8 +286,6 @@ namespace EvvoLix
             p_control.Size = new Size(p_nWidth, 20);
             this.Controls.Add(p_label);
             this.Controls.Add(p_control);
-            if (p_control is TextBox && p_nWidth < 100)
-                p_control.Leave += new EventHandler(this.textBoxPercent_Leave);
         }
 
         private void InitializeComponent()
@@ -328,6 +324,9 @@ namespace EvvoLix
             AddRow(this.labelBranching, "Branching data:", this.textBoxBranching, 184, 188);
             AddRow(this.labelCorrelationSources, "Correlation sources:", this.textBoxCorrelationSources, 210, 188);
             AddRow(this.labelCorrelationPercent, "Correlation coefficients (%):", this.textBoxCorrelationPercent, 236, 188);
+            // The confidence is a whole number without '%', as GlobalEditDialog2 reads it.
+            foreach (TextBox textBox in new TextBox[] { this.textBoxOptimistic, this.textBoxMostLikely, this.textBoxPessimistic })
+                textBox.Leave += new EventHandler(this.textBoxPercent_Leave);
 
             this.buttonOK.Location = new Point(212, 276);
             this.buttonOK.Size = new Size(75, 23);

@@ -655,9 +655,9 @@ namespace EvvoLix
                     if (column != null
                         && column is ZenvilioColumn
                         && !(column is PercentileColumn)
-                        && !m_mapFieldsIncludedColumns.ContainsKey(sColumn))
+                        && !m_mapFieldsIncludedColumns.ContainsKey(((ZenvilioColumn)column).GetSpec()))
                     {
-                        m_mapFieldsIncludedColumns.Add(sColumn, (ZenvilioColumn)column);
+                        m_mapFieldsIncludedColumns.Add(((ZenvilioColumn)column).GetSpec(), (ZenvilioColumn)column);
                     }
                     nOffset += 2;
                     nColumnCount++;
@@ -1606,8 +1606,9 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// Gives the narrowest visible bar column the grid's spare width. Fill then None takes that
-        /// width once and fixes it, so later resizes by the user are not undone.
+        /// Gives the narrowest visible bar column the grid's spare width, if there is any. Fill
+        /// then None takes that width once and fixes it, so later resizes by the user are not
+        /// undone.
         /// </summary>
         private void ExpandBarsToFill()
         {
@@ -1627,7 +1628,7 @@ namespace EvvoLix
                     }
                 }
             }
-            if (barchartColumnWithSmallestWidth != null)
+            if (barchartColumnWithSmallestWidth != null && nTotalColumnWidth < dataGridView1.ClientSize.Width)
             {
                 barchartColumnWithSmallestWidth.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
                 int nCurrentWidth = barchartColumnWithSmallestWidth.Width;

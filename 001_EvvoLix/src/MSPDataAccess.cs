@@ -11,7 +11,7 @@ namespace EvvoLix
     /// This class acts as an interface between the virtual data types and MSProject.
     ///
     /// There is only one current instance of the class; Call GetDataAccess to get a pointer
-    /// to it.  The actual mapping data is stored in a local parameter file, because there
+    /// to it.  The actual mapping data is stored in a local mapping file, because there
     /// should be only one set of mapping per installation.
     /// </summary>
     public class MSPDataAccess
@@ -68,7 +68,7 @@ namespace EvvoLix
                 if (s_currentDataAccess == null)
                 {
                     s_currentDataAccess = new MSPDataAccess();
-                    // If the local parameter file is missing or unreadable, the instance keeps the
+                    // If the local mapping file is missing or unreadable, the instance keeps the
                     // compiled-in defaults set by the constructor.
                     s_currentDataAccess.ReadMappings();
                 }

@@ -216,7 +216,7 @@ namespace EvvoLix
 				n = m_nBarStart+m_nInterval-n;
 			}
 			// The value is divided by 100 before formatting.
-			p_sText = (n*0.01).ToString(p_sFormat);
+			p_sText = (n*0.01).ToString(p_sFormat, Formatting.NumberFormat);
 			
 			return n;
 		}
@@ -231,7 +231,7 @@ namespace EvvoLix
 		public override int GetNextMarker(int p_nDate, string p_sFormat, out string p_sText)
 		{
 			int n = p_nDate + m_nInterval;
-			p_sText = (n*0.01).ToString(p_sFormat);
+			p_sText = (n*0.01).ToString(p_sFormat, Formatting.NumberFormat);
 			return n;
 		}
 		#endregion

@@ -92,8 +92,8 @@ namespace EvvoLix
 			// interpolation.
 			if (m_arrCumValues[0] == 100.0) return m_nHistStart;   // All at start
 
-			// The first bucket interpolates from m_nLow, and each later bucket starts at the
-			// previous bucket's upper edge.
+			// The first bucket interpolates from m_nLow to its upper edge, and each later bucket
+			// starts at the previous bucket's upper edge.
 			int nLast = m_nLow;
 			double dCumLast = 0.0;
 			double dCum;
@@ -105,7 +105,7 @@ namespace EvvoLix
 				if (dCum >= m_dPercentile)
 				{
 					// Did Interpolation to find value
-					return nLast + (int)((double)m_nHistInterval * (m_dPercentile - dCumLast) / (dCum - dCumLast));
+					return nLast + (int)((double)(nCurrentHigh - nLast) * (m_dPercentile - dCumLast) / (dCum - dCumLast));
 				}
 				dCumLast = dCum;
 				nLast = nCurrentHigh;

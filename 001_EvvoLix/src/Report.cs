@@ -476,8 +476,10 @@ namespace EvvoLix
                 }
                 if (m_bShowStatistics)
                 {
+                    // A date record's deviation is in elapsed minutes, a duration's in working minutes.
                     string sStatistics = "Mean " + FormatValue(m_nMean) + ", standard deviation "
-                        + ((m_eUnits == HistogramUnits.COST) ? Formatting.FormatCurrency((double)m_nSD) : Duration.DurationToString(m_nSD));
+                        + ((m_eUnits == HistogramUnits.COST) ? Formatting.FormatCurrency((double)m_nSD)
+                        : (m_eUnits == HistogramUnits.DATE) ? (m_nSD / 1440.0).ToString("0.##") + " elapsed days" : Duration.DurationToString(m_nSD));
                     p_g.DrawString(sStatistics, font, Brushes.Black, new RectangleF(p_rect.Left, nY, p_rect.Width, font.Height), center);
                     nY += font.Height + 2;
                 }

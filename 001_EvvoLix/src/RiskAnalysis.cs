@@ -437,7 +437,7 @@ namespace EvvoLix
                 }
                 else if (nNode == GetExitNode(nIndex))
                 {
-                    act.CalculateSummaryLateFinish(dateFinish);
+                    act.LimitLateFinish(dateFinish);
                 }
                 else
                 {
@@ -480,8 +480,7 @@ namespace EvvoLix
         public bool RunChecks(bool p_bRedundant, bool p_bSlack)
         {
             m_bCancelled = false;
-            ForwardPass(false);
-            BackwardPass();
+            DeterministicPass();
             if (p_bSlack)
             {
                 foreach (Activity act in m_listActivities)
@@ -829,13 +828,11 @@ namespace EvvoLix
             for (int k = 0; k < 4; k++)
             {
                 // The mean is taken in working time from the deterministic date, so that it is a
-                // working time of the task's calendar: a start at a shift's start, a finish at
-                // a shift's finish.
+                // working time of the task's calendar.
                 int nMean;
                 double dVariance;
                 m_arrDateSpreads[k][j].GetMeanAndVariance(nActive, out nMean, out dVariance);
-                int dateMean = (k % 2 == 0) ? act.GetCalendar().AddLatest(m_arrDates[k][j].GetReference(), nMean)
-                    : act.GetCalendar().AddEarliest(m_arrDates[k][j].GetReference(), nMean);
+                int dateMean = act.MoveDate(m_arrDates[k][j].GetReference(), nMean, k % 2 == 0);
                 m_dataAccess.SetDateField(task, MSPDataAccess.DateFields.MEAN_ES + k, Date.DateToDateTime(dateMean));
                 m_arrDateSpreads[k][j].GetDurationMeanAndSD(nActive, out sMean, out sSD);
                 m_dataAccess.SetDurationField(task, MSPDataAccess.DurationFields.SDEV_ES + k, sSD);

@@ -17,18 +17,6 @@ namespace EvvoLix
     /// </summary>
     public class SIDetail : ZenvilioForm
     {
-        /// <summary>
-        /// Combo index k is Flag k; index 0 is "(None)".
-        /// </summary>
-        private static readonly MSP.PjField[] s_arrFlagFields =
-        {
-            MSP.PjField.pjTaskFlag1, MSP.PjField.pjTaskFlag2, MSP.PjField.pjTaskFlag3, MSP.PjField.pjTaskFlag4,
-            MSP.PjField.pjTaskFlag5, MSP.PjField.pjTaskFlag6, MSP.PjField.pjTaskFlag7, MSP.PjField.pjTaskFlag8,
-            MSP.PjField.pjTaskFlag9, MSP.PjField.pjTaskFlag10, MSP.PjField.pjTaskFlag11, MSP.PjField.pjTaskFlag12,
-            MSP.PjField.pjTaskFlag13, MSP.PjField.pjTaskFlag14, MSP.PjField.pjTaskFlag15, MSP.PjField.pjTaskFlag16,
-            MSP.PjField.pjTaskFlag17, MSP.PjField.pjTaskFlag18, MSP.PjField.pjTaskFlag19, MSP.PjField.pjTaskFlag20,
-        };
-
         public ConfigField m_cfFlagField;
 
         private Checker m_inspector;
@@ -134,18 +122,7 @@ namespace EvvoLix
         /// </summary>
         public void PopulateFlagFieldComboBox(ConfigurationObject p_config)
         {
-            m_comboBoxFlagField.Items.Clear();
-            m_comboBoxFlagField.Items.Add("(None)");
-            for (int i = 1; i <= s_arrFlagFields.Length; i++)
-            {
-                m_comboBoxFlagField.Items.Add("Flag" + i.ToString());
-            }
-            int nSelected = 0;
-            if (p_config != null && p_config.m_cfFlagField != null && p_config.m_cfFlagField.IsFlag())
-            {
-                nSelected = Array.IndexOf(s_arrFlagFields, p_config.m_cfFlagField.GetEnum()) + 1;
-            }
-            m_comboBoxFlagField.SelectedIndex = nSelected;
+            Configuration.FillFieldCombo(m_comboBoxFlagField, p_config.m_cfFlagField, false);
         }
 
         /// <summary>
@@ -274,15 +251,10 @@ namespace EvvoLix
         /// </summary>
         private void FilterInProject(bool p_bHighlight)
         {
-            m_cfFlagField = CreateFlagField(m_comboBoxFlagField.SelectedIndex);
+            m_cfFlagField = new ConfigField((string)m_comboBoxFlagField.SelectedItem);
             Cursor = Cursors.WaitCursor;
             m_inspector.Filter(m_test, p_bHighlight, m_cfFlagField);
             Cursor = Cursors.Default;
-        }
-
-        private ConfigField CreateFlagField(int p_nIndex)
-        {
-            return p_nIndex > 0 ? new ConfigField(s_arrFlagFields[p_nIndex - 1]) : new ConfigField();
         }
 
         private void m_comboBoxFlagField_SelectedIndexChanged(object sender, EventArgs e)

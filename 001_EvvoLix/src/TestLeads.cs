@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
@@ -24,20 +23,14 @@ namespace EvvoLix
             return sText;
         }
 
+        protected override bool FlagsLink(CheckerRelationship p_rel, MSP.Task p_task, Checker p_inspector)
+        {
+            return p_rel.GetLag() < 0;
+        }
+
         protected override bool ApplyTestInternal(MSP.Task p_task, Checker p_inspector, bool p_bFromTaskDetail)
         {
-            bool bFail = false;
-            GetPredecessors(p_task, p_bFromTaskDetail);
-            foreach (CheckerRelationship rel in s_listPreds)
-            {
-                ++m_nTotal;
-                if (rel.GetLag() < 0)
-                {
-                    ++m_nCount;
-                    bFail = true;
-                }
-            }
-            return bFail;
+            return ApplyLinkTest(p_task, p_inspector, p_bFromTaskDetail);
         }
 
         public override SITaskDetail.Tabs GetTab()
@@ -62,16 +55,7 @@ namespace EvvoLix
 
         public override object GetDetail(MSP.Task p_task, Checker p_inspector)
         {
-            List<CheckerRelationship> list = new List<CheckerRelationship>();
-            GetPredecessors(p_task, true);
-            foreach (CheckerRelationship rel in s_listPreds)
-            {
-                if (rel.GetLag() < 0)
-                {
-                    list.Add(rel);
-                }
-            }
-            return string.Join("; ", list);
+            return GetFlaggedLinks(p_task, p_inspector);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
@@ -29,51 +28,40 @@ namespace EvvoLix
                 return false;
             }
             ++m_nTotal;
-            if (GetOutOfSequenceLinks(p_task, p_inspector, p_bFromTaskDetail).Count > 0)
+            GetPredecessors(p_task, p_bFromTaskDetail);
+            foreach (CheckerRelationship rel in s_listPreds)
             {
-                ++m_nCount;
-                return true;
+                if (FlagsLink(rel, p_task, p_inspector))
+                {
+                    ++m_nCount;
+                    return true;
+                }
             }
             return false;
         }
 
-        private List<CheckerRelationship> GetOutOfSequenceLinks(MSP.Task p_task, Checker p_inspector, bool p_bForceRefresh)
+        /// <summary>
+        /// A link whose predecessor has not reached, by its actual dates, the point where the
+        /// link lets the task's actual start or finish happen.
+        /// </summary>
+        protected override bool FlagsLink(CheckerRelationship p_rel, MSP.Task p_task, Checker p_inspector)
         {
-            List<CheckerRelationship> list = new List<CheckerRelationship>();
-            object oStart = p_task.ActualStart;
-            object oFinish = p_task.ActualFinish;
-            GetPredecessors(p_task, p_bForceRefresh);
-            foreach (CheckerRelationship rel in s_listPreds)
+            MSP.Task pred = p_inspector.GetTaskFromUID(p_rel.GetUniqueID());
+            if (pred == null)
             {
-                MSP.Task pred = p_inspector.GetTaskFromUID(rel.GetUniqueID());
-                if (pred == null)
-                {
-                    continue;
-                }
-                object oPredStart = pred.ActualStart;
-                object oPredFinish = pred.ActualFinish;
-                bool bOutOfSequence = false;
-                switch (rel.GetRelType())
-                {
-                    case MSP.PjTaskLinkType.pjFinishToStart:
-                        bOutOfSequence = Before(oStart, oPredFinish);
-                        break;
-                    case MSP.PjTaskLinkType.pjStartToStart:
-                        bOutOfSequence = Before(oStart, oPredStart);
-                        break;
-                    case MSP.PjTaskLinkType.pjFinishToFinish:
-                        bOutOfSequence = Before(oFinish, oPredFinish);
-                        break;
-                    case MSP.PjTaskLinkType.pjStartToFinish:
-                        bOutOfSequence = Before(oFinish, oPredStart);
-                        break;
-                }
-                if (bOutOfSequence)
-                {
-                    list.Add(rel);
-                }
+                return false;
             }
-            return list;
+            switch (p_rel.GetRelType())
+            {
+                case MSP.PjTaskLinkType.pjFinishToStart:
+                    return Before(p_task.ActualStart, pred.ActualFinish);
+                case MSP.PjTaskLinkType.pjStartToStart:
+                    return Before(p_task.ActualStart, pred.ActualStart);
+                case MSP.PjTaskLinkType.pjFinishToFinish:
+                    return Before(p_task.ActualFinish, pred.ActualFinish);
+                default:
+                    return Before(p_task.ActualFinish, pred.ActualStart);
+            }
         }
 
         /// <summary>
@@ -107,7 +95,7 @@ namespace EvvoLix
 
         public override object GetDetail(MSP.Task p_task, Checker p_inspector)
         {
-            return string.Join("; ", GetOutOfSequenceLinks(p_task, p_inspector, true));
+            return GetFlaggedLinks(p_task, p_inspector);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
@@ -19,20 +18,14 @@ namespace EvvoLix
             return "Redundant relationships";
         }
 
+        protected override bool FlagsLink(CheckerRelationship p_rel, MSP.Task p_task, Checker p_inspector)
+        {
+            return p_inspector.IsRedundant(p_rel.GetUniqueID(), p_task.UniqueID);
+        }
+
         protected override bool ApplyTestInternal(MSP.Task p_task, Checker p_inspector, bool p_bFromTaskDetail)
         {
-            bool bFail = false;
-            GetPredecessors(p_task, p_bFromTaskDetail);
-            foreach (CheckerRelationship rel in s_listPreds)
-            {
-                ++m_nTotal;
-                if (p_inspector.IsRedundant(rel.GetUniqueID(), p_task.UniqueID))
-                {
-                    ++m_nCount;
-                    bFail = true;
-                }
-            }
-            return bFail;
+            return ApplyLinkTest(p_task, p_inspector, p_bFromTaskDetail);
         }
 
         public override SITaskDetail.Tabs GetTab()
@@ -57,16 +50,7 @@ namespace EvvoLix
 
         public override object GetDetail(MSP.Task p_task, Checker p_inspector)
         {
-            List<CheckerRelationship> list = new List<CheckerRelationship>();
-            GetPredecessors(p_task, true);
-            foreach (CheckerRelationship rel in s_listPreds)
-            {
-                if (p_inspector.IsRedundant(rel.GetUniqueID(), p_task.UniqueID))
-                {
-                    list.Add(rel);
-                }
-            }
-            return string.Join("; ", list);
+            return GetFlaggedLinks(p_task, p_inspector);
         }
     }
 }

@@ -1373,8 +1373,11 @@ namespace EvvoLix
                 f.Initialize();
                 if (f.ShowDialog() == DialogResult.OK)
                 {
-                    // The accepted mapping is now the installation's, and a new project has no
-                    // results yet to move into it.
+                    if (f.GetApplyToCurrentProject())
+                    {
+                        UpdateMappings();
+                    }
+                    // The accepted mapping is now the installation's, and the job goes on with it.
                     m_dataAccess = MSPDataAccess.GetCurrentDataAccess();
                     return true;
                 }

@@ -406,7 +406,7 @@ namespace EvvoLix
                 dlg.Show();
 
                 dlg.AddRichText("Project: " + m_project.Name + " Traced on: " + DateTime.Now.ToString("g") + sProjectName, true, false);
-                sResult = "  Total Slack: " + (iFreeSlack / (m_project.HoursPerDay * 60.0)).ToString() + " " + (iFreeSlack != 1 && iFreeSlack != -1 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2]);
+                sResult = "  Total Slack: " + (iFreeSlack / (m_project.HoursPerDay * 60.0)).ToString() + " " + (Math.Abs(iFreeSlack) != m_project.HoursPerDay * 60 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2]);
                 dlg.AddRichText("Float traced from task: " + tskTrace.ID + " (" + tskTrace.Name + ")" + sResult + sProjectName, true, false);
 
                 // If using Total Slack
@@ -1018,7 +1018,7 @@ namespace EvvoLix
                 sChangeFloat = "\vTasks on Path " + p_iLastPath.ToString();
                 // Float is shown in days: minutes / (HoursPerDay * 60). Example: 960 minutes at 8
                 // hours per day is 2 days.
-                sChangeFloat += "  Total Slack: " + (p_PrevFloat / (m_project.HoursPerDay * 60.0)).ToString() + " " + (p_PrevFloat != 1 && p_PrevFloat != -1 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2]);
+                sChangeFloat += "  Total Slack: " + (p_PrevFloat / (m_project.HoursPerDay * 60.0)).ToString() + " " + (Math.Abs(p_PrevFloat) != m_project.HoursPerDay * 60 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2]);
 
                 p_dlg.AddRichText(sChangeFloat + "\v", true, false);
             }
@@ -1035,7 +1035,7 @@ namespace EvvoLix
                     if (sItem.Float != iCurFloat && iCurFloat != int.MinValue)
                     {
                         iCurFloat = sItem.Float;
-                        sChangeFloat = " (Float Change: " + (iCurFloat / (m_project.HoursPerDay * 60.0)).ToString() + " " + (iCurFloat != 1 && iCurFloat != -1 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2]) + ")";
+                        sChangeFloat = " (Float Change: " + (iCurFloat / (m_project.HoursPerDay * 60.0)).ToString() + " " + (Math.Abs(iCurFloat) != m_project.HoursPerDay * 60 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2]) + ")";
                     }
                     else
                     {

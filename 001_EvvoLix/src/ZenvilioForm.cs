@@ -49,7 +49,6 @@ namespace EvvoLix
             AddZenvilioControls();
             // The form cannot shrink below the size it was designed for.
             this.MinimumSize = this.Size;
-            this.SizeChanged -= new EventHandler(ZenvilioForm_SizeChanged);
             this.SizeChanged += new EventHandler(ZenvilioForm_SizeChanged);
         }
 

@@ -58,6 +58,15 @@ namespace ScheduleInspector
 
       TopLevelObject.InitializeStatics(m_registryKey, m_application, sInstallDir, sLocalDir, LicenseKey.s_sRegistrySubKey,
         PARAMETER_FILE_NAME, PRODUCT_NAME, eStatus);
+
+      // The report reads its date formats from the local folder; a first start puts the
+      // installation's list there.
+      string sDateFormats = Path.Combine(sLocalDir, "dateformats.txt");
+      if (!File.Exists(sDateFormats) && File.Exists(Path.Combine(sInstallDir, "dateformats.txt")))
+      {
+        Directory.CreateDirectory(sLocalDir);
+        File.Copy(Path.Combine(sInstallDir, "dateformats.txt"), sDateFormats);
+      }
       LanguageProbe.SetLocalStrings(m_registryKey);
       TopLevelObject.GetFilterText(m_registryKey);
       Options.SetOptionDefaults();

@@ -19,7 +19,7 @@ namespace Microsoft.Office.Interop.MSProject
                 m_arrShifts[i] = new CalendarShift();
         }
 
-        public short Index { get; set; }
+        public short Index { get; private set; }
 
         public Shift Shift1 { get { return m_arrShifts[0]; } }
 

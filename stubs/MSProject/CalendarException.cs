@@ -23,8 +23,6 @@ namespace Microsoft.Office.Interop.MSProject
         private int m_nMonthPosition;
         private int m_nMonth;
         private int m_nMonthDay;
-        private int m_nOccurrences = 1;
-        private bool m_bEnteredByOccurrences;
         private CalendarDay m_day = new CalendarDay(0);
 
         public string Name { get; set; }
@@ -111,7 +109,10 @@ namespace Microsoft.Office.Interop.MSProject
             return (int)p_dt.DayOfWeek == m_nMonthItem - 3;
         }
 
-        /// <summary>Reads an Exception element of Microsoft Project XML.</summary>
+        /// <summary>
+        /// Reads an Exception element of Microsoft Project XML, or an exception day of the older
+        /// form (a WeekDay element of DayType 0 with its dates), which recurs daily.
+        /// </summary>
         internal static CalendarException FromMspdi(XElement p_element, XNamespace p_ns)
         {
             CalendarException exception = new CalendarException();
@@ -119,8 +120,6 @@ namespace Microsoft.Office.Interop.MSProject
             XElement period = p_element.Element(p_ns + "TimePeriod");
             exception.Start = DateTime.Parse((string)period.Element(p_ns + "FromDate"), CultureInfo.InvariantCulture);
             exception.Finish = DateTime.Parse((string)period.Element(p_ns + "ToDate"), CultureInfo.InvariantCulture);
-            exception.m_bEnteredByOccurrences = (string)p_element.Element(p_ns + "EnteredByOccurrences") == "1";
-            exception.m_nOccurrences = ReadInt(p_element, p_ns + "Occurrences", 1);
             exception.m_nType = ReadInt(p_element, p_ns + "Type", 1);
             exception.m_nPeriod = Math.Max(1, ReadInt(p_element, p_ns + "Period", 1));
             exception.m_nDaysOfWeek = ReadInt(p_element, p_ns + "DaysOfWeek", 0);
@@ -132,27 +131,12 @@ namespace Microsoft.Office.Interop.MSProject
             return exception;
         }
 
-        /// <summary>
-        /// Reads an exception day of the older form, a WeekDay element of DayType 0 with its
-        /// dates.
-        /// </summary>
-        internal static CalendarException FromMspdiWeekDay(XElement p_element, XNamespace p_ns)
-        {
-            CalendarException exception = FromMspdi(p_element, p_ns);
-            exception.m_nType = 1;
-            exception.m_nPeriod = 1;
-            exception.m_nOccurrences = (exception.Finish.Date - exception.Start.Date).Days + 1;
-            return exception;
-        }
-
         internal XElement ToMspdi(XNamespace p_ns)
         {
             XElement element = new XElement(p_ns + "Exception",
-                new XElement(p_ns + "EnteredByOccurrences", m_bEnteredByOccurrences ? 1 : 0),
                 new XElement(p_ns + "TimePeriod",
                     new XElement(p_ns + "FromDate", Start.ToString(DATE_FORMAT, CultureInfo.InvariantCulture)),
                     new XElement(p_ns + "ToDate", Finish.ToString(DATE_FORMAT, CultureInfo.InvariantCulture))),
-                new XElement(p_ns + "Occurrences", m_nOccurrences),
                 new XElement(p_ns + "Name", Name ?? string.Empty),
                 new XElement(p_ns + "Type", m_nType),
                 new XElement(p_ns + "Period", m_nPeriod),

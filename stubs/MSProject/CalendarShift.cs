@@ -31,13 +31,11 @@ namespace Microsoft.Office.Interop.MSProject
         public dynamic Start
         {
             get { return ToTime(m_nStart); }
-            set { m_nStart = FromTime(value); }
         }
 
         public dynamic Finish
         {
             get { return ToTime(m_nFinish); }
-            set { m_nFinish = FromTime(value); }
         }
 
         /// <summary>Minutes from midnight of a time of day written as "08:00:00".</summary>
@@ -57,16 +55,6 @@ namespace Microsoft.Office.Interop.MSProject
             if (p_nMinutes < 0)
                 return "NA";
             return s_dtZero.AddMinutes(p_nMinutes % 1440);
-        }
-
-        private static int FromTime(object p_oTime)
-        {
-            DateTime dt;
-            if (p_oTime is DateTime)
-                dt = (DateTime)p_oTime;
-            else if (!(p_oTime is string) || !DateTime.TryParse((string)p_oTime, out dt))
-                return -1;
-            return dt.Hour * 60 + dt.Minute;
         }
     }
 }

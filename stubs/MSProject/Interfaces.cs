@@ -30,7 +30,7 @@ namespace Microsoft.Office.Interop.MSProject
         MSP.WorkWeeks WorkWeeks { get; }
     }
 
-    public interface Calendars : System.Collections.IEnumerable
+    public interface Calendars
     {
         [System.Runtime.CompilerServices.IndexerName("Item_")]
         MSP.Calendar this[object Index] { get; }
@@ -67,11 +67,11 @@ namespace Microsoft.Office.Interop.MSProject
 
         MSP.Calendar Calendar { get; }
 
-        dynamic Company { get; set; }
+        dynamic Company { get; }
 
         string CurrencySymbol { get; set; }
 
-        MSP.PjPlacement CurrencySymbolPosition { get; set; }
+        MSP.PjPlacement CurrencySymbolPosition { get; }
 
         string CurrentView { get; }
 
@@ -79,17 +79,15 @@ namespace Microsoft.Office.Interop.MSProject
 
         string FullName { get; }
 
-        double HoursPerDay { get; set; }
+        double HoursPerDay { get; }
 
-        double HoursPerWeek { get; set; }
+        double HoursPerWeek { get; }
 
-        double DaysPerMonth { get; set; }
+        double DaysPerMonth { get; }
 
         dynamic StatusDate { get; set; }
 
         dynamic ProjectStart { get; set; }
-
-        dynamic ProjectFinish { get; }
 
         string Name { get; set; }
 
@@ -97,7 +95,7 @@ namespace Microsoft.Office.Interop.MSProject
 
         MSP.Task ProjectSummaryTask { get; }
 
-        MSP.PjWeekday StartWeekOn { get; set; }
+        MSP.PjWeekday StartWeekOn { get; }
 
         MSP.Subprojects Subprojects { get; }
 
@@ -121,9 +119,9 @@ namespace Microsoft.Office.Interop.MSProject
 
     public interface Shift
     {
-        dynamic Finish { get; set; }
+        dynamic Finish { get; }
 
-        dynamic Start { get; set; }
+        dynamic Start { get; }
     }
 
     public interface Subproject
@@ -140,7 +138,7 @@ namespace Microsoft.Office.Interop.MSProject
     {
         dynamic Active { get; set; }
 
-        dynamic ActualCost { get; set; }
+        dynamic ActualCost { get; }
 
         dynamic ActualDuration { get; set; }
 
@@ -150,7 +148,7 @@ namespace Microsoft.Office.Interop.MSProject
 
         MSP.Assignments Assignments { get; }
 
-        dynamic BaselineCost { get; set; }
+        dynamic BaselineCost { get; }
 
         dynamic BaselineDuration { get; set; }
 
@@ -158,9 +156,9 @@ namespace Microsoft.Office.Interop.MSProject
 
         dynamic BaselineStart { get; set; }
 
-        dynamic BudgetCost { get; set; }
+        dynamic BudgetCost { get; }
 
-        string Calendar { get; set; }
+        string Calendar { get; }
 
         dynamic ConstraintDate { get; set; }
 
@@ -266,7 +264,7 @@ namespace Microsoft.Office.Interop.MSProject
 
         dynamic FinishVariance { get; }
 
-        dynamic FixedCost { get; set; }
+        dynamic FixedCost { get; }
 
         dynamic Flag1 { get; set; }
 
@@ -380,7 +378,7 @@ namespace Microsoft.Office.Interop.MSProject
 
         MSP.Tasks PredecessorTasks { get; }
 
-        string Predecessors { get; set; }
+        string Predecessors { get; }
 
         string Project { get; }
 
@@ -388,7 +386,7 @@ namespace Microsoft.Office.Interop.MSProject
 
         dynamic RemainingDuration { get; set; }
 
-        dynamic Resume { get; set; }
+        dynamic Resume { get; }
 
         void SetField(MSP.PjField fieldID, string value);
 
@@ -416,11 +414,11 @@ namespace Microsoft.Office.Interop.MSProject
 
         MSP.PjStatusType Status { get; }
 
-        string Subproject { get; set; }
+        string Subproject { get; }
 
         MSP.Tasks SuccessorTasks { get; }
 
-        string Successors { get; set; }
+        string Successors { get; }
 
         dynamic Summary { get; }
 
@@ -492,14 +490,14 @@ namespace Microsoft.Office.Interop.MSProject
 
         string UniqueIDPredecessors { get; set; }
 
-        string UniqueIDSuccessors { get; set; }
+        string UniqueIDSuccessors { get; }
 
-        string WBS { get; set; }
+        string WBS { get; }
 
         dynamic Work { get; set; }
     }
 
-    public interface TaskDependencies : System.Collections.IEnumerable
+    public interface TaskDependencies
     {
         MSP.TaskDependency Add(MSP.Task from, dynamic type = null, dynamic lag = null);
     }
@@ -526,7 +524,7 @@ namespace Microsoft.Office.Interop.MSProject
 
     }
 
-    public interface Views : System.Collections.IEnumerable
+    public interface Views
     {
         [System.Runtime.CompilerServices.IndexerName("Item_")]
         MSP.View this[object Index] { get; }

@@ -129,15 +129,6 @@ namespace Microsoft.Office.Interop.MSProject
                 || string.Equals(p.FullName, p_sFullName, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>Drops, from every master, the rows that show a deleted task of an inserted project.</summary>
-        internal void RemoveInsertedCopies(ProjectTask p_task)
-        {
-            foreach (ProjectDocument project in m_projects.m_listProjects)
-            {
-                project.Rows.RemoveAll(t => t.m_source == p_task);
-            }
-        }
-
         /// <summary>The active project, or a new one's settings when none is open.</summary>
         private ProjectDocument Current
         {
@@ -181,20 +172,19 @@ namespace Microsoft.Office.Interop.MSProject
 
         /// <summary>
         /// Names a custom field of the active project; an empty name removes the name. A name that
-        /// another field has or is called raises an error.
+        /// another field has raises an error.
         /// </summary>
         public bool CustomFieldRename(PjCustomField p_eField, dynamic p_newName = null, dynamic p_phonetic = null)
         {
             int nField = (int)p_eField;
-            string sName = IsMissing(p_newName) ? string.Empty : (string)p_newName;
+            string sName = (string)p_newName;
             if (sName.Length == 0)
             {
                 Current.FieldAliases.Remove(nField);
                 return true;
             }
 
-            TaskField field = TaskField.Find(sName);
-            if ((field != null && field.ID != nField) || Current.FieldAliases.Any(a => a.Key != nField && a.Value == sName))
+            if (Current.FieldAliases.Any(a => a.Key != nField && a.Value == sName))
             {
                 throw new COMException("The name \"" + sName + "\" is already used by another field.");
             }
@@ -204,27 +194,20 @@ namespace Microsoft.Office.Interop.MSProject
         }
 
         /// <summary>
-        /// Sets the attribute of a custom field of the active project: none takes away its formula
-        /// or value list, so that values can be written to it again.
+        /// Sets the attribute of a custom field of the active project: none (the only one the
+        /// add-in sets) takes away its formula or value list, so that values can be written to it
+        /// again.
         /// </summary>
         public bool CustomFieldPropertiesEx(PjCustomField p_eField, dynamic p_attribute = null, dynamic p_summaryCalc = null, dynamic p_graphicalIndicators = null,
             dynamic p_required = null, dynamic p_automaticallyRolldownToAssn = null)
         {
-            int nField = (int)p_eField;
-            if (!IsMissing(p_attribute))
+            if (Convert.ToInt32(p_attribute) != 0)
             {
-                int nAttribute = Convert.ToInt32(p_attribute);
-                if (nAttribute == 0)
-                {
-                    Current.FieldAttributes.Remove(nField);
-                    Current.FieldFormulas.Remove(nField);
-                }
-                else
-                {
-                    Current.FieldAttributes[nField] = nAttribute;
-                }
+                throw new NotSupportedException("Only the attribute none is set here.");
             }
 
+            Current.ComputedFields.Remove((int)p_eField);
+            Current.FieldFormulas.Remove((int)p_eField);
             return true;
         }
 
@@ -254,69 +237,28 @@ namespace Microsoft.Office.Interop.MSProject
         public bool AppliedFilterHighlights { get; private set; }
 
         /// <summary>
-        /// Creates a filter of one criterion (replacing one of the same name only when
-        /// p_overwriteExisting), or adds a criterion joined by p_operation to an existing filter. A
-        /// field, test or value Project does not know raises an error.
+        /// Creates a filter of one criterion, replacing one of the same name. A field, test or
+        /// value Project does not know raises an error.
         /// </summary>
         public bool FilterEdit(string p_sName, bool p_bTaskFilter, dynamic p_create = null, dynamic p_overwriteExisting = null, dynamic p_parenthesis = null,
             dynamic p_newName = null, dynamic p_fieldName = null, dynamic p_newFieldName = null, dynamic p_test = null, dynamic p_value = null,
             dynamic p_operation = null, dynamic p_showInMenu = null, dynamic p_showSummaryTasks = null)
         {
-            string sField = IsMissing(p_fieldName) ? null : (string)p_fieldName;
-            string sTest = IsMissing(p_test) ? null : (string)p_test;
-            string sValue = IsMissing(p_value) ? null : Convert.ToString(p_value);
-            string sOperation = IsMissing(p_operation) ? null : (string)p_operation;
-            string sNewField = IsMissing(p_newFieldName) ? null : (string)p_newFieldName;
-            FilterDefinition filter;
-            if (!IsMissing(p_create) && (bool)p_create)
-            {
-                if (Filters.ContainsKey(p_sName) && (IsMissing(p_overwriteExisting) || !(bool)p_overwriteExisting))
-                {
-                    throw new COMException("The filter \"" + p_sName + "\" already exists.");
-                }
-
-                filter = new FilterDefinition(p_sName, p_bTaskFilter);
-                if (sField != null)
-                {
-                    filter.Criteria.Add(FilterDefinition.CreateCriterion(m_projectActive, sField, sTest, sValue, null));
-                }
-            }
-            else
-            {
-                if (!Filters.TryGetValue(p_sName, out filter))
-                {
-                    throw new COMException("The filter \"" + p_sName + "\" does not exist.");
-                }
-
-                filter.Criteria.Add(FilterDefinition.CreateCriterion(m_projectActive, sNewField ?? sField, sTest, sValue, sOperation));
-            }
-
-            if (!IsMissing(p_showInMenu))
-            {
-                filter.ShowInMenu = (bool)p_showInMenu;
-            }
-
-            if (!IsMissing(p_showSummaryTasks))
-            {
-                filter.ShowSummaryTasks = (bool)p_showSummaryTasks;
-            }
-
-            Filters[filter.Name] = filter;
+            Filters[p_sName] = new FilterDefinition(p_sName, (string)p_fieldName, (string)p_test, Convert.ToString(p_value));
             return true;
         }
 
         /// <summary>Applies a filter made by FilterEdit, highlighting or showing only the tasks it finds.</summary>
         public bool FilterApply(dynamic p_name = null, dynamic p_highlight = null, dynamic p_value1 = null, dynamic p_value2 = null)
         {
-            FilterDefinition filter = null;
-            string sName = IsMissing(p_name) ? string.Empty : (string)p_name;
-            if (!Filters.TryGetValue(sName, out filter))
+            FilterDefinition filter;
+            if (!Filters.TryGetValue((string)p_name, out filter))
             {
-                throw new COMException("The filter \"" + Convert.ToString(p_name) + "\" does not exist.");
+                throw new COMException("The filter \"" + (string)p_name + "\" does not exist.");
             }
 
             AppliedFilter = filter;
-            AppliedFilterHighlights = !IsMissing(p_highlight) && (bool)p_highlight;
+            AppliedFilterHighlights = (bool)p_highlight;
             return true;
         }
 

@@ -80,7 +80,6 @@ namespace Microsoft.Office.Interop.MSProject
             project.DaysPerMonth = Number(root, ns, "DaysPerMonth") ?? project.DaysPerMonth;
             project.CurrencySymbol = Text(root, ns, "CurrencySymbol") ?? project.CurrencySymbol;
             project.CurrencySymbolPosition = (PjPlacement)(int)(Number(root, ns, "CurrencySymbolPosition") ?? (int)project.CurrencySymbolPosition);
-            project.CurrencyDigits = (int)(Number(root, ns, "CurrencyDigits") ?? project.CurrencyDigits);
             double? dUnits = Number(root, ns, "DurationFormat");
             if (dUnits.HasValue)
             {
@@ -178,19 +177,15 @@ namespace Microsoft.Office.Interop.MSProject
                 string sFormula = Text(xDefinition, p_ns, "Formula");
                 if (!string.IsNullOrEmpty(sFormula))
                 {
-                    p_project.FieldAttributes[nField] = PjCustomFieldAttributeFormula;
+                    p_project.ComputedFields.Add(nField);
                     p_project.FieldFormulas[nField] = sFormula;
                 }
                 else if (xDefinition.Element(p_ns + "ValueList") != null)
                 {
-                    p_project.FieldAttributes[nField] = PjCustomFieldAttributeValueList;
+                    p_project.ComputedFields.Add(nField);
                 }
             }
         }
-
-        // Values of PjCustomFieldAttribute, the enum the add-in's interop file declares.
-        private const int PjCustomFieldAttributeFormula = 1;
-        private const int PjCustomFieldAttributeValueList = 2;
 
         private static void ReadCalendars(ProjectDocument p_project, XElement p_root, XNamespace p_ns)
         {
@@ -364,9 +359,8 @@ namespace Microsoft.Office.Interop.MSProject
 
             root.Add(new XElement(ns + "ScheduleFromStart", 1));
             AddDate(root, ns, "StartDate", p_project.ProjectStart);
-            AddDate(root, ns, "FinishDate", p_project.ProjectFinish);
-            root.Add(new XElement(ns + "CurrencyDigits", p_project.CurrencyDigits),
-                new XElement(ns + "CurrencySymbol", p_project.CurrencySymbol),
+            AddDate(root, ns, "FinishDate", p_project.ProjectSummaryTask.Finish);
+            root.Add(new XElement(ns + "CurrencySymbol", p_project.CurrencySymbol),
                 new XElement(ns + "CurrencySymbolPosition", (int)p_project.CurrencySymbolPosition),
                 new XElement(ns + "CalendarUID", ((ProjectCalendar)p_project.Calendar).UID),
                 new XElement(ns + "WeekStartDay", (int)p_project.StartWeekOn - 1),
@@ -388,7 +382,7 @@ namespace Microsoft.Office.Interop.MSProject
 
         private static void WriteFieldDefinitions(ProjectDocument p_project, XElement p_root, XNamespace p_ns, List<ProjectTask> p_listTasks)
         {
-            var setFields = new SortedSet<int>(p_project.FieldAliases.Keys.Concat(p_project.FieldAttributes.Keys));
+            var setFields = new SortedSet<int>(p_project.FieldAliases.Keys.Concat(p_project.ComputedFields));
             foreach (ProjectTask task in p_listTasks)
             {
                 setFields.UnionWith(task.m_mapValues.Keys.Where(TaskField.IsCustom));

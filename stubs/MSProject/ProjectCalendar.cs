@@ -95,7 +95,7 @@ namespace Microsoft.Office.Interop.MSProject
                     if (nIndex >= 1 && nIndex <= 7)
                         cal.m_days[nIndex - 1] = CalendarDay.FromMspdi(nIndex, day, p_ns);
                     else if (nIndex == 0 && exceptions == null && day.Element(p_ns + "TimePeriod") != null)
-                        cal.m_exceptions.Add(CalendarException.FromMspdiWeekDay(day, p_ns));
+                        cal.m_exceptions.Add(CalendarException.FromMspdi(day, p_ns));
                 }
             }
             if (exceptions != null)

@@ -1,12 +1,11 @@
 // Stands in for Microsoft Project: a project's base calendars (Project.BaseCalendars).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Microsoft.Office.Interop.MSProject
 {
     /// <summary>
-    /// The base calendars among a project's calendars, reached by name or by number from 1.
+    /// The base calendars among a project's calendars, reached by name.
     /// </summary>
     public class ProjectCalendars : Calendars
     {
@@ -25,20 +24,11 @@ namespace Microsoft.Office.Interop.MSProject
         {
             get
             {
-                if (Index is string)
-                {
-                    ProjectCalendar cal = m_listCalendars.Find(delegate (ProjectCalendar c) { return string.Equals(c.Name, (string)Index, StringComparison.OrdinalIgnoreCase); });
-                    if (cal == null)
-                        throw new ArgumentException("The calendar \"" + Index + "\" does not exist.");
-                    return cal;
-                }
-                return m_listCalendars[Convert.ToInt32(Index) - 1];
+                ProjectCalendar cal = m_listCalendars.Find(delegate (ProjectCalendar c) { return string.Equals(c.Name, (string)Index, StringComparison.OrdinalIgnoreCase); });
+                if (cal == null)
+                    throw new ArgumentException("The calendar \"" + Index + "\" does not exist.");
+                return cal;
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_listCalendars.GetEnumerator();
         }
     }
 }

@@ -2,13 +2,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.MSProject
 {
     /// <summary>
-    /// The open projects, indexed from 1 or by name (with or without extension, or the full name).
+    /// The open projects, reached by name (with or without extension, or the full name).
     /// </summary>
     public class ProjectCollection : Projects
     {
@@ -34,12 +33,7 @@ namespace Microsoft.Office.Interop.MSProject
         {
             get
             {
-                string sName = p_index as string;
-                if (sName == null)
-                {
-                    return m_listProjects[Convert.ToInt32(p_index) - 1];
-                }
-
+                string sName = (string)p_index;
                 ProjectDocument project = m_listProjects.Find(p => string.Equals(p.Name, sName, StringComparison.OrdinalIgnoreCase)
                     || string.Equals(p.TaskProjectName, sName, StringComparison.OrdinalIgnoreCase)
                     || string.Equals(p.FullName, sName, StringComparison.OrdinalIgnoreCase));

@@ -40,11 +40,10 @@ namespace Microsoft.Office.Interop.MSProject
             DefaultDurationUnits = PjUnit.pjDay;
             CurrencySymbol = CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol;
             CurrencySymbolPosition = (PjPlacement)CultureInfo.CurrentCulture.NumberFormat.CurrencyPositivePattern;
-            CurrencyDigits = CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalDigits;
             ProjectCalendar = new ProjectCalendar();
             Calendars = new List<ProjectCalendar> { ProjectCalendar };
             FieldAliases = new Dictionary<int, string>();
-            FieldAttributes = new Dictionary<int, int>();
+            ComputedFields = new HashSet<int>();
             FieldFormulas = new Dictionary<int, string>();
             AssignmentList = new List<TaskAssignment>();
             ProjectSummaryTask = new ProjectTask(this, 0);
@@ -68,8 +67,6 @@ namespace Microsoft.Office.Interop.MSProject
 
         public PjPlacement CurrencySymbolPosition { get; set; }
 
-        public int CurrencyDigits { get; set; }
-
         public PjUnit DefaultDurationUnits { get; set; }
 
         public double MinutesPerDay { get; set; }
@@ -81,13 +78,11 @@ namespace Microsoft.Office.Interop.MSProject
         public double HoursPerDay
         {
             get { return MinutesPerDay / 60; }
-            set { MinutesPerDay = value * 60; }
         }
 
         public double HoursPerWeek
         {
             get { return MinutesPerWeek / 60; }
-            set { MinutesPerWeek = value * 60; }
         }
 
         /// <summary>The status date, or "NA" when the project has none; "NA" clears it.</summary>
@@ -98,7 +93,7 @@ namespace Microsoft.Office.Interop.MSProject
             {
                 object o = value;
                 m_dtStatus = (o == null || MSProjectApplication.NotAvailable.Equals(o)) ? null
-                    : (object)(o is string ? DateTime.Parse((string)o, CultureInfo.CurrentCulture) : Convert.ToDateTime(o));
+                    : (object)Convert.ToDateTime(o, CultureInfo.CurrentCulture);
             }
         }
 
@@ -107,12 +102,6 @@ namespace Microsoft.Office.Interop.MSProject
         {
             get { return ProjectSummaryTask.Start; }
             set { ProjectSummaryTask.Start = value; }
-        }
-
-        /// <summary>The finish of the project: its summary task's finish.</summary>
-        public dynamic ProjectFinish
-        {
-            get { return ProjectSummaryTask.Finish; }
         }
 
         /// <summary>The project calendar.</summary>
@@ -126,7 +115,7 @@ namespace Microsoft.Office.Interop.MSProject
         /// <summary>Every calendar of the project: base calendars and resource calendars.</summary>
         public List<ProjectCalendar> Calendars { get; private set; }
 
-        /// <summary>The base calendars, by name or by number from 1.</summary>
+        /// <summary>The base calendars, by name.</summary>
         public Calendars BaseCalendars
         {
             get { return new ProjectCalendars(Calendars); }
@@ -174,22 +163,15 @@ namespace Microsoft.Office.Interop.MSProject
             return Calendars.Find(c => c.Name == p_sName);
         }
 
-        internal string FormatCurrency(double p_dValue)
-        {
-            string sNumber = Math.Abs(p_dValue).ToString("N" + CurrencyDigits.ToString(CultureInfo.InvariantCulture), CultureInfo.CurrentCulture);
-            string[] asPatterns = { "{0}{1}", "{1}{0}", "{0} {1}", "{1} {0}" };
-            return (p_dValue < 0 ? "-" : string.Empty) + string.Format(asPatterns[(int)CurrencySymbolPosition], CurrencySymbol, sNumber);
-        }
-
         #endregion
 
         #region Custom fields
 
         /// <summary>Names given to custom fields, by field constant.</summary>
-        public Dictionary<int, string> FieldAliases { get; private set; }
+        internal Dictionary<int, string> FieldAliases { get; private set; }
 
-        /// <summary>Custom fields with a formula (1) or a value list (2), by field constant.</summary>
-        public Dictionary<int, int> FieldAttributes { get; private set; }
+        /// <summary>Custom fields with a formula or a value list, by field constant.</summary>
+        internal HashSet<int> ComputedFields { get; private set; }
 
         /// <summary>Formulas of custom fields as the file held them.</summary>
         internal Dictionary<int, string> FieldFormulas { get; private set; }
@@ -197,8 +179,7 @@ namespace Microsoft.Office.Interop.MSProject
         /// <summary>A custom field with a formula or value list takes no values written to it.</summary>
         internal void CheckFieldWritable(int p_nField)
         {
-            int nAttribute;
-            if (FieldAttributes.TryGetValue(p_nField, out nAttribute) && nAttribute != 0)
+            if (ComputedFields.Contains(p_nField))
             {
                 throw new COMException("The field " + TaskField.Get(p_nField).Name + " has a formula or value list and cannot be edited.");
             }
@@ -220,18 +201,16 @@ namespace Microsoft.Office.Interop.MSProject
         /// <summary>The resources of the file, kept to be written back.</summary>
         internal XElement ResourcesElement { get; set; }
 
-        /// <summary>Adds a task named p_sName before row p_nBefore, at the outline level of the row there.</summary>
-        internal ProjectTask AddTask(string p_sName, int p_nBefore)
+        /// <summary>Adds a task named p_sName after the last row, at the outline level of that row.</summary>
+        internal ProjectTask AddTask(string p_sName)
         {
-            int nIndex = Math.Max(0, Math.Min(p_nBefore - 1, m_listRows.Count));
             var task = new ProjectTask(this, m_nNextUID++);
             task.Name = p_sName;
-            ProjectTask near = nIndex < m_listRows.Count ? m_listRows[nIndex] : (nIndex > 0 ? m_listRows[nIndex - 1] : null);
-            task.m_nOutlineLevel = near == null ? (short)1 : Math.Max((short)1, near.m_nOutlineLevel);
+            task.m_nOutlineLevel = m_listRows.Count == 0 ? (short)1 : Math.Max((short)1, m_listRows[m_listRows.Count - 1].m_nOutlineLevel);
             // The stand-in does not schedule: a new task starts and finishes at the project start.
             task.Start = ProjectStart;
             task.Finish = ProjectStart;
-            m_listRows.Insert(nIndex, task);
+            m_listRows.Add(task);
             Renumber();
             return task;
         }
@@ -273,7 +252,6 @@ namespace Microsoft.Office.Interop.MSProject
                 }
 
                 AssignmentList.RemoveAll(a => a.TaskUID == task.m_nUniqueID);
-                m_app.RemoveInsertedCopies(task);
             }
 
             Renumber();
@@ -290,16 +268,6 @@ namespace Microsoft.Office.Interop.MSProject
                     task.m_nID = ++nID;
                 }
             }
-        }
-
-        internal ProjectTask FindByID(int p_nID)
-        {
-            if (p_nID == 0)
-            {
-                return (ProjectTask)ProjectSummaryTask;
-            }
-
-            return m_listRows.Find(t => t.m_source == null && t.m_nID == p_nID);
         }
 
         internal ProjectTask FindByUniqueID(int p_nUniqueID)
@@ -406,7 +374,7 @@ namespace Microsoft.Office.Interop.MSProject
         /// project's position times 4194304, outline levels below the row. Files not found stay
         /// collapsed.
         /// </summary>
-        internal void ExpandSubprojects(ProjectTask p_task)
+        internal void ExpandSubprojects()
         {
             List<ProjectTask> listInserted = InsertedRows();
             for (int nPosition = 0; nPosition < listInserted.Count; nPosition++)

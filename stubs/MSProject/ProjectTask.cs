@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Runtime.InteropServices;
 using C = Microsoft.Office.Interop.MSProject.PjCustomField;
 using F = Microsoft.Office.Interop.MSProject.PjField;
 
@@ -21,14 +20,6 @@ namespace Microsoft.Office.Interop.MSProject
         internal const int s_nFixedCost = -3;
         internal const int s_nActive = -4;
         internal const int s_nManual = -5;
-
-        private static readonly string[] s_asConstraints =
-        {
-            "As Soon As Possible", "As Late As Possible", "Must Start On", "Must Finish On",
-            "Start No Earlier Than", "Start No Later Than", "Finish No Earlier Than", "Finish No Later Than"
-        };
-
-        private static readonly string[] s_asStatus = { "Complete", "On Schedule", "Late", "Future Task", string.Empty };
 
         /// <summary>The project whose rows hold this task.</summary>
         internal ProjectDocument m_project;
@@ -107,7 +98,6 @@ namespace Microsoft.Office.Interop.MSProject
                 object o;
                 return m_mapValues.TryGetValue((int)F.pjTaskWBS, out o) ? (string)o : m_project.OutlineNumber(this);
             }
-            set { Set(F.pjTaskWBS, value); }
         }
 
         public string Notes
@@ -116,9 +106,10 @@ namespace Microsoft.Office.Interop.MSProject
             set { Set(s_nNotes, value); }
         }
 
+        /// <summary>The parent in the task's own project: an inserted project's top tasks have its summary task.</summary>
         public Task OutlineParent
         {
-            get { return m_project.OutlineParent(this); }
+            get { return m_source != null ? m_source.OutlineParent : m_project.OutlineParent(this); }
         }
 
         public Tasks OutlineChildren
@@ -129,7 +120,7 @@ namespace Microsoft.Office.Interop.MSProject
         /// <summary>Shows every task of the outline, which loads the projects inserted in it.</summary>
         public void OutlineShowAllTasks()
         {
-            m_project.ExpandSubprojects(this);
+            m_project.ExpandSubprojects();
         }
 
         public dynamic Summary
@@ -150,18 +141,16 @@ namespace Microsoft.Office.Interop.MSProject
         public string Subproject
         {
             get { return (string)Get(F.pjTaskSubproject); }
-            set { Set(F.pjTaskSubproject, value); }
         }
 
         public dynamic ExternalTask
         {
             get { return Get(F.pjTaskExternalTask); }
-            set { Set(F.pjTaskExternalTask, value); }
         }
 
         public void Delete()
         {
-            (m_source ?? this).m_project.DeleteTask(m_source ?? this);
+            m_project.DeleteTask(this);
         }
 
         #endregion
@@ -172,13 +161,13 @@ namespace Microsoft.Office.Interop.MSProject
         public dynamic Finish { get { return Get(F.pjTaskFinish); } set { Set(F.pjTaskFinish, value); } }
         public dynamic EarlyStart { get { return Get(F.pjTaskEarlyStart); } set { Set(F.pjTaskEarlyStart, value); } }
         public dynamic EarlyFinish { get { return Get(F.pjTaskEarlyFinish); } set { Set(F.pjTaskEarlyFinish, value); } }
-        public dynamic LateStart { get { return Get(F.pjTaskLateStart); } set { Set(F.pjTaskLateStart, value); } }
-        public dynamic LateFinish { get { return Get(F.pjTaskLateFinish); } set { Set(F.pjTaskLateFinish, value); } }
+        public dynamic LateStart { get { return Get(F.pjTaskLateStart); } }
+        public dynamic LateFinish { get { return Get(F.pjTaskLateFinish); } }
         public dynamic ActualStart { get { return Get(F.pjTaskActualStart); } set { Set(F.pjTaskActualStart, value); } }
         public dynamic ActualFinish { get { return Get(F.pjTaskActualFinish); } set { Set(F.pjTaskActualFinish, value); } }
         public dynamic BaselineStart { get { return Get(F.pjTaskBaselineStart); } set { Set(F.pjTaskBaselineStart, value); } }
         public dynamic BaselineFinish { get { return Get(F.pjTaskBaselineFinish); } set { Set(F.pjTaskBaselineFinish, value); } }
-        public dynamic Resume { get { return Get(F.pjTaskResume); } set { Set(F.pjTaskResume, value); } }
+        public dynamic Resume { get { return Get(F.pjTaskResume); } }
         public dynamic ConstraintDate { get { return Get(F.pjTaskConstraintDate); } set { Set(F.pjTaskConstraintDate, value); } }
         public dynamic Deadline { get { return Get(F.pjTaskDeadline); } set { Set(F.pjTaskDeadline, value); } }
 
@@ -188,7 +177,7 @@ namespace Microsoft.Office.Interop.MSProject
         public dynamic BaselineDuration { get { return Get(F.pjTaskBaselineDuration); } set { Set(F.pjTaskBaselineDuration, value); } }
         public dynamic TotalSlack { get { return Get(F.pjTaskTotalSlack); } set { Set(F.pjTaskTotalSlack, value); } }
         public dynamic FreeSlack { get { return Get(F.pjTaskFreeSlack); } set { Set(F.pjTaskFreeSlack, value); } }
-        public dynamic FinishVariance { get { return Get(F.pjTaskFinishVariance); } set { Set(F.pjTaskFinishVariance, value); } }
+        public dynamic FinishVariance { get { return Get(F.pjTaskFinishVariance); } }
 
         public dynamic Work
         {
@@ -213,7 +202,6 @@ namespace Microsoft.Office.Interop.MSProject
 
                 return TotalSlack <= 0 && PercentComplete < 100;
             }
-            set { Set(F.pjTaskCritical, value); }
         }
 
         public dynamic Milestone { get { return Get(F.pjTaskMilestone); } set { Set(F.pjTaskMilestone, value); } }
@@ -275,21 +263,6 @@ namespace Microsoft.Office.Interop.MSProject
                 object o;
                 return m_mapValues.TryGetValue((int)F.pjTaskCalendar, out o) ? (string)o : "None";
             }
-            set
-            {
-                if (value == null || value == "None" || value.Length == 0)
-                {
-                    m_mapValues.Remove((int)F.pjTaskCalendar);
-                }
-                else if (Owner.FindCalendar(value) == null)
-                {
-                    throw new COMException("The calendar \"" + value + "\" does not exist.");
-                }
-                else
-                {
-                    m_mapValues[(int)F.pjTaskCalendar] = value;
-                }
-            }
         }
 
         #endregion
@@ -297,10 +270,10 @@ namespace Microsoft.Office.Interop.MSProject
         #region Costs
 
         public dynamic Cost { get { return Get(F.pjTaskCost); } set { Set(F.pjTaskCost, value); } }
-        public dynamic ActualCost { get { return Get(F.pjTaskActualCost); } set { Set(F.pjTaskActualCost, value); } }
-        public dynamic BaselineCost { get { return Get(F.pjTaskBaselineCost); } set { Set(F.pjTaskBaselineCost, value); } }
-        public dynamic BudgetCost { get { return Get(F.pjTaskBudgetCost); } set { Set(F.pjTaskBudgetCost, value); } }
-        public dynamic FixedCost { get { return Get(s_nFixedCost); } set { Set(s_nFixedCost, value); } }
+        public dynamic ActualCost { get { return Get(F.pjTaskActualCost); } }
+        public dynamic BaselineCost { get { return Get(F.pjTaskBaselineCost); } }
+        public dynamic BudgetCost { get { return Get(F.pjTaskBudgetCost); } }
+        public dynamic FixedCost { get { return Get(s_nFixedCost); } }
 
         /// <summary>Remaining cost as the file held it, otherwise cost less actual cost.</summary>
         public dynamic RemainingCost
@@ -310,7 +283,6 @@ namespace Microsoft.Office.Interop.MSProject
                 object o;
                 return m_mapValues.TryGetValue((int)F.pjTaskRemainingCost, out o) ? (double)o : (double)Cost - (double)ActualCost;
             }
-            set { Set(F.pjTaskRemainingCost, value); }
         }
 
         public Assignments Assignments
@@ -340,25 +312,22 @@ namespace Microsoft.Office.Interop.MSProject
         public string Predecessors
         {
             get { return TaskLink.ListText(m_listPredecessors, true, false); }
-            set { TaskLink.SetFromText(m_source ?? this, value, true, false); }
         }
 
         public string Successors
         {
             get { return TaskLink.ListText(m_listSuccessors, false, false); }
-            set { TaskLink.SetFromText(m_source ?? this, value, false, false); }
         }
 
         public string UniqueIDPredecessors
         {
             get { return TaskLink.ListText(m_listPredecessors, true, true); }
-            set { TaskLink.SetFromText(m_source ?? this, value, true, true); }
+            set { TaskLink.SetPredecessors(m_source ?? this, value); }
         }
 
         public string UniqueIDSuccessors
         {
             get { return TaskLink.ListText(m_listSuccessors, false, true); }
-            set { TaskLink.SetFromText(m_source ?? this, value, false, true); }
         }
 
         #endregion
@@ -575,10 +544,10 @@ namespace Microsoft.Office.Interop.MSProject
                     break;
                 case TaskField.Kind.Number:
                 case TaskField.Kind.Cost:
-                    m_mapValues[p_nField] = ToDouble(p_value);
+                    m_mapValues[p_nField] = Convert.ToDouble(p_value, CultureInfo.CurrentCulture);
                     break;
                 case TaskField.Kind.Flag:
-                    m_mapValues[p_nField] = ToBool(p_value);
+                    m_mapValues[p_nField] = Convert.ToBoolean(p_value, CultureInfo.CurrentCulture);
                     break;
                 case TaskField.Kind.Duration:
                     // Minutes keep the field's unit; slack, variance and progress take the duration's.
@@ -594,13 +563,12 @@ namespace Microsoft.Office.Interop.MSProject
                     }
                     else
                     {
-                        m_mapValues[p_nField] = p_value is string ? DateTime.Parse((string)p_value, CultureInfo.CurrentCulture) : Convert.ToDateTime(p_value);
+                        m_mapValues[p_nField] = Convert.ToDateTime(p_value, CultureInfo.CurrentCulture);
                     }
 
                     break;
                 default:
-                    m_mapValues[p_nField] = p_nField == (int)F.pjTaskPercentComplete && p_value is string
-                        ? int.Parse(((string)p_value).Trim().TrimEnd('%'), CultureInfo.CurrentCulture) : Convert.ToInt32(p_value);
+                    m_mapValues[p_nField] = Convert.ToInt32(p_value, CultureInfo.CurrentCulture);
                     break;
             }
         }
@@ -655,77 +623,18 @@ namespace Microsoft.Office.Interop.MSProject
             return p_value == null || (s != null && (s.Trim().Length == 0 || s == MSProjectApplication.NotAvailable));
         }
 
-        private double ToDouble(object p_value)
-        {
-            string s = p_value as string;
-            if (s == null)
-            {
-                return Convert.ToDouble(p_value, CultureInfo.CurrentCulture);
-            }
-
-            s = s.Replace(Owner.CurrencySymbol ?? string.Empty, string.Empty).Trim();
-            return s.Length == 0 ? 0.0 : double.Parse(s, NumberStyles.Any, CultureInfo.CurrentCulture);
-        }
-
-        private static bool ToBool(object p_value)
-        {
-            string s = p_value as string;
-            if (s == null)
-            {
-                return Convert.ToBoolean(p_value, CultureInfo.InvariantCulture);
-            }
-
-            if (s.Equals("Yes", StringComparison.OrdinalIgnoreCase) || s.Equals("True", StringComparison.OrdinalIgnoreCase))
-            {
-                return true;
-            }
-
-            if (s.Equals("No", StringComparison.OrdinalIgnoreCase) || s.Equals("False", StringComparison.OrdinalIgnoreCase))
-            {
-                return false;
-            }
-
-            throw new COMException("The value \"" + s + "\" is not valid for a flag.");
-        }
-
-        /// <summary>The field's text as Project shows it, e.g. "3 days", "NA", "Yes", "$1,200.00".</summary>
+        /// <summary>The field's text as Project shows it, e.g. "3 days", "NA", "Yes".</summary>
         public string GetField(PjField p_eField)
         {
             int nField = (int)p_eField;
-            switch (p_eField)
+            if (p_eField == F.pjTaskCalendar)
             {
-                case F.pjTaskID: return ID.ToString(CultureInfo.CurrentCulture);
-                case F.pjTaskUniqueID: return UniqueID.ToString(CultureInfo.CurrentCulture);
-                case F.pjTaskOutlineLevel: return OutlineLevel.ToString(CultureInfo.CurrentCulture);
-                case F.pjTaskName: return Name;
-                case F.pjTaskWBS: return WBS;
-                case F.pjTaskProject: return Project;
-                case F.pjTaskSubproject: return Subproject;
-                case F.pjTaskCalendar: return Calendar;
-                case F.pjTaskPredecessors: return Predecessors;
-                case F.pjTaskSuccessors: return Successors;
-                case F.pjTaskUniquePredecessors: return UniqueIDPredecessors;
-                case F.pjTaskUniqueSuccessors: return UniqueIDSuccessors;
-                case F.pjTaskConstraintType: return s_asConstraints[ConstraintType];
-                case F.pjTaskStatus: return s_asStatus[(int)Status];
-                case F.pjTaskPercentComplete: return PercentComplete.ToString(CultureInfo.CurrentCulture) + "%";
-                case F.pjTaskSummary: return YesNo(Summary);
-                case F.pjTaskCritical: return YesNo(Critical);
-                case F.pjTaskMilestone: return YesNo(Milestone);
-                case F.pjTaskExternalTask: return YesNo(ExternalTask);
-                case F.pjTaskParentTask:
-                    Task parent = OutlineParent;
-                    return parent == null ? string.Empty : parent.Name;
-                case F.pjTaskRemainingCost: return Owner.FormatCurrency(RemainingCost);
+                return Calendar;
             }
 
             object oValue = Get(nField);
             switch (TaskField.Get(nField).ValueKind)
             {
-                case TaskField.Kind.Number:
-                    return ((double)oValue).ToString(CultureInfo.CurrentCulture);
-                case TaskField.Kind.Cost:
-                    return Owner.FormatCurrency((double)oValue);
                 case TaskField.Kind.Flag:
                     return YesNo((bool)oValue);
                 case TaskField.Kind.Date:
@@ -741,37 +650,12 @@ namespace Microsoft.Office.Interop.MSProject
                     return duration.Format(Owner);
             }
 
-            return (string)oValue;
+            return Convert.ToString(oValue, CultureInfo.CurrentCulture);
         }
 
         /// <summary>Writes the field from text as typed into Project.</summary>
         public void SetField(PjField p_eField, string p_sValue)
         {
-            switch (p_eField)
-            {
-                case F.pjTaskPredecessors: Predecessors = p_sValue; return;
-                case F.pjTaskSuccessors: Successors = p_sValue; return;
-                case F.pjTaskUniquePredecessors: UniqueIDPredecessors = p_sValue; return;
-                case F.pjTaskUniqueSuccessors: UniqueIDSuccessors = p_sValue; return;
-                case F.pjTaskCalendar: Calendar = p_sValue; return;
-                case F.pjTaskConstraintType:
-                    int nIndex = Array.FindIndex(s_asConstraints, s => s.Equals(p_sValue, StringComparison.OrdinalIgnoreCase));
-                    ConstraintType = nIndex >= 0 ? nIndex : int.Parse(p_sValue, CultureInfo.CurrentCulture);
-                    return;
-                case F.pjTaskName:
-                case F.pjTaskWBS:
-                case F.pjTaskSubproject:
-                case F.pjTaskMilestone:
-                case F.pjTaskPercentComplete:
-                    Set(p_eField, p_sValue);
-                    return;
-            }
-
-            if (TaskField.Get((int)p_eField).ValueKind == TaskField.Kind.Special)
-            {
-                throw new COMException("The field \"" + TaskField.Get((int)p_eField).Name + "\" cannot be edited.");
-            }
-
             Set((int)p_eField, p_sValue);
         }
 

@@ -1,6 +1,5 @@
 // Stands in for Microsoft Project: the projects inserted in a master project.
 using System.Collections;
-using System.Collections.Generic;
 
 namespace Microsoft.Office.Interop.MSProject
 {

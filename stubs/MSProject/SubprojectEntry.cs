@@ -7,13 +7,12 @@ namespace Microsoft.Office.Interop.MSProject
     public class SubprojectEntry : Subproject
     {
         private readonly ProjectDocument m_master;
-
-        public Task InsertedProjectSummary { get; private set; }
+        private readonly ProjectTask m_task;
 
         internal SubprojectEntry(ProjectDocument p_master, ProjectTask p_task)
         {
             m_master = p_master;
-            InsertedProjectSummary = p_task;
+            m_task = p_task;
         }
 
         /// <summary>The inserted project, opened when needed; its file must exist.</summary>
@@ -21,10 +20,10 @@ namespace Microsoft.Office.Interop.MSProject
         {
             get
             {
-                ProjectDocument project = m_master.SourceProject((ProjectTask)InsertedProjectSummary);
+                ProjectDocument project = m_master.SourceProject(m_task);
                 if (project == null)
                 {
-                    throw new COMException("The inserted project \"" + InsertedProjectSummary.Subproject + "\" cannot be found.");
+                    throw new COMException("The inserted project \"" + m_task.Subproject + "\" cannot be found.");
                 }
 
                 return project;

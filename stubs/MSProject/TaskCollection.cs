@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.MSProject
@@ -10,7 +9,7 @@ namespace Microsoft.Office.Interop.MSProject
     /// <summary>
     /// Tasks in order. A project's Tasks are its rows in ID order, giving null for blank rows, and
     /// grow through Add; other collections (outline children, links, a selection) are fixed lists.
-    /// Items are indexed from 1, or by task name.
+    /// Items are indexed from 1.
     /// </summary>
     public class TaskCollection : Tasks
     {
@@ -43,9 +42,7 @@ namespace Microsoft.Office.Interop.MSProject
                 throw new COMException("Tasks cannot be added to this collection.");
             }
 
-            string sName = (p_name == null || p_name is Missing) ? string.Empty : (string)p_name;
-            int nBefore = (p_before == null || p_before is Missing) ? m_listTasks.Count + 1 : (int)p_before;
-            return m_project.AddTask(sName, nBefore);
+            return m_project.AddTask((string)p_name);
         }
 
         [System.Runtime.CompilerServices.IndexerName("Item_")]
@@ -56,27 +53,13 @@ namespace Microsoft.Office.Interop.MSProject
 
         public Task get_Item(object p_index)
         {
-            string sName = p_index as string;
-            ProjectTask task;
-            if (sName != null)
+            int nIndex = Convert.ToInt32(p_index);
+            if (nIndex < 1 || nIndex > m_listTasks.Count)
             {
-                task = m_listTasks.Find(t => !t.m_bBlank && t.Name == sName);
-                if (task == null)
-                {
-                    throw new COMException("The task \"" + sName + "\" does not exist.");
-                }
-            }
-            else
-            {
-                int nIndex = Convert.ToInt32(p_index);
-                if (nIndex < 1 || nIndex > m_listTasks.Count)
-                {
-                    throw new COMException("The index " + nIndex.ToString() + " is out of range.");
-                }
-
-                task = m_listTasks[nIndex - 1];
+                throw new COMException("The index " + nIndex.ToString() + " is out of range.");
             }
 
+            ProjectTask task = m_listTasks[nIndex - 1];
             return task.m_bBlank ? null : task;
         }
 

@@ -7,14 +7,13 @@ using System.Runtime.InteropServices;
 namespace Microsoft.Office.Interop.MSProject
 {
     /// <summary>
-    /// One task field: its constant (the PjField value, also the FieldID of Microsoft Project XML),
-    /// its name and its kind of value.
+    /// One task field, known by its constant (the PjField value, also the FieldID of Microsoft
+    /// Project XML): its name and its kind of value.
     /// </summary>
     public class TaskField
     {
+        /// <summary>Kinds of value; Special is a whole number such as a constraint type.</summary>
         public enum Kind { Text, Number, Cost, Date, Duration, Flag, Special }
-
-        public int ID { get; private set; }
 
         public string Name { get; private set; }
 
@@ -22,9 +21,8 @@ namespace Microsoft.Office.Interop.MSProject
 
         private static Dictionary<int, TaskField> s_mapFields;
 
-        private TaskField(int p_nID, string p_sName, Kind p_eKind)
+        private TaskField(string p_sName, Kind p_eKind)
         {
-            ID = p_nID;
             Name = p_sName;
             ValueKind = p_eKind;
         }
@@ -102,7 +100,7 @@ namespace Microsoft.Office.Interop.MSProject
                     eKind = Kind.Flag;
                 }
 
-                map[(int)e] = new TaskField((int)e, sName, eKind);
+                map[(int)e] = new TaskField(sName, eKind);
             }
 
             Add(map, PjField.pjTaskCost, "Cost", Kind.Cost);
@@ -130,32 +128,14 @@ namespace Microsoft.Office.Interop.MSProject
             Add(map, PjField.pjTaskTotalSlack, "Total Slack", Kind.Duration);
             Add(map, PjField.pjTaskFreeSlack, "Free Slack", Kind.Duration);
             Add(map, PjField.pjTaskFinishVariance, "Finish Variance", Kind.Duration);
-            Add(map, PjField.pjTaskName, "Name", Kind.Special);
-            Add(map, PjField.pjTaskWBS, "WBS", Kind.Special);
             Add(map, PjField.pjTaskConstraintType, "Constraint Type", Kind.Special);
-            Add(map, PjField.pjTaskCritical, "Critical", Kind.Special);
-            Add(map, PjField.pjTaskID, "ID", Kind.Special);
-            Add(map, PjField.pjTaskMilestone, "Milestone", Kind.Special);
-            Add(map, PjField.pjTaskSubproject, "Subproject File", Kind.Special);
             Add(map, PjField.pjTaskPercentComplete, "% Complete", Kind.Special);
-            Add(map, PjField.pjTaskPredecessors, "Predecessors", Kind.Special);
-            Add(map, PjField.pjTaskSuccessors, "Successors", Kind.Special);
-            Add(map, PjField.pjTaskProject, "Project", Kind.Special);
-            Add(map, PjField.pjTaskOutlineLevel, "Outline Level", Kind.Special);
-            Add(map, PjField.pjTaskUniqueID, "Unique ID", Kind.Special);
-            Add(map, PjField.pjTaskSummary, "Summary", Kind.Special);
-            Add(map, PjField.pjTaskUniquePredecessors, "Unique ID Predecessors", Kind.Special);
-            Add(map, PjField.pjTaskUniqueSuccessors, "Unique ID Successors", Kind.Special);
-            Add(map, PjField.pjTaskParentTask, "Parent Task", Kind.Special);
-            Add(map, PjField.pjTaskExternalTask, "External Task", Kind.Special);
-            Add(map, PjField.pjTaskCalendar, "Task Calendar", Kind.Special);
-            Add(map, PjField.pjTaskStatus, "Status", Kind.Special);
             return map;
         }
 
         private static void Add(Dictionary<int, TaskField> p_map, PjField p_eField, string p_sName, Kind p_eKind)
         {
-            p_map[(int)p_eField] = new TaskField((int)p_eField, p_sName, p_eKind);
+            p_map[(int)p_eField] = new TaskField(p_sName, p_eKind);
         }
     }
 }

@@ -92,10 +92,10 @@ namespace Microsoft.Office.Interop.MSProject
         }
 
         /// <summary>
-        /// Replaces the predecessors (or successors) of p_task with those the text names. Nothing
+        /// Replaces the predecessors of p_task with those the text names by unique ID. Nothing
         /// changes when an item names no task of the project or cannot be read.
         /// </summary>
-        internal static void SetFromText(ProjectTask p_task, string p_sText, bool p_bPredecessors, bool p_bUnique)
+        internal static void SetPredecessors(ProjectTask p_task, string p_sText)
         {
             ProjectDocument project = p_task.Owner;
             var listNew = new List<Tuple<ProjectTask, PjTaskLinkType, DurationValue>>();
@@ -114,7 +114,7 @@ namespace Microsoft.Office.Interop.MSProject
                 }
 
                 int nNumber = int.Parse(sItem.Substring(0, nDigits), CultureInfo.InvariantCulture);
-                ProjectTask other = p_bUnique ? project.FindByUniqueID(nNumber) : project.FindByID(nNumber);
+                ProjectTask other = project.FindByUniqueID(nNumber);
                 if (other == null || other.m_bBlank)
                 {
                     throw new COMException("The task " + nNumber.ToString() + " of the link \"" + sItem + "\" does not exist.");
@@ -142,21 +142,14 @@ namespace Microsoft.Office.Interop.MSProject
                 listNew.Add(Tuple.Create(other, eType, DurationValue.Parse(sRest, project)));
             }
 
-            foreach (TaskLink link in (p_bPredecessors ? p_task.m_listPredecessors : p_task.m_listSuccessors).ToArray())
+            foreach (TaskLink link in p_task.m_listPredecessors.ToArray())
             {
                 link.Remove();
             }
 
             foreach (var item in listNew)
             {
-                if (p_bPredecessors)
-                {
-                    Add(item.Item1, p_task, item.Item2, item.Item3);
-                }
-                else
-                {
-                    Add(p_task, item.Item1, item.Item2, item.Item3);
-                }
+                Add(item.Item1, p_task, item.Item2, item.Item3);
             }
         }
 

@@ -218,6 +218,12 @@ namespace MSProjectHost
             m_grid.Rows.Clear();
             m_shownProject = project;
             Text = project == null ? "Project" : project.Name + " - Project";
+            // Project names the applied filter in its ribbon; the host names it in the title.
+            if (m_app.AppliedFilter != null)
+            {
+                Text += " - " + (m_app.AppliedFilterHighlights ? "Highlight: " : "Filter: ") + m_app.AppliedFilter.Name + " ("
+                    + string.Join(" ", m_app.AppliedFilter.Criteria.Select(c => c.Field.Name + " " + c.Test + " " + c.Value)) + ")";
+            }
             if (project != null)
             {
                 foreach (MSP.Task task in project.Tasks)
