@@ -500,30 +500,13 @@ namespace EvvoLix
             // Begin processing tasks
             while (tskTrace != null)
             {
+                // Lookup keys use the task's project as IndexMap was filled with it.
                 sProjectNamePar = tskTrace.Project;
-
-                // Lookup keys use the project name without folder or extension. Example:
-                // "C:\Plans\Sub.mpp" becomes "Sub", giving the key "Sub.12" for task 12.
-                int sepIndex = sProjectNamePar.LastIndexOf("\\");
-                if (sepIndex > 0)
-                {
-                    sProjectNamePred = sProjectNamePar.Substring(sepIndex + 1);
-
-                    int lastIndex = sProjectNamePred.LastIndexOf(".");
-                    if (lastIndex > 0)
-                    {
-                        sProjectNamePred = sProjectNamePred.Substring(0, lastIndex);
-                    }
-                }
-                else
-                {
-                    sProjectNamePred = sProjectNamePar;
-                }
 
                 tskTraceID = tskTrace.ID;
                 // iMaxTaskIndex no longer holds the task count; it is reused as the looked-up
                 // slot. On a missing key TryGetValue sets it to 0.
-                IndexMap.TryGetValue(sProjectNamePred + "." + tskTraceID.ToString(), out iMaxTaskIndex);
+                IndexMap.TryGetValue(sProjectNamePar + "." + tskTraceID.ToString(), out iMaxTaskIndex);
 
                 if (!ProcessedTasks[iMaxTaskIndex])
                 {

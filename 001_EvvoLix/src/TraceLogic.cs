@@ -430,23 +430,11 @@ namespace EvvoLix
         /// <param name="p_sLookingFor">"S"-Parent Summary Task lookahead, "F"-Summary Task child with the same Finish, "X"-Search Everything</param>
         private void TracePreds(Task pTask, RichTextOutput p_dlg, string p_sLookingFor)
         {
-            // The project is reduced to a bare file name. For example, "C:\Plans\Build.mpp"
-            // becomes "Build". A value without a backslash is used as it stands.
+            // The key is the task's project as IndexMap was filled with it.
             string sProj = pTask.Project;
-            string sProjName = sProj;
-            int nDotPos = sProj.LastIndexOf("\\");
-            if (nDotPos > 0)
-            {
-                //chop off file extension
-                sProjName = sProj.Substring(nDotPos + 1);
-                int nExtPos = sProjName.LastIndexOf(".");
-                if (nExtPos > 0)
-                {
-                    sProjName = sProjName.Substring(0, nExtPos);
-                }
-            }
+            int nDotPos;
             int iiii = 0;
-            IndexMap.TryGetValue(String.Concat(sProjName, ".", pTask.ID), out iiii);
+            IndexMap.TryGetValue(String.Concat(sProj, ".", pTask.ID), out iiii);
             if ((p_sLookingFor != "S") && (!ArrDone[iiii]))
             {
                 //if we are not doing the lookahead for the parent summary task
