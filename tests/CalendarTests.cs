@@ -9,7 +9,7 @@ using Calendar = EvvoLix.Calendar;
 
 namespace Tests
 {
-    public class CalendarTests
+    public class CalendarTests : AddInFixture
     {
         const string DAY = "<WorkingTimes><WorkingTime><FromTime>08:00:00</FromTime><ToTime>12:00:00</ToTime></WorkingTime>"
             + "<WorkingTime><FromTime>13:00:00</FromTime><ToTime>17:00:00</ToTime></WorkingTime></WorkingTimes>";
@@ -19,6 +19,11 @@ namespace Tests
             + "<WorkingTime><FromTime>09:00:00</FromTime><ToTime>11:00:00</ToTime></WorkingTime>"
             + "<WorkingTime><FromTime>12:00:00</FromTime><ToTime>14:00:00</ToTime></WorkingTime>"
             + "<WorkingTime><FromTime>15:00:00</FromTime><ToTime>17:00:00</ToTime></WorkingTime>";
+
+        public CalendarTests()
+            : base("calendar")
+        {
+        }
 
         /// <summary>
         /// A project whose calendar has 8:00-12:00 and 13:00-17:00 from Monday to Friday and a
@@ -79,11 +84,7 @@ namespace Tests
         /// </summary>
         static RiskAnalysis RunPass(Project p_project)
         {
-            Calendar.SetStaticVariables(p_project);
-            Date.SetStaticVariables(p_project);
-            Duration.SetStaticVariables(p_project);
-            Activity.SetStaticVariables(p_project);
-            Relationship.SetStaticVariables();
+            SetStatics(p_project);
             RiskAnalysis ra = new RiskAnalysis(p_project, (Checker)null);
             Assert.True(ra.RunChecks(false, false));
             return ra;
@@ -140,26 +141,12 @@ namespace Tests
         [Fact]
         public void LanguageProbeOfStandInGivesUnitLabels()
         {
-            // A registry key of its own, so the probe runs instead of reading a cached result.
-            string sSavedSubKey = LicenseKey.s_sRegistrySubKey;
-            LicenseKey.s_sRegistrySubKey = sSavedSubKey + " " + Guid.NewGuid().ToString("N");
-            try
-            {
-                ThisAddIn addIn = new ThisAddIn(new MSProjectApplication());
-                addIn.ThisAddIn_Startup(addIn, EventArgs.Empty);
-                Assert.True(addIn.IsLicensed());
-
-                string sProbed = (string)Registry.CurrentUser.OpenSubKey(LicenseKey.s_sRegistrySubKey).GetValue("DurationUnits");
-                Assert.Equal("V2,min,hr,day,wk,mon,mins,hrs,days,wks,mons,e,,NA,None", sProbed);
-                Assert.Equal(new[] { "min", "hr", "day", "wk", "mon", "mins", "hrs", "days", "wks", "mons" }, Duration.sDurationUnits);
-                Assert.Equal("1 day", Duration.DurationToString(480));
-                Assert.Equal("2 days", Duration.DurationToString(960));
-            }
-            finally
-            {
-                Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
-                LicenseKey.s_sRegistrySubKey = sSavedSubKey;
-            }
+            // The registry key of its own makes the probe run instead of reading a cached result.
+            string sProbed = (string)Registry.CurrentUser.OpenSubKey(LicenseKey.s_sRegistrySubKey).GetValue("DurationUnits");
+            Assert.Equal("V2,min,hr,day,wk,mon,mins,hrs,days,wks,mons,e,,NA,None", sProbed);
+            Assert.Equal(new[] { "min", "hr", "day", "wk", "mon", "mins", "hrs", "days", "wks", "mons" }, Duration.sDurationUnits);
+            Assert.Equal("1 day", Duration.DurationToString(480));
+            Assert.Equal("2 days", Duration.DurationToString(960));
         }
 
         [Fact]

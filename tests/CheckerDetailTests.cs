@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using EvvoLix;
 using Microsoft.Office.Interop.MSProject;
-using Microsoft.Win32;
-using ScheduleInspector;
 using Xunit;
 using T = EvvoLix.CheckerTest.Tests;
 
@@ -24,98 +20,57 @@ namespace Tests
     /// answered by a timer; one it has no answer for is cancelled and fails the test.
     /// </summary>
     [Collection("Checker")]
-    public class CheckerDetailTests : IDisposable
+    public class CheckerDetailTests : AddInFixture
     {
         private static readonly DateTime s_dtStart = new DateTime(2024, 1, 1, 8, 0, 0);
         private static readonly DateTime s_dtStatus = new DateTime(2024, 3, 1, 8, 0, 0);
 
-        private string m_sSavedSubKey;
-        private string m_sLocalDir;
-        private MSProjectApplication m_app;
-        private ThisAddIn m_addIn;
-        private Project m_project;
         private Checker m_checker;
-        private Timer m_timer;
         /// <summary>
         /// One-shot answers for the next dialog of each type; message boxes are answered Yes.
         /// </summary>
         private Dictionary<Type, Action<Form>> m_mapAnswers = new Dictionary<Type, Action<Form>>();
-        private HashSet<Form> m_setAnswered = new HashSet<Form>();
-        private Exception m_exception;
         private string m_sFilterEquals = TopLevelObject.localFilterEquals;
 
         public CheckerDetailTests()
+            : base("detail")
         {
-            m_sSavedSubKey = LicenseKey.s_sRegistrySubKey;
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey + " " + Guid.NewGuid().ToString("N");
-            m_app = new MSProjectApplication();
-            m_addIn = new ThisAddIn(m_app);
-            m_addIn.ThisAddIn_Startup(m_addIn, EventArgs.Empty);
-            Assert.True(m_addIn.IsLicensed());
-            m_sLocalDir = Path.Combine(Path.GetTempPath(), "detail" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_sLocalDir);
-            TopLevelObject.s_sLocalDir = m_sLocalDir;
             m_project = m_app.Projects.Add();
             m_project.Name = "Faults";
             m_project.ProjectStart = s_dtStart;
             m_project.StatusDate = s_dtStatus;
-            m_timer = new Timer();
-            m_timer.Interval = 50;
-            m_timer.Tick += delegate
-            {
-                foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
-                {
-                    Action<Form> answer;
-                    if (form.GetType().Name.Contains("MessageBox"))
-                    {
-                        form.DialogResult = DialogResult.Yes;
-                    }
-                    else if (form.Visible && m_mapAnswers.TryGetValue(form.GetType(), out answer))
-                    {
-                        m_mapAnswers.Remove(form.GetType());
-                        m_setAnswered.Add(form);
-                        // The answer runs outside the tick, so that the timer can answer the
-                        // dialogs it opens; a failed answer closes its dialog and fails the test
-                        // afterwards.
-                        form.BeginInvoke((MethodInvoker)delegate
-                        {
-                            try
-                            {
-                                answer(form);
-                            }
-                            catch (Exception ex)
-                            {
-                                m_exception = m_exception ?? ex;
-                                form.Close();
-                            }
-                        });
-                    }
-                    else if (form.Visible && form.Modal && !m_setAnswered.Contains(form))
-                    {
-                        m_exception = m_exception ?? new InvalidOperationException("Unexpected dialog " + form.GetType().Name);
-                        form.DialogResult = DialogResult.Cancel;
-                    }
-                }
-            };
-            m_timer.Start();
+            m_eBoxAnswer = DialogResult.Yes;
+            m_handler = Answer;
         }
 
-        public void Dispose()
+        /// <summary>
+        /// Runs the answer for the dialog's type; the answer closes its dialog. A modal dialog
+        /// with no answer fails the test.
+        /// </summary>
+        private bool Answer(Form p_form)
+        {
+            Action<Form> answer;
+            if (m_mapAnswers.TryGetValue(p_form.GetType(), out answer))
+            {
+                m_mapAnswers.Remove(p_form.GetType());
+                answer(p_form);
+            }
+            else if (p_form.Modal)
+            {
+                throw new InvalidOperationException("Unexpected dialog " + p_form.GetType().Name);
+            }
+            return true;
+        }
+
+        public override void Dispose()
         {
             foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
             {
                 form.Dispose();
             }
-            m_timer.Stop();
-            m_addIn.ThisAddIn_Shutdown(m_addIn, EventArgs.Empty);
-            Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey;
-            Directory.Delete(m_sLocalDir, true);
             TopLevelObject.localFilterEquals = m_sFilterEquals;
-            if (m_exception != null)
-            {
-                throw m_exception;
-            }
+            base.Dispose();
         }
 
         /// <summary>
@@ -136,14 +91,8 @@ namespace Tests
             task.FreeSlack = 0;
             task.Work = Math.Max(1, (int)(p_dDays * 480));
             task.Milestone = p_dDays == 0;
-            task.UniqueIDPredecessors = string.Join(CultureInfo.CurrentCulture.TextInfo.ListSeparator,
-                p_asPreds.Select(s => m_project.Tasks[int.Parse(new string(s.TakeWhile(char.IsDigit).ToArray()))].UniqueID + new string(s.SkipWhile(char.IsDigit).ToArray())));
+            task.UniqueIDPredecessors = Uid(p_asPreds);
             return task;
-        }
-
-        private Task Row(int p_nRow)
-        {
-            return m_project.Tasks[p_nRow];
         }
 
         /// <summary>
@@ -154,9 +103,7 @@ namespace Tests
         {
             if (m_checker == null)
             {
-                TopLevelObject tlo = m_addIn.GetTopLevelObject();
-                tlo.RunChecker(null);
-                m_checker = (Checker)typeof(TopLevelObject).GetField("m_checker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tlo);
+                m_checker = OpenChecker();
             }
             for (T e = T.SUMMARY_RELS; (int)e < 31; e++)
             {
@@ -170,22 +117,6 @@ namespace Tests
             }
             Call(m_checker, "HideOrShowRows");
             Call(m_checker, "runNowToolStripMenuItem_Click", null, EventArgs.Empty);
-        }
-
-        private static object Call(object p_target, string p_sMethod, params object[] p_args)
-        {
-            return p_target.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)
-                .First(m => m.Name == p_sMethod && m.GetParameters().Length == p_args.Length).Invoke(p_target, p_args);
-        }
-
-        private static T2 Get<T2>(object p_target, string p_sField)
-        {
-            return (T2)p_target.GetType().GetField(p_sField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(p_target);
-        }
-
-        private int[] Flagged(T p_eTest)
-        {
-            return m_project.Tasks.Cast<Task>().Where(t => CheckerTest.CheckTest(m_checker.GetFlags(t.UniqueID), p_eTest)).Select(t => t.ID).ToArray();
         }
 
         /// <summary>
@@ -294,7 +225,7 @@ namespace Tests
         private void AssertFixAll(T p_eTest, Func<Task, object> p_value, params int[] p_anChanged)
         {
             Run(p_eTest);
-            int[] anFlagged = Flagged(p_eTest);
+            int[] anFlagged = Flagged(m_checker, p_eTest);
             Assert.True(anFlagged.Length > 0, p_eTest.ToString());
             List<object> listBefore = m_project.Tasks.Cast<Task>().Select(p_value).ToList();
             ShowDetail(p_eTest, dlg => Get<Button>(dlg, "m_buttonFixAll").PerformClick());
@@ -302,7 +233,7 @@ namespace Tests
             Assert.Equal(p_anChanged.Length > 0 ? p_anChanged : anFlagged, Enumerable.Range(1, listBefore.Count).Where(n => !Equals(listBefore[n - 1], listAfter[n - 1])));
             Assert.False(CheckerTest.GetTestObject(p_eTest).GetCurrent());
             Run(p_eTest);
-            Assert.Empty(Flagged(p_eTest));
+            Assert.Empty(Flagged(m_checker, p_eTest));
         }
 
         [Fact]
@@ -401,7 +332,8 @@ namespace Tests
             PrintPageEventArgs e;
             do
             {
-                using (Graphics g = Graphics.FromImage(new Bitmap(rectPage.Width, rectPage.Height)))
+                using (Bitmap bitmap = new Bitmap(rectPage.Width, rectPage.Height))
+                using (Graphics g = Graphics.FromImage(bitmap))
                 {
                     e = new PrintPageEventArgs(g, new Rectangle(50, 50, 500, 400), rectPage, document.DefaultPageSettings);
                     m_checker.printDocument_PrintPage(document, e);
@@ -496,7 +428,7 @@ namespace Tests
             Add("Dig", 0, 5, "1");
             Add("Pour", 5, 5, "2", "1");
             Run(T.REDUNDANT);
-            Assert.Equal(new[] { 3 }, Flagged(T.REDUNDANT));
+            Assert.Equal(new[] { 3 }, Flagged(m_checker, T.REDUNDANT));
             Assert.Contains(File.ReadAllLines(Path.Combine(m_sLocalDir, "RedundantRelationshps.txt")), s => s == "3, 1=>3");
             string[][] asPath = null;
             string sDetailAfter = null;
@@ -528,7 +460,7 @@ namespace Tests
             Assert.Equal(Row(2).UniqueID.ToString(), Row(3).UniqueIDPredecessors);
             Assert.False(CheckerTest.GetTestObject(T.REDUNDANT).GetCurrent());
             Run(T.REDUNDANT);
-            Assert.Empty(Flagged(T.REDUNDANT));
+            Assert.Empty(Flagged(m_checker, T.REDUNDANT));
         }
     }
 }

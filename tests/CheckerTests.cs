@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using EvvoLix;
 using Microsoft.Office.Interop.MSProject;
-using Microsoft.Win32;
-using ScheduleInspector;
 using Xunit;
 using T = EvvoLix.CheckerTest.Tests;
 
@@ -20,65 +16,30 @@ namespace Tests
     /// through the checker's own run, then the rules the checks rest on and the settings.
     /// </summary>
     [Collection("Checker")]
-    public class CheckerTests : IDisposable
+    public class CheckerTests : AddInFixture
     {
         private static readonly DateTime s_dtStart = new DateTime(2024, 1, 1, 8, 0, 0);
         private static readonly DateTime s_dtStatus = new DateTime(2024, 3, 1, 8, 0, 0);
 
-        private string m_sSavedSubKey;
-        private string m_sLocalDir;
-        private MSProjectApplication m_app;
-        private ThisAddIn m_addIn;
-        private Project m_project;
         private List<Checker> m_listCheckers = new List<Checker>();
-        private DialogResult m_eAnswer = DialogResult.No;
-        private List<string> m_listMessages = new List<string>();
-        private Timer m_timer;
 
+        /// <summary>
+        /// Message boxes are answered No unless a test says otherwise.
+        /// </summary>
         public CheckerTests()
+            : base("checker")
         {
-            // A registry key and a local folder of their own stand for a fresh installation,
-            // which starts on the code's own trial.
-            m_sSavedSubKey = LicenseKey.s_sRegistrySubKey;
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey + " " + Guid.NewGuid().ToString("N");
-            m_app = new MSProjectApplication();
-            m_addIn = new ThisAddIn(m_app);
-            m_addIn.ThisAddIn_Startup(m_addIn, EventArgs.Empty);
-            Assert.True(m_addIn.IsLicensed());
-            m_sLocalDir = Path.Combine(Path.GetTempPath(), "checker" + Guid.NewGuid().ToString("N"));
-            TopLevelObject.s_sLocalDir = m_sLocalDir;
             m_project = NewProject();
-            // Message boxes are answered with m_eAnswer and their texts kept.
-            m_timer = new Timer();
-            m_timer.Interval = 50;
-            m_timer.Tick += delegate
-            {
-                foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (form.GetType().Name.Contains("MessageBox"))
-                    {
-                        m_listMessages.Add(string.Join(" ", form.Controls.Cast<Control>().Select(c => c.Text)) + form.Text);
-                        form.DialogResult = m_eAnswer;
-                    }
-                }
-            };
-            m_timer.Start();
+            m_eBoxAnswer = DialogResult.No;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            m_timer.Stop();
             foreach (Checker checker in m_listCheckers)
             {
                 checker.Dispose();
             }
-            m_addIn.ThisAddIn_Shutdown(m_addIn, EventArgs.Empty);
-            Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey;
-            if (Directory.Exists(m_sLocalDir))
-            {
-                Directory.Delete(m_sLocalDir, true);
-            }
+            base.Dispose();
         }
 
         private Project NewProject()
@@ -115,24 +76,9 @@ namespace Tests
             task.Milestone = p_dDays == 0;
             if (p_asPreds.Length > 0)
             {
-                task.UniqueIDPredecessors = string.Join(CultureInfo.CurrentCulture.TextInfo.ListSeparator, p_asPreds.Select(s => Uid(s)));
+                task.UniqueIDPredecessors = Uid(p_asPreds);
             }
             return task;
-        }
-
-        private string Uid(string p_sPred)
-        {
-            int i = 0;
-            while (i < p_sPred.Length && char.IsDigit(p_sPred[i]))
-            {
-                i++;
-            }
-            return m_project.Tasks[int.Parse(p_sPred.Substring(0, i))].UniqueID + p_sPred.Substring(i);
-        }
-
-        private Task Row(int p_nRow)
-        {
-            return m_project.Tasks[p_nRow];
         }
 
         /// <summary>
@@ -140,23 +86,9 @@ namespace Tests
         /// </summary>
         private Checker Open()
         {
-            TopLevelObject tlo = m_addIn.GetTopLevelObject();
-            tlo.RunChecker(null);
-            Checker checker = (Checker)typeof(TopLevelObject).GetField("m_checker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tlo);
+            Checker checker = OpenChecker();
             m_listCheckers.Add(checker);
             return checker;
-        }
-
-        private static object Call(Checker p_checker, string p_sMethod, params object[] p_args)
-        {
-            MethodInfo method = typeof(Checker).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
-                .First(m => m.Name == p_sMethod && m.GetParameters().Length == p_args.Length);
-            return method.Invoke(p_checker, p_args);
-        }
-
-        private static T2 Field<T2>(Checker p_checker, string p_sField)
-        {
-            return (T2)typeof(Checker).GetField(p_sField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_checker);
         }
 
         /// <summary>
@@ -173,14 +105,6 @@ namespace Tests
             {
                 Assert.True(CheckerTest.GetTestObject(e).GetCurrent(), e.ToString());
             }
-        }
-
-        /// <summary>
-        /// The rows of the tasks the check flagged in the last run.
-        /// </summary>
-        private int[] Flagged(Checker p_checker, T p_eTest)
-        {
-            return m_project.Tasks.Cast<Task>().Where(t => CheckerTest.CheckTest(p_checker.GetFlags(t.UniqueID), p_eTest)).Select(t => t.ID).ToArray();
         }
 
         private static string Result(T p_eTest)
@@ -280,7 +204,7 @@ namespace Tests
             Run(checker, T.PLANNED_DURATION);
             Assert.Empty(Flagged(checker, T.PLANNED_DURATION));
             Assert.Equal(System.Drawing.Color.LightGreen, Color(T.PLANNED_DURATION));
-            Assert.Empty(m_listMessages);
+            Assert.Empty(m_listBoxes);
         }
 
         [Fact]
@@ -320,7 +244,7 @@ namespace Tests
             Assert.Equal(new[] { 6 }, Flagged(checker, T.MODE));
             Assert.Equal(new[] { 2, 7 }, Flagged(checker, T.DUPLICATE_NAMES));
             Assert.Equal("1 of 1 summary tasks (100.00%)", Result(T.SUMMARY_RESOURCES));
-            Assert.Empty(m_listMessages);
+            Assert.Empty(m_listBoxes);
         }
 
         [Fact]
@@ -473,10 +397,10 @@ namespace Tests
             Assert.False(CheckerTest.IsTestSelected(T.LEADS) && !CheckerTest.IsTestSelected(T.NO_PREDS));
             Assert.Equal("Logic Type (CIOB metric # 4)", CheckerTest.GetTestObject(T.REL_TYPES).ToString());
             string sSelected = string.Join(",", CheckerTest.GetSelectedTestList().Select(t => t.GetEnum()));
-            m_eAnswer = DialogResult.Yes;
+            m_eBoxAnswer = DialogResult.Yes;
             checker.Close();
             Assert.True(checker.m_bIsClosed);
-            Assert.Contains(m_listMessages, s => s.Contains("Save Test Settings"));
+            Assert.Contains(m_listBoxes, s => s.Contains("Save Test Settings"));
             Assert.StartsWith("ZenvilioSI:V6|", m_project.ProjectSummaryTask.Notes);
             Assert.Contains(m_project.FullName + "*V6|", File.ReadAllText(Path.Combine(m_sLocalDir, TopLevelObject.s_sParameterFileName)));
             // Another preset in memory; the reopened checker reads the saved one back.
@@ -493,7 +417,7 @@ namespace Tests
             Add("Task", 0, 2).BaselineFinish = "NA";
             m_project.StatusDate = "NA";
             Checker checker = Open();
-            DataGridView grid = Field<DataGridView>(checker, "dataGridView1");
+            DataGridView grid = Get<DataGridView>(checker, "dataGridView1");
             CheckerTest forecast = CheckerTest.GetTestObject(T.INVALID_FORECAST);
             DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells[0].Value == forecast);
             Assert.True(row.Cells[1].ReadOnly);
@@ -505,7 +429,7 @@ namespace Tests
             Assert.Equal("There is no baseline defined.", sTip);
             Assert.False(CheckerTest.GetTestObject(T.HIGH_DURATION).Enable(checker));
             // Setting the status date in the window writes it to the project and enables the check.
-            Field<DateTimePicker>(checker, "dateTimePickerStatus").Value = s_dtStatus;
+            Get<DateTimePicker>(checker, "dateTimePickerStatus").Value = s_dtStatus;
             Call(checker, "textBox1_Click", null, EventArgs.Empty);
             Assert.Equal(s_dtStatus, (DateTime)m_project.StatusDate);
             Assert.False(row.Cells[1].ReadOnly);
@@ -529,11 +453,11 @@ namespace Tests
             Add("Far", 130, 60);                                            // 3 a planning package at 60 days
             Row(2).ConstraintType = PjConstraint.pjMSO;
             Checker checker = Open();
-            ConfigurationObject config = Field<ConfigurationObject>(checker, "m_config");
+            ConfigurationObject config = Get<ConfigurationObject>(checker, "m_config");
             Configuration dlg = new Configuration(m_project, config);
-            ComboBox combo = (ComboBox)typeof(Configuration).GetField("m_comboLOEField", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+            ComboBox combo = Get<ComboBox>(dlg, "m_comboLOEField");
             combo.SelectedItem = "Text1";
-            typeof(Configuration).GetMethod("m_buttonOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+            Call(dlg, "m_buttonOK_Click", null, EventArgs.Empty);
             Assert.Equal(DialogResult.OK, dlg.DialogResult);
             Assert.Equal("Text1", config.m_cfLOEField.ToString());
             config.m_nPlanningPackageDays = 0;
@@ -546,16 +470,16 @@ namespace Tests
             // Saved as the system defaults, then loaded back over a preset.
             Call(checker, "toolStripMenuItem1_Click", null, EventArgs.Empty);
             Call(checker, "forBasicBestPracticeMenuItem_Click", null, EventArgs.Empty);
-            Assert.Equal("(None)", Field<ConfigurationObject>(checker, "m_config").m_cfLOEField.ToString());
+            Assert.Equal("(None)", Get<ConfigurationObject>(checker, "m_config").m_cfLOEField.ToString());
             // The preset runs its checks on its own configuration: the long task lies beyond its
             // planning package cutoff.
             Assert.Equal("0 of 2 tasks (0.00%)", Result(T.PLANNED_DURATION));
             Assert.Equal("=0%", test.GetGoalString());
             Call(checker, "ToSystemDefaultMenuItem_Click", null, EventArgs.Empty);
-            Assert.Equal("Text1", Field<ConfigurationObject>(checker, "m_config").m_cfLOEField.ToString());
+            Assert.Equal("Text1", Get<ConfigurationObject>(checker, "m_config").m_cfLOEField.ToString());
             Assert.True(CheckerTest.IsTestSelected(T.HARD_CONSTRAINTS));
             Assert.Equal("L", test.GetExclusionString(out string sExclusions) ? sExclusions : null);
-            Assert.Empty(m_listMessages);
+            Assert.Empty(m_listBoxes);
         }
     }
 }

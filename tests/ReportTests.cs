@@ -8,11 +8,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using EvvoLix;
 using Microsoft.Office.Interop.MSProject;
-using Microsoft.Win32;
-using ScheduleInspector;
 using Xunit;
 using Application = System.Windows.Forms.Application;
-using Timer = System.Windows.Forms.Timer;
 
 namespace Tests
 {
@@ -23,28 +20,15 @@ namespace Tests
     /// ten days, so their percentiles are known. Windows shown modally are handed to the test by
     /// a timer; a message box fails the test.
     /// </summary>
-    public class ReportTests : IDisposable
+    public class ReportTests : AddInFixture
     {
-        private string m_sSavedSubKey;
-        private string m_sDir;
-        private MSProjectApplication m_app;
-        private ThisAddIn m_addIn;
-        private Project m_project;
         private MSPDataAccess m_dataAccess;
-        private List<string> m_listBoxes = new List<string>();
         private DateTime m_dtLow = new DateTime(2024, 3, 4);
 
         public ReportTests()
+            : base("report")
         {
-            m_sSavedSubKey = LicenseKey.s_sRegistrySubKey;
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey + " " + Guid.NewGuid().ToString("N");
-            m_app = new MSProjectApplication();
-            m_addIn = new ThisAddIn(m_app);
-            m_addIn.ThisAddIn_Startup(m_addIn, EventArgs.Empty);
-            Assert.True(m_addIn.IsLicensed());
-            m_sDir = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_sDir);
-            TopLevelObject.s_sLocalDir = m_sDir;
+            Directory.CreateDirectory(m_sLocalDir);
             MSPDataAccess.GetDefaultDataAccess().StoreMappings();
 
             // Phase (Design, Build), Test, Done.
@@ -64,12 +48,13 @@ namespace Tests
             WriteResults();
         }
 
-        public void Dispose()
+        /// <summary>
+        /// A message box fails the test.
+        /// </summary>
+        protected override DialogResult AnswerBox(Form p_box)
         {
-            m_addIn.ThisAddIn_Shutdown(m_addIn, EventArgs.Empty);
-            Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey;
-            Directory.Delete(m_sDir, true);
+            m_exception = m_exception ?? new InvalidOperationException(m_listBoxes.Last());
+            return DialogResult.Cancel;
         }
 
         private Task T(string p_sName)
@@ -114,79 +99,9 @@ namespace Tests
 
         #region reading and driving the window
 
-        private static object Get(object p_o, string p_sName)
-        {
-            return p_o.GetType().GetField(p_sName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(p_o);
-        }
-
         private static void Set(object p_o, string p_sName, object p_value)
         {
             p_o.GetType().GetField(p_sName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(p_o, p_value);
-        }
-
-        private static object Call(object p_o, string p_sName, params object[] p_arrArgs)
-        {
-            MethodInfo method = p_o.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .First(m => m.Name == p_sName && m.GetParameters().Length == p_arrArgs.Length
-                    && m.GetParameters().Select((p, i) => p_arrArgs[i] == null || p.ParameterType.IsInstanceOfType(p_arrArgs[i])).All(b => b));
-            try
-            {
-                return method.Invoke(p_o, p_arrArgs);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
-        }
-
-        /// <summary>
-        /// Runs p_entry while a timer hands each window it shows to p_handler, which closes it
-        /// when it returns false. Message boxes are closed and recorded.
-        /// </summary>
-        private void Drive(Action p_entry, Func<Form, bool> p_handler)
-        {
-            // Windows open before the entry point are not handed over.
-            HashSet<Form> seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
-            Exception failure = null;
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (!form.Visible || !seen.Add(form))
-                        continue;
-                    try
-                    {
-                        if (form.GetType().Name == "MessageBoxForm")
-                        {
-                            m_listBoxes.Add(form.Text + ": " + string.Join(" ", form.Controls.Cast<Control>().Select(c => c.Text)));
-                            form.Close();
-                        }
-                        else if (!p_handler(form))
-                        {
-                            form.Close();
-                        }
-                    }
-                    catch (Exception e)
-                    {
-                        failure = failure ?? e;
-                        form.Close();
-                    }
-                }
-            };
-            timer.Start();
-            try
-            {
-                p_entry();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            if (failure != null)
-                throw new Exception("Window handler failed", failure);
-            Assert.Empty(m_listBoxes);
         }
 
         /// <summary>
@@ -195,9 +110,9 @@ namespace Tests
         /// </summary>
         private Form1 OpenReport(string p_sReport)
         {
-            File.WriteAllText(Path.Combine(m_sDir, "PreviousReport.fmp"), p_sReport + ",20,20,1000,600,F");
+            File.WriteAllText(Path.Combine(m_sLocalDir, "PreviousReport.fmp"), p_sReport + ",20,20,1000,600,F");
             Form1 form = new Form1(m_project, null, m_dataAccess);
-            form.m_sReportSpecPath = m_sDir;
+            form.m_sReportSpecPath = m_sLocalDir;
             Drive(delegate { form.Show(); Application.DoEvents(); }, f => true);
             Assert.EndsWith(p_sReport, form.Text);
             Assert.Equal(1000, form.Width);
@@ -219,7 +134,7 @@ namespace Tests
 
         private static DataGridView Grid(Form1 p_form)
         {
-            return (DataGridView)Get(p_form, "dataGridView1");
+            return Get<DataGridView>(p_form, "dataGridView1");
         }
 
         /// <summary>
@@ -271,14 +186,14 @@ namespace Tests
                 Assert.Equal(Duration.DurationToMSPStringRounded(4157, 0), Row(form, "Build").Cells[Column(form, "Early Finish Standard Deviation").Index].Value.ToString());
 
                 // Graphs: rows with a histogram, under their summary; the step record has none.
-                form.m_sReportSpecPath = m_sDir;
+                form.m_sReportSpecPath = m_sLocalDir;
                 Open(form, "Graphs");
                 string sSummary = m_project.ProjectSummaryTask.Name;
                 Assert.Equal(new[] { sSummary, "Phase", "Design", "Build", "Test" }, VisibleTaskNames(form));
                 Assert.Equal("Graph", Row(form, "Build").Cells[Column(form, "Early Finish Histogram").Index].Value);
                 Assert.Null(Row(form, "Phase").Cells[Column(form, "Early Finish Histogram").Index].Value);
                 // A shown graph column is not offered again (its code carries the graph options).
-                Assert.DoesNotContain(((ToolStripMenuItem)Get(form, "fullMonteColumnToolStripMenuItem")).DropDownItems.Cast<ToolStripItem>(), i => (i.Tag as string) == "G2");
+                Assert.DoesNotContain(Get<ToolStripMenuItem>(form, "fullMonteColumnToolStripMenuItem").DropDownItems.Cast<ToolStripItem>(), i => (i.Tag as string) == "G2");
 
                 Open(form, "Message Log");
                 Assert.Equal(new[] { sSummary, "Build" }, VisibleTaskNames(form));
@@ -373,7 +288,7 @@ namespace Tests
             Call(form, "freezeColumnToolStripMenuItem_Click", null, EventArgs.Empty);
             Set(form, "m_sDateFormatHeader", "VDay");
             Call(form, "SaveReportSpec", "Mine");
-            string[] arrSaved = File.ReadAllLines(Path.Combine(m_sDir, "Mine.fmr"));
+            string[] arrSaved = File.ReadAllLines(Path.Combine(m_sLocalDir, "Mine.fmr"));
             List<string> listHeaders = Columns(form).Select(c => c.HeaderText).ToList();
             Assert.Equal(new[] { "Analysis Log Messages", "Early Finish Percentile 97.5%", "Name", "Percent Critical" }, listHeaders.OrderBy(x => x));
 
@@ -382,11 +297,11 @@ namespace Tests
             Assert.EndsWith("Mine", form.Text);
             Assert.Equal(listHeaders, Columns(form).Select(c => c.HeaderText));
             Assert.Equal(new[] { "Name" }, Columns(form).Where(c => c.Frozen).Select(c => c.HeaderText));
-            Assert.Equal("VDay", Get(Get(form, "m_header"), "m_sDateFormat"));
+            Assert.Equal("VDay", Get<string>(Get<object>(form, "m_header"), "m_sDateFormat"));
             Assert.Equal(new[] { m_project.ProjectSummaryTask.Name, "Build" }, VisibleTaskNames(form));
             Assert.Equal("50", Row(form, "Build").Cells[Column(form, "Percent Critical").Index].Value.ToString());
             Call(form, "SaveReportSpec", "Again");
-            Assert.Equal(arrSaved, File.ReadAllLines(Path.Combine(m_sDir, "Again.fmr")));
+            Assert.Equal(arrSaved, File.ReadAllLines(Path.Combine(m_sLocalDir, "Again.fmr")));
             Close(form);
         }
 
@@ -412,7 +327,7 @@ namespace Tests
             Open(form, "Default");
             Set(form, "m_RightMouseColumn", Column(form, "Early Start Expected Value"));
             Call(form, "toolStripMenuItemDeleteColumn_Click", null, EventArgs.Empty);
-            string sPath = Path.Combine(m_sDir, "grid.csv");
+            string sPath = Path.Combine(m_sLocalDir, "grid.csv");
             Call(form, "SaveToCSV", sPath);
             string[] arrLines = File.ReadAllLines(sPath);
             List<DataGridViewColumn> listColumns = Columns(form);
@@ -440,18 +355,19 @@ namespace Tests
             PrintPageEventArgs e;
             do
             {
-                using (Graphics g = Graphics.FromImage(new Bitmap(rectPage.Width, rectPage.Height)))
+                using (Bitmap bitmap = new Bitmap(rectPage.Width, rectPage.Height))
+                using (Graphics g = Graphics.FromImage(bitmap))
                 {
                     e = new PrintPageEventArgs(g, rectMargins, rectPage, null);
                     form.printDocument_PrintPage(document, e);
                     nPages++;
                 }
             } while (e.HasMorePages && nPages < 20);
-            List<ColumnListObject> listGroups = (List<ColumnListObject>)Get(form, "m_listOfLists");
+            List<ColumnListObject> listGroups = Get<List<ColumnListObject>>(form, "m_listOfLists");
             // 16 columns of 100 pixels less the frozen ones do not fit one portrait page.
             Assert.True(listGroups.Count >= 2);
             Assert.Equal(listGroups.Count, nPages);
-            int nFrozen = ((List<int>)Get(form, "m_listFrozenColumns")).Sum(n => Grid(form).Columns[n].Width);
+            int nFrozen = Get<List<int>>(form, "m_listFrozenColumns").Sum(n => Grid(form).Columns[n].Width);
             foreach (ColumnListObject group in listGroups)
             {
                 Assert.Equal(rectMargins.Width - nFrozen, group.m_listColumnWidths.Sum());

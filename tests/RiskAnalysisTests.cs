@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using EvvoLix;
 using Microsoft.Office.Interop.MSProject;
-using Microsoft.Win32;
-using ScheduleInspector;
 using Xunit;
 
 namespace Tests
@@ -16,29 +13,16 @@ namespace Tests
     /// back through MSPDataAccess as the report window reads them.
     /// </summary>
     [Collection("Risk dialogs")]
-    public class RiskAnalysisTests : IDisposable
+    public class RiskAnalysisTests : AddInFixture
     {
         private static readonly DateTime s_dtStart = new DateTime(2024, 1, 1, 8, 0, 0);
         private static readonly DateTime s_dtStatus = new DateTime(2024, 1, 3, 8, 0, 0);
 
-        private string m_sSavedSubKey;
-        private string m_sLocalDir;
-        private MSProjectApplication m_app;
-        private ThisAddIn m_addIn;
-        private Project m_project;
         private MSPDataAccess m_da;
 
         public RiskAnalysisTests()
+            : base("riskeng")
         {
-            // A registry key and a local folder of their own stand for a fresh installation.
-            m_sSavedSubKey = LicenseKey.s_sRegistrySubKey;
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey + " " + Guid.NewGuid().ToString("N");
-            m_app = new MSProjectApplication();
-            m_addIn = new ThisAddIn(m_app);
-            m_addIn.ThisAddIn_Startup(m_addIn, EventArgs.Empty);
-            Assert.True(m_addIn.IsLicensed());
-            m_sLocalDir = Path.Combine(Path.GetTempPath(), "riskeng" + Guid.NewGuid().ToString("N"));
-            TopLevelObject.s_sLocalDir = m_sLocalDir;
             m_da = MSPDataAccess.GetDefaultDataAccess();
             Options.SetOptionDefaults();
             m_project = m_app.Projects.Add();
@@ -46,26 +30,10 @@ namespace Tests
             m_project.StatusDate = s_dtStatus;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Options.SetOptionDefaults();
-            m_addIn.ThisAddIn_Shutdown(m_addIn, EventArgs.Empty);
-            Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey;
-            if (Directory.Exists(m_sLocalDir))
-                Directory.Delete(m_sLocalDir, true);
-        }
-
-        /// <summary>
-        /// The per-project statics, as TopLevelObject.GetProject sets them before any job.
-        /// </summary>
-        private void SetStatics()
-        {
-            EvvoLix.Calendar.SetStaticVariables(m_project);
-            Date.SetStaticVariables(m_project);
-            Duration.SetStaticVariables(m_project);
-            Activity.SetStaticVariables(m_project);
-            Relationship.SetStaticVariables();
+            base.Dispose();
         }
 
         /// <summary>
@@ -84,26 +52,9 @@ namespace Tests
                 m_da.SetTextField(task, MSPDataAccess.TextFields.DURN_DIST, p_sInput);
             if (p_asPreds.Length > 0)
             {
-                string sSep = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-                task.UniqueIDPredecessors = string.Join(sSep, p_asPreds.Select(s => Uid(s)));
+                task.UniqueIDPredecessors = Uid(p_asPreds);
             }
             return task;
-        }
-
-        /// <summary>
-        /// "3SS+2d" with row 3 turned into that task's unique ID.
-        /// </summary>
-        private string Uid(string p_sPred)
-        {
-            int i = 0;
-            while (i < p_sPred.Length && char.IsDigit(p_sPred[i]))
-                i++;
-            return m_project.Tasks[int.Parse(p_sPred.Substring(0, i))].UniqueID + p_sPred.Substring(i);
-        }
-
-        private Task T(int p_nRow)
-        {
-            return m_project.Tasks[p_nRow];
         }
 
         /// <summary>
@@ -129,7 +80,7 @@ namespace Tests
             Add("Permit", 1, "c", "10SF");                             // 11
             Add("Handover", 2, "t90,100,120,1", "10", "11");           // 12
             Add("Done", 0, "c", "12");                                 // 13
-            SetStatics();
+            SetStatics(m_project);
         }
 
         private bool Run(int p_nIterations)
@@ -141,17 +92,17 @@ namespace Tests
 
         private DateTime MeanDate(int p_nRow, MSPDataAccess.DateFields p_e)
         {
-            return m_da.GetDateField(T(p_nRow), p_e);
+            return m_da.GetDateField(Row(p_nRow), p_e);
         }
 
         private int Minutes(int p_nRow, MSPDataAccess.DurationFields p_e)
         {
-            return m_da.GetDurationField(T(p_nRow), p_e);
+            return m_da.GetDurationField(Row(p_nRow), p_e);
         }
 
         private double Number(int p_nRow, MSPDataAccess.NumericFields p_e)
         {
-            return m_da.GetNumericField(T(p_nRow), p_e);
+            return m_da.GetNumericField(Row(p_nRow), p_e);
         }
 
         /// <summary>
@@ -164,7 +115,7 @@ namespace Tests
             Report.HistogramUnits eUnits;
             string sFlags;
             double[] arrCum;
-            Assert.True(Report.InterpretOneHistogram(m_da.GetTextField(T(p_nRow), p_e), out nRun, out nIterations, out bSingle, ref nPosition,
+            Assert.True(Report.InterpretOneHistogram(m_da.GetTextField(Row(p_nRow), p_e), out nRun, out nIterations, out bSingle, ref nPosition,
                 out eUnits, out nMean, out nSD, out nStart, out nCount, out nInterval, out sFlags, out arrCum, out p_nLow, out p_nHigh));
         }
 
@@ -204,28 +155,28 @@ namespace Tests
 
             // Design drives every path, so it leads the sensitivity; the constant permit has none.
             Assert.True(Number(2, MSPDataAccess.NumericFields.SENSITIVITY) > 20);
-            Assert.True(m_da.GetDateField(T(2), MSPDataAccess.DateFields.SENS_PESS) > m_da.GetDateField(T(2), MSPDataAccess.DateFields.SENS_OPT));
+            Assert.True(m_da.GetDateField(Row(2), MSPDataAccess.DateFields.SENS_PESS) > m_da.GetDateField(Row(2), MSPDataAccess.DateFields.SENS_OPT));
             Assert.Equal(0.0, Number(11, MSPDataAccess.NumericFields.SENSITIVITY));
-            Assert.True(m_da.GetCostField(T(13), MSPDataAccess.CostFields.MEAN_COST) == 0);
+            Assert.True(m_da.GetCostField(Row(13), MSPDataAccess.CostFields.MEAN_COST) == 0);
             Assert.InRange(m_da.GetCostField(m_project.ProjectSummaryTask, MSPDataAccess.CostFields.MEAN_COST), 5000, 6500);
             Assert.Contains("400 iterations", m_da.GetTextField(m_project.ProjectSummaryTask, MSPDataAccess.TextFields.LOG_MESSAGE));
 
             // The same seed repeats every result.
             DateTime dtFinish = MeanDate(13, MSPDataAccess.DateFields.MEAN_EF);
             int nSD = Minutes(13, MSPDataAccess.DurationFields.SDEV_EF);
-            string sHistogram = m_da.GetTextField(T(13), MSPDataAccess.TextFields.HIST_EF);
+            string sHistogram = m_da.GetTextField(Row(13), MSPDataAccess.TextFields.HIST_EF);
             int nLow, nHigh;
             Spread(13, MSPDataAccess.TextFields.HIST_EF, out nLow, out nHigh);
             Assert.True(Run(400));
             Assert.Equal(dtFinish, MeanDate(13, MSPDataAccess.DateFields.MEAN_EF));
             Assert.Equal(nSD, Minutes(13, MSPDataAccess.DurationFields.SDEV_EF));
-            Assert.Equal(sHistogram.Split(',').Skip(4), m_da.GetTextField(T(13), MSPDataAccess.TextFields.HIST_EF).Split(',').Skip(4));
+            Assert.Equal(sHistogram.Split(',').Skip(4), m_da.GetTextField(Row(13), MSPDataAccess.TextFields.HIST_EF).Split(',').Skip(4));
             Assert.Equal(dPath1, Number(6, MSPDataAccess.NumericFields.CRITICAL));
 
             // With every duration constant the runs give the deterministic schedule without
             // spread; its finish lies within the spread of the uncertain runs, below their mean.
             for (int nRow = 1; nRow <= 13; nRow++)
-                m_da.SetTextField(T(nRow), MSPDataAccess.TextFields.DURN_DIST, "c");
+                m_da.SetTextField(Row(nRow), MSPDataAccess.TextFields.DURN_DIST, "c");
             Assert.True(Run(20));
             int dateDeterministic = Date.DateTimeToDate(MeanDate(13, MSPDataAccess.DateFields.MEAN_EF));
             Assert.InRange(dateDeterministic, nLow, nHigh);
@@ -244,8 +195,8 @@ namespace Tests
             Add("Repair", 5, "t80,100,150,1", "1");
             Add("Replace", 10, "t80,100,150,1", "1");
             Add("Reopen", 1, null, "2", "3");
-            m_da.SetTextField(T(1), MSPDataAccess.TextFields.DURN_DIST, "t80,100,150,1;" + T(2).UniqueID + ":70," + T(3).UniqueID + ":30");
-            SetStatics();
+            m_da.SetTextField(Row(1), MSPDataAccess.TextFields.DURN_DIST, "t80,100,150,1;" + Row(2).UniqueID + ":70," + Row(3).UniqueID + ":30");
+            SetStatics(m_project);
             Assert.True(Run(1000));
 
             Assert.InRange(Number(2, MSPDataAccess.NumericFields.ACTIVE), 65, 75);
@@ -262,12 +213,12 @@ namespace Tests
             Add("One", 2, "t150,100,80,1");
             Add("Two", 2, "x1,2,3,1", "1");
             Add("Three", 2, null, "2");
-            T(2).UniqueIDPredecessors = Uid("1") + CultureInfo.CurrentCulture.TextInfo.ListSeparator + Uid("3");
-            SetStatics();
+            Row(2).UniqueIDPredecessors = Uid("1", "3");
+            SetStatics(m_project);
             Assert.True(Run(10));
-            Assert.Contains("not a valid distribution", m_da.GetTextField(T(1), MSPDataAccess.TextFields.LOG_MESSAGE));
-            Assert.Contains("not a valid distribution", m_da.GetTextField(T(2), MSPDataAccess.TextFields.LOG_MESSAGE));
-            Assert.Contains("loop", m_da.GetTextField(T(3), MSPDataAccess.TextFields.LOG_MESSAGE));
+            Assert.Contains("not a valid distribution", m_da.GetTextField(Row(1), MSPDataAccess.TextFields.LOG_MESSAGE));
+            Assert.Contains("not a valid distribution", m_da.GetTextField(Row(2), MSPDataAccess.TextFields.LOG_MESSAGE));
+            Assert.Contains("loop", m_da.GetTextField(Row(3), MSPDataAccess.TextFields.LOG_MESSAGE));
         }
 
         [Fact]
@@ -376,7 +327,7 @@ namespace Tests
             Task early = Add("Strip", 3, null, "1SS+1d");
             early.ActualStart = s_dtStart.AddDays(1);
             early.RemainingDuration = 960;
-            SetStatics();
+            SetStatics(m_project);
             Assert.True(Run(5));
 
             Assert.Contains("out of sequence", m_da.GetTextField(succ, MSPDataAccess.TextFields.LOG_MESSAGE));
@@ -390,7 +341,7 @@ namespace Tests
         public void SummaryRecordIsReadBackAsMappingsAndOptions()
         {
             Task task = Add("One", 4, "t80,100,150,1;;Weather;60");
-            SetStatics();
+            SetStatics(m_project);
             Options.s_nSimulations = 1234;
             Options.s_bUseFixedSeed = true;
             // As TopLevelObject saves them after each job: the options, then the mappings.
@@ -420,16 +371,16 @@ namespace Tests
             Add("C", 1, null, "2", "1");        // 1 -> 3 is implied by 1 -> 2 -> 3
             Add("D", 1, null, "1SS");           // SS from the start: 1 -> 4 only
             Add("E", 1, null, "4", "1");        // 1 FS -> 5 is not implied by 1 SS -> 4 -> 5
-            SetStatics();
+            SetStatics(m_project);
             Checker checker = new Checker(m_addIn.GetTopLevelObject(), m_project, m_da, null);
             checker.InitializeTest12Slacks("Delay absorbed");
             Assert.True(new RiskAnalysis(m_project, checker).RunChecks(true, true));
 
-            Assert.True(checker.IsRedundant(T(1).UniqueID, T(3).UniqueID));
-            Assert.False(checker.IsRedundant(T(2).UniqueID, T(3).UniqueID));
-            Assert.False(checker.IsRedundant(T(1).UniqueID, T(5).UniqueID));
-            Assert.Equal(0, checker.GetTest12Slack(T(2).UniqueID).CompareTo(new Test12DurationObject(0)));
-            Assert.Equal(0, checker.GetTest12Slack(T(4).UniqueID).CompareTo(new Test12DurationObject(4 * 480)));
+            Assert.True(checker.IsRedundant(Row(1).UniqueID, Row(3).UniqueID));
+            Assert.False(checker.IsRedundant(Row(2).UniqueID, Row(3).UniqueID));
+            Assert.False(checker.IsRedundant(Row(1).UniqueID, Row(5).UniqueID));
+            Assert.Equal(0, checker.GetTest12Slack(Row(2).UniqueID).CompareTo(new Test12DurationObject(0)));
+            Assert.Equal(0, checker.GetTest12Slack(Row(4).UniqueID).CompareTo(new Test12DurationObject(4 * 480)));
             checker.Dispose();
         }
     }

@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using EvvoLix;
 using Microsoft.Office.Interop.MSProject;
-using Microsoft.Win32;
 using ScheduleInspector;
 using Xunit;
 
@@ -18,27 +15,13 @@ namespace Tests
     /// the test, which sets its controls and presses its buttons; message boxes are answered too.
     /// </summary>
     [Collection("Risk dialogs")]
-    public class RiskDialogTests : IDisposable
+    public class RiskDialogTests : AddInFixture
     {
-        private string m_sSavedSubKey;
-        private string m_sLocalDir;
-        private MSProjectApplication m_app;
-        private ThisAddIn m_addIn;
         private Ribbon m_ribbon;
-        private Project m_project;
-        private List<string> m_listBoxes = new List<string>();
 
         public RiskDialogTests()
+            : base("riskdlg")
         {
-            // A registry key and a local folder of their own stand for a fresh installation.
-            m_sSavedSubKey = LicenseKey.s_sRegistrySubKey;
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey + " " + Guid.NewGuid().ToString("N");
-            m_app = new MSProjectApplication();
-            m_addIn = new ThisAddIn(m_app);
-            m_addIn.ThisAddIn_Startup(m_addIn, EventArgs.Empty);
-            Assert.True(m_addIn.IsLicensed());
-            m_sLocalDir = Path.Combine(Path.GetTempPath(), "riskdlg" + Guid.NewGuid().ToString("N"));
-            TopLevelObject.s_sLocalDir = m_sLocalDir;
             // The test runner loads the add-in from a shadow copy without its help file.
             TopLevelObject.s_sInstallDir = AppDomain.CurrentDomain.BaseDirectory;
             MSPDataAccess.GetDefaultDataAccess().StoreMappings();
@@ -52,96 +35,19 @@ namespace Tests
             }
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             // Later tests find the compiled-in mappings again.
             MSPDataAccess.GetDefaultDataAccess().StoreMappings();
-            m_addIn.ThisAddIn_Shutdown(m_addIn, EventArgs.Empty);
-            Registry.CurrentUser.DeleteSubKeyTree(LicenseKey.s_sRegistrySubKey, false);
-            LicenseKey.s_sRegistrySubKey = m_sSavedSubKey;
-            if (Directory.Exists(m_sLocalDir))
-                Directory.Delete(m_sLocalDir, true);
-        }
-
-        private Task T(int p_nID)
-        {
-            return m_project.Tasks[p_nID];
-        }
-
-        private static T Get<T>(object p_o, string p_sName)
-        {
-            return (T)p_o.GetType().GetField(p_sName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_o);
+            base.Dispose();
         }
 
         /// <summary>
-        /// Runs the entry point while the handler gets each window it shows, from the message
-        /// loop of that window, so the handler may open further windows. A message box titled
-        /// "Warning" gets p_eBoxAnswer, any other one OK; its caption and text are recorded in
-        /// m_listBoxes. A window the handler does not take is closed, and after 30 seconds every
-        /// window is closed. Failures inside the handler are raised afterwards.
+        /// A message box titled "Warning" gets m_eBoxAnswer, any other one OK.
         /// </summary>
-        private void Drive(Action p_entry, Func<Form, bool> p_handler, DialogResult p_eBoxAnswer = DialogResult.OK)
+        protected override DialogResult AnswerBox(Form p_box)
         {
-            HashSet<Form> seen = new HashSet<Form>();
-            Exception failure = null;
-            int nTicks = 0;
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                bool bTimeout = ++nTicks > 600;
-                foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (bTimeout)
-                    {
-                        failure = failure ?? new TimeoutException(form.Text);
-                        form.DialogResult = DialogResult.Cancel;
-                        form.Close();
-                    }
-                    else if (!form.Visible || !seen.Add(form))
-                    {
-                        continue;
-                    }
-                    else if (form.GetType().Name == "MessageBoxForm")
-                    {
-                        m_listBoxes.Add(form.Text + ": " + GetBoxText(form));
-                        form.DialogResult = (form.Text == "Warning") ? p_eBoxAnswer : DialogResult.OK;
-                    }
-                    else
-                    {
-                        form.BeginInvoke((Action)delegate
-                        {
-                            try
-                            {
-                                if (!p_handler(form))
-                                    form.Close();
-                            }
-                            catch (Exception e)
-                            {
-                                failure = failure ?? e;
-                                form.Close();
-                            }
-                        });
-                    }
-                }
-            };
-            timer.Start();
-            try
-            {
-                p_entry();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            if (failure != null)
-                throw new Exception("Dialog handler failed", failure);
-        }
-
-        private static string GetBoxText(Form p_box)
-        {
-            FieldInfo field = p_box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-            return (field == null) ? string.Empty : (string)field.GetValue(p_box);
+            return (p_box.Text == "Warning") ? m_eBoxAnswer : DialogResult.OK;
         }
 
         private static void Click(Form p_form, string p_sButton)
@@ -152,9 +58,9 @@ namespace Tests
         [Fact]
         public void EditTaskWritesInputDataOfTheSelectedTaskOnly()
         {
-            T(3).Text1 = "t50,100,200,1;;G1";
+            Row(3).Text1 = "t50,100,200,1;;G1";
             MSPDataAccess.GetCurrentDataAccess().SaveDataMappings(m_project);
-            m_app.Select(new[] { T(3) }, T(3));
+            m_app.Select(new[] { Row(3) }, Row(3));
             bool bShown = false;
             Drive(() => m_ribbon.OnEditTask(null), form =>
             {
@@ -183,18 +89,18 @@ namespace Tests
                 return true;
             });
             Assert.True(bShown);
-            Assert.Equal("n80,,130.5,1,90;4:50;G1", T(3).Text1);
-            Assert.NotNull(Sampler.CreateSamplerFromString(T(3).Text1.Split(';')[0]));
-            Assert.Equal("", T(2).Text1);
-            Assert.Equal("", T(4).Text1);
+            Assert.Equal("n80,,130.5,1,90;4:50;G1", Row(3).Text1);
+            Assert.NotNull(Sampler.CreateSamplerFromString(Row(3).Text1.Split(';')[0]));
+            Assert.Equal("", Row(2).Text1);
+            Assert.Equal("", Row(4).Text1);
         }
 
         [Fact]
         public void GlobalEditChangesOnlyTheSelectedTasksAndShowsHelp()
         {
-            T(4).Text1 = "B10,20,30,1;4:50";
+            Row(4).Text1 = "B10,20,30,1;4:50";
             MSPDataAccess.GetCurrentDataAccess().SaveDataMappings(m_project);
-            m_app.Select(new[] { T(2), T(4) }, T(2));
+            m_app.Select(new[] { Row(2), Row(4) }, Row(2));
             Drive(() => m_ribbon.OnGlobalEdit(null), form =>
             {
                 if (!(form is GlobalEditDialog2))
@@ -213,11 +119,11 @@ namespace Tests
                 return true;
             });
             Assert.Contains(m_listBoxes, s => s.Contains("2 tasks updated."));
-            Assert.Equal("t90,110,150,1", T(2).Text1);
+            Assert.Equal("t90,110,150,1", Row(2).Text1);
             // The existing letter case and the later segments are kept.
-            Assert.Equal("T90,110,150,1;4:50", T(4).Text1);
-            Assert.Equal("", T(1).Text1);
-            Assert.Equal("", T(3).Text1);
+            Assert.Equal("T90,110,150,1;4:50", Row(4).Text1);
+            Assert.Equal("", Row(1).Text1);
+            Assert.Equal("", Row(3).Text1);
         }
 
         [Fact]
@@ -228,9 +134,9 @@ namespace Tests
             MSPDataAccess da = MSPDataAccess.GetDataAccess(m_project, out eStatus);
             DateTime dtES = new DateTime(2024, 3, 4, 8, 0, 0);
             DateTime dtLS = new DateTime(2024, 3, 11, 8, 0, 0);
-            T(1).Start1 = dtES;
-            T(1).Start2 = dtLS;
-            T(1).Number6 = 80.0;
+            Row(1).Start1 = dtES;
+            Row(1).Start2 = dtLS;
+            Row(1).Number6 = 80.0;
             da.SaveDataMappings(m_project);
             string sCheckerFile = Path.Combine(m_sLocalDir, TopLevelObject.s_sParameterFileName);
             File.WriteAllText(sCheckerFile, "#|\r\nPlan.mpp#V6|FTF\r\n");
@@ -250,10 +156,10 @@ namespace Tests
                 return true;
             });
             Assert.Contains(m_listBoxes, s => s.Contains("Update Successful"));
-            Assert.Equal(dtES, (DateTime)T(1).Start2);
-            Assert.Equal(dtLS, (DateTime)T(1).Start3);
-            Assert.Equal(80.0, (double)T(1).Number11);
-            Assert.Equal("NA", (string)T(1).Start1.ToString());
+            Assert.Equal(dtES, (DateTime)Row(1).Start2);
+            Assert.Equal(dtLS, (DateTime)Row(1).Start3);
+            Assert.Equal(80.0, (double)Row(1).Number11);
+            Assert.Equal("NA", (string)Row(1).Start1.ToString());
             Assert.Equal("Early Start Expected Value", m_app.CustomFieldGetName(PjCustomField.pjCustomTaskStart2));
             Assert.Equal("Late Start Expected Value", m_app.CustomFieldGetName(PjCustomField.pjCustomTaskStart3));
             Assert.Equal("", m_app.CustomFieldGetName(PjCustomField.pjCustomTaskStart1));
@@ -268,10 +174,11 @@ namespace Tests
         public void NewProjectWithDataInResultFieldsGetsTheCollisionPromptAndAProposal()
         {
             DateTime dtUser = new DateTime(2024, 5, 6, 8, 0, 0);
-            T(2).Start1 = dtUser;
-            T(2).Text1 = "user text";
+            Row(2).Start1 = dtUser;
+            Row(2).Text1 = "user text";
             string sProposed = null;
             bool bAnalysisShown = false;
+            m_eBoxAnswer = DialogResult.Yes;
             Drive(() => m_ribbon.OnAnalysis(null), form =>
             {
                 if (form is FieldMappingDialog)
@@ -288,14 +195,14 @@ namespace Tests
                     return true;
                 }
                 return false;
-            }, DialogResult.Yes);
+            });
             Assert.Contains(m_listBoxes, s => s.StartsWith("Warning: This project is new to") && s.Contains("Start1"));
             // The proposal avoids the fields holding data, and the job goes on with it.
             Assert.StartsWith("Start", sProposed);
             Assert.NotEqual("Start1", sProposed);
             Assert.True(bAnalysisShown);
-            Assert.Equal(dtUser, (DateTime)T(2).Start1);
-            Assert.Equal("user text", T(2).Text1);
+            Assert.Equal(dtUser, (DateTime)Row(2).Start1);
+            Assert.Equal("user text", Row(2).Text1);
             Assert.Equal(sProposed, MSPDataAccess.GetCurrentDataAccess().GetDateFieldMSPString(MSPDataAccess.DateFields.MEAN_ES));
             Assert.NotEqual("Text1", MSPDataAccess.GetCurrentDataAccess().GetTextFieldMSPString(MSPDataAccess.TextFields.DURN_DIST));
         }
@@ -304,16 +211,16 @@ namespace Tests
         public void RiskPlusDataIsMigratedIntoInputData()
         {
             // Risk+ minimum, most likely and maximum remaining durations, curve and branching.
-            T(1).Duration1 = "4d";
-            T(1).Duration3 = "5d";
-            T(1).Duration2 = "8d";
-            T(1).Number1 = 3.0;
-            T(2).Duration1 = "3d";
-            T(2).Duration3 = "5d";
-            T(2).Duration2 = "7.5d";
-            T(2).Number1 = 4.0;
-            T(2).Text8 = "3:40";
-            T(3).Number1 = 1.0;
+            Row(1).Duration1 = "4d";
+            Row(1).Duration3 = "5d";
+            Row(1).Duration2 = "8d";
+            Row(1).Number1 = 3.0;
+            Row(2).Duration1 = "3d";
+            Row(2).Duration3 = "5d";
+            Row(2).Duration2 = "7.5d";
+            Row(2).Number1 = 4.0;
+            Row(2).Text8 = "3:40";
+            Row(3).Number1 = 1.0;
             bool bShown = false;
             Drive(() => m_ribbon.OnMigrate(null), form =>
             {
@@ -326,10 +233,10 @@ namespace Tests
             });
             Assert.True(bShown);
             Assert.Contains(m_listBoxes, s => s.Contains("3 tasks migrated."));
-            Assert.Equal("t80,100,160,1", T(1).Text1);
-            Assert.Equal("n60,,150,1;3:40", T(2).Text1);
-            Assert.Equal("c", T(3).Text1);
-            Assert.Equal("", T(4).Text1);
+            Assert.Equal("t80,100,160,1", Row(1).Text1);
+            Assert.Equal("n60,,150,1;3:40", Row(2).Text1);
+            Assert.Equal("c", Row(3).Text1);
+            Assert.Equal("", Row(4).Text1);
             MSPDataAccess.MappingStatus eStatus;
             MSPDataAccess.GetDataAccess(m_project, out eStatus);
             Assert.Equal(MSPDataAccess.MappingStatus.CURRENT, eStatus);
@@ -337,10 +244,10 @@ namespace Tests
         [Fact]
         public void AnalysisRunWritesResultsShowsTheLogAndKeepsTheTarget()
         {
-            T(1).Text1 = "t80,100,150,1";
-            T(2).UniqueIDPredecessors = T(1).UniqueID.ToString();
-            T(2).Text1 = "n90,,120,1";
-            T(4).UniqueIDPredecessors = T(3).UniqueID.ToString();
+            Row(1).Text1 = "t80,100,150,1";
+            Row(2).UniqueIDPredecessors = Row(1).UniqueID.ToString();
+            Row(2).Text1 = "n90,,120,1";
+            Row(4).UniqueIDPredecessors = Row(3).UniqueID.ToString();
             MSPDataAccess.GetCurrentDataAccess().SaveDataMappings(m_project);
             string sLogTitle = null;
             Drive(() => m_ribbon.OnAnalysis(null), form =>
@@ -364,9 +271,9 @@ namespace Tests
             });
             Assert.Contains("Message Log", sLogTitle);
             // Results are in the mapped fields: mean early start, criticality and histograms.
-            Assert.IsType<DateTime>(T(2).Start1);
-            Assert.True((double)T(2).Number7 > 0.0);
-            Assert.StartsWith("FMSRAH,", T(2).Text12);
+            Assert.IsType<DateTime>(Row(2).Start1);
+            Assert.True((double)Row(2).Number7 > 0.0);
+            Assert.StartsWith("FMSRAH,", Row(2).Text12);
             // The options went into the project with the results and come back from it.
             Options.s_nSensitivityTarget = 0;
             Options.s_nSimulations = 1000;

@@ -4,9 +4,9 @@ namespace EvvoLix
 {
     /// <summary>
     /// Counts predecessor links with a negative lag (lead) among all links (DCMA #2) and flags their
-    /// successor tasks.
+    /// successor tasks, as TestLags does for positive lags.
     /// </summary>
-    public class TestLeads : DCMATest
+    public class TestLeads : TestLags
     {
         public TestLeads(Tests p_eTest)
             : base(p_eTest)
@@ -28,34 +28,9 @@ namespace EvvoLix
             return p_rel.GetLag() < 0;
         }
 
-        protected override bool ApplyTestInternal(MSP.Task p_task, Checker p_inspector, bool p_bFromTaskDetail)
-        {
-            return ApplyLinkTest(p_task, p_inspector, p_bFromTaskDetail);
-        }
-
-        public override SITaskDetail.Tabs GetTab()
-        {
-            return SITaskDetail.Tabs.PREDECESSORS;
-        }
-
-        public override string GetDenomString()
-        {
-            return " relationships";
-        }
-
         public override string GetDetailHeader()
         {
             return "Leads";
-        }
-
-        public override int GetDetailWidth()
-        {
-            return 120;
-        }
-
-        public override object GetDetail(MSP.Task p_task, Checker p_inspector)
-        {
-            return GetFlaggedLinks(p_task, p_inspector);
         }
     }
 }

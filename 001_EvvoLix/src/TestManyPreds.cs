@@ -27,7 +27,7 @@ namespace EvvoLix
         protected override bool ApplyTestInternal(MSP.Task p_task, Checker p_inspector, bool p_bFromTaskDetail)
         {
             ++m_nTotal;
-            if (p_task.PredecessorTasks.Count > m_nThreshold)
+            if (GetLinkCount(p_task) > m_nThreshold)
             {
                 ++m_nCount;
                 return true;
@@ -46,6 +46,14 @@ namespace EvvoLix
         }
 
         public override object GetDetail(MSP.Task p_task, Checker p_inspector)
+        {
+            return GetLinkCount(p_task);
+        }
+
+        /// <summary>
+        /// The count the threshold limits: the task's predecessors.
+        /// </summary>
+        protected virtual int GetLinkCount(MSP.Task p_task)
         {
             return p_task.PredecessorTasks.Count;
         }

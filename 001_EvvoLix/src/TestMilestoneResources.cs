@@ -1,13 +1,13 @@
-using System.Windows.Forms;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
 {
     /// <summary>
     /// Flags milestones, by the configured milestone definition, that have resource
-    /// assignments; the fix removes those assignments. Only milestones count in the total.
+    /// assignments; the fix removes those assignments, as for summary tasks. Only milestones count
+    /// in the total.
     /// </summary>
-    public class TestMilestoneResources : CheckerTest
+    public class TestMilestoneResources : TestSummaryResources
     {
         public TestMilestoneResources(Tests p_eTest)
             : base(p_eTest)
@@ -19,17 +19,6 @@ namespace EvvoLix
             return "Milestones with resources";
         }
 
-        public override bool CanFixAll()
-        {
-            return true;
-        }
-
-        public override bool FixAll(Checker p_inspector)
-        {
-            return MessageBox.Show(FormText("Are you sure you want to remove the resource assignments of these milestones"), "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes
-                && p_inspector.RemoveAssignments(this);
-        }
-
         /// <summary>
         /// Excluding milestones ("M") would leave nothing to check.
         /// </summary>
@@ -38,24 +27,9 @@ namespace EvvoLix
             return "CLSPNX";
         }
 
-        protected override bool ApplyTestInternal(MSP.Task p_task, Checker p_inspector, bool p_bFromTaskDetail)
+        protected override bool IsCounted(MSP.Task p_task, Checker p_inspector)
         {
-            if (!p_inspector.MatchesExclusion('M', p_task))
-            {
-                return false;
-            }
-            ++m_nTotal;
-            if (p_task.Assignments.Count > 0)
-            {
-                ++m_nCount;
-                return true;
-            }
-            return false;
-        }
-
-        public override SITaskDetail.Tabs GetTab()
-        {
-            return SITaskDetail.Tabs.RESOURCES;
+            return p_inspector.MatchesExclusion('M', p_task);
         }
 
         public override string GetDenomString()

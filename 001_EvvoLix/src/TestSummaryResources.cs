@@ -25,13 +25,13 @@ namespace EvvoLix
 
         public override bool FixAll(Checker p_inspector)
         {
-            return MessageBox.Show(FormText("Are you sure you want to remove the resource assignments of these summary tasks"), "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes
+            return MessageBox.Show(FormText("Are you sure you want to remove the resource assignments of these" + GetDenomString()), "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes
                 && p_inspector.RemoveAssignments(this);
         }
 
         protected override bool ApplyTestInternal(MSP.Task p_task, Checker p_inspector, bool p_bFromTaskDetail)
         {
-            if (!p_task.Summary)
+            if (!IsCounted(p_task, p_inspector))
             {
                 return false;
             }
@@ -42,6 +42,14 @@ namespace EvvoLix
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// True for a task of the kind the check counts, here a summary task.
+        /// </summary>
+        protected virtual bool IsCounted(MSP.Task p_task, Checker p_inspector)
+        {
+            return p_task.Summary;
         }
 
         public override SITaskDetail.Tabs GetTab()
