@@ -29,12 +29,6 @@ namespace ScheduleInspector
       m_application = p_application;
     }
 
-    /// <summary>The Project application the add-in runs in.</summary>
-    public MSP.Application Application
-    {
-      get { return m_application; }
-    }
-
     /// <summary>
     /// Checks the licence and, when it is accepted, starts the library: its statics, the local
     /// language strings, the filter words, the option defaults and the object the ribbon calls.
