@@ -266,6 +266,8 @@ namespace Tests
             noBase.BaselineFinish = "NA";
             Add("Pour", 70, 5, "9");
             Add("Pour", 75, 5, "10");
+            // An actual start on the status date is invalid, as is one after it.
+            Add("On status", 70, 5, "3").ActualStart = s_dtStatus;       // 12
 
             AssertFixAll(T.HARD_CONSTRAINTS, t => t.ConstraintType + " " + t.Deadline);
             AssertFixAll(T.INVALID_ACTUAL, t => Convert.ToString(t.ActualStart) + Convert.ToString(t.ActualFinish));
@@ -292,8 +294,10 @@ namespace Tests
             string sResults = Path.Combine(m_sLocalDir, "results.csv");
             CSVWriter.SaveToCSV(sResults, grid);
             string[] asLines = File.ReadAllLines(sResults);
-            List<DataGridViewColumn> listColumns = grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).ToList();
+            // The "More" buttons are left out of the header and the rows.
+            List<DataGridViewColumn> listColumns = grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible && !(c is DataGridViewButtonColumn)).OrderBy(c => c.DisplayIndex).ToList();
             Assert.Equal(string.Join(",", listColumns.Select(c => c.HeaderText)), asLines[0]);
+            Assert.DoesNotContain(asLines, s => s.EndsWith(",More"));
             // Unchecked checks are hidden, so the file has the two rows that were run.
             Assert.Equal(3, asLines.Length);
             int nResult = listColumns.IndexOf(Get<DataGridViewColumn>(m_checker, "ColumnResult"));

@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace EvvoLix
 {
     /// <summary>
-    /// Writes a grid to a CSV file the way the report window does: visible columns in display
-    /// order and visible rows only.
+    /// Writes a grid to a CSV file the way the report window does: visible columns but buttons,
+    /// in display order, and visible rows only.
     /// </summary>
     public static class CSVWriter
     {
@@ -48,6 +48,14 @@ namespace EvvoLix
 
             string s = String.Empty;
             Dictionary<int, int> mapDisplayIndexToIndex = CreateDisplayIndexMap(p_grid, 0);
+            // A button column holds only its button's text, so the file leaves it out.
+            foreach (DataGridViewColumn column in p_grid.Columns)
+            {
+                if (column is DataGridViewButtonColumn)
+                {
+                    mapDisplayIndexToIndex.Remove(column.DisplayIndex);
+                }
+            }
             int nIndex;
             bool bFirst = true;
             for (int n = 0; n < p_grid.ColumnCount; n++)

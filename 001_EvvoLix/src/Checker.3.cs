@@ -53,11 +53,11 @@ namespace EvvoLix
                     try
                     {
                         var task = GetTaskFromUID(kvp.Key);
-                        // Actual dates later than the status date are cleared by assigning the
-                        // not-available value.
-                        if (task.ActualStart is DateTime && task.ActualStart > m_dateStatus)
+                        // Actual dates that the check counts as after the status date (a start
+                        // on it too) are cleared by assigning the not-available value.
+                        if (task.ActualStart is DateTime && AfterStatusDate(task.ActualStart, true))
                             task.ActualStart = MSPDataAccess.NotAvailableStringLocal;
-                        if (task.ActualFinish is DateTime && task.ActualFinish > m_dateStatus)
+                        if (task.ActualFinish is DateTime && AfterStatusDate(task.ActualFinish, false))
                             task.ActualFinish = MSPDataAccess.NotAvailableStringLocal;
                     }
                     catch (Exception) { errorCount++; }
