@@ -147,6 +147,13 @@ namespace Tests
                     return false;
                 DataGridView grid = Get<DataGridView>(form, "dataGridView1");
                 Assert.Equal("Start1", grid.Rows[0].Cells[1].Value);
+                // The log messages may not share the input data's field: refused, the dialog stays.
+                object oLogField = grid.Rows[25].Cells[1].Value;
+                grid.Rows[25].Cells[1].Value = "Text1";
+                Click(form, "buttonOK");
+                Assert.True(form.Visible);
+                Assert.Contains(m_listBoxes, s => s.Contains("Input Data and Analysis Log Messages are both mapped to Text1"));
+                grid.Rows[25].Cells[1].Value = oLogField;
                 // Early start moves to Start2, which late start leaves for Start3.
                 grid.Rows[0].Cells[1].Value = "Start2";
                 grid.Rows[2].Cells[1].Value = "Start3";
@@ -208,6 +215,31 @@ namespace Tests
         }
 
         [Fact]
+        public void NewExternalSubprojectHasItsOwnInputDataBlanked()
+        {
+            Row(1).Text1 = "t80,100,150,1";
+            MSPDataAccess.GetCurrentDataAccess().SaveDataMappings(m_project);
+            Project sub = m_app.Projects.Add();
+            sub.Tasks.Add("S").Text1 = "other data";
+            string sSub = Path.Combine(m_sLocalDir, "sub.xml");
+            Directory.CreateDirectory(m_sLocalDir);
+            m_app.Save(sub, sSub);
+            m_project.Tasks.Add("Sub").SetField(PjField.pjTaskSubproject, sSub);
+            m_project.Activate();
+            m_eBoxAnswer = DialogResult.OK;
+            Drive(() => m_ribbon.OnAnalysis(null), form =>
+            {
+                if (!(form is RiskAnalysisDialog))
+                    return false;
+                Click(form, "buttonClose");
+                return true;
+            });
+            Assert.Contains(m_listBoxes, s => s.StartsWith("Warning: External subproject sub.xml is new"));
+            Assert.Equal("", sub.Tasks[1].Text1);
+            Assert.Equal("t80,100,150,1", Row(1).Text1);
+        }
+
+        [Fact]
         public void RiskPlusDataIsMigratedIntoInputData()
         {
             // Risk+ minimum, most likely and maximum remaining durations, curve and branching.
@@ -221,6 +253,12 @@ namespace Tests
             Row(2).Number1 = 4.0;
             Row(2).Text8 = "3:40";
             Row(3).Number1 = 1.0;
+            // A uniform curve does not use its most likely duration.
+            Row(4).Duration1 = "5d";
+            Row(4).Duration3 = "0d";
+            Row(4).Duration2 = "8d";
+            Row(4).RemainingDuration = "6d";
+            Row(4).Number1 = 2.0;
             bool bShown = false;
             Drive(() => m_ribbon.OnMigrate(null), form =>
             {
@@ -232,11 +270,11 @@ namespace Tests
                 return true;
             });
             Assert.True(bShown);
-            Assert.Contains(m_listBoxes, s => s.Contains("3 tasks migrated."));
+            Assert.Contains(m_listBoxes, s => s.Contains("4 tasks migrated."));
             Assert.Equal("t80,100,160,1", Row(1).Text1);
             Assert.Equal("n60,,150,1;3:40", Row(2).Text1);
             Assert.Equal("c", Row(3).Text1);
-            Assert.Equal("", Row(4).Text1);
+            Assert.Equal("u83.3,,133.3,1", Row(4).Text1);
             MSPDataAccess.MappingStatus eStatus;
             MSPDataAccess.GetDataAccess(m_project, out eStatus);
             Assert.Equal(MSPDataAccess.MappingStatus.CURRENT, eStatus);

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using EvvoLix;
 using Microsoft.Office.Core;
@@ -64,6 +66,23 @@ namespace Tests
             Assert.Equal(LicenseKey.LicenseStatusExt.OK_MACHINE, new LicenseKey('S').CheckSingleUserLicense('S'));
             Assert.Equal(0, ThisAddIn.m_nSerial);
             Assert.Equal(sTrialKey, Registry.CurrentUser.OpenSubKey(LicenseKey.s_sRegistrySubKey).GetValue("LicenseKey"));
+        }
+
+        [Fact]
+        public void DemonstrationProjectOpensWithoutReset()
+        {
+            // The test runner loads the add-in from a shadow copy without its installed files.
+            TopLevelObject.s_sInstallDir = AppDomain.CurrentDomain.BaseDirectory;
+            Ribbon ribbon = (Ribbon)m_addIn.CreateRibbonExtensibilityObject();
+            m_eBoxAnswer = DialogResult.No;
+            ribbon.OnDemonstration(null);
+            // A new user has no copy yet: the installation's is copied, then opened.
+            string sPath = m_app.ActiveProject.FullName;
+            File.Delete(sPath);
+            ribbon.OnDemonstration(null);
+            Assert.Equal(sPath, m_app.ActiveProject.FullName);
+            Assert.Contains("Survey", m_app.ActiveProject.Tasks.Cast<Task>().Select(t => t.Name));
+            Assert.Equal(2, m_listBoxes.Count(s => s.StartsWith("Reset Demonstration Data: ")));
         }
 
         [Fact]

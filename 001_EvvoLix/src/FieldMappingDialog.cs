@@ -210,6 +210,21 @@ namespace EvvoLix
             try
             {
                 dataGridView1.EndEdit();
+                // One field cannot carry two items of a section; "(None)" may repeat.
+                for (int i = 0; i < m_listRows.Count; i++)
+                {
+                    string sField = (string)dataGridView1.Rows[i].Cells[ColumnField.Index].Value;
+                    for (int j = 0; j < i; j++)
+                    {
+                        if (sField != null && sField != s_sNone && m_listRows[j].m_cSection == m_listRows[i].m_cSection
+                            && sField == (string)dataGridView1.Rows[j].Cells[ColumnField.Index].Value)
+                        {
+                            MessageBox.Show(m_listRows[j].m_field.m_sName + " and " + m_listRows[i].m_field.m_sName + " are both mapped to "
+                                + sField + ". Choose another field for one of them.", this.Text);
+                            return;
+                        }
+                    }
+                }
                 Dictionary<char, string> map = GetSections();
                 if (m_bMigrate)
                 {

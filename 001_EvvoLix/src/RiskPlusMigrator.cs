@@ -107,11 +107,11 @@ namespace EvvoLix
             int nMinimum = m_dataAccess.GetRiskPlusDurationField(p_task, MSPDataAccess.RiskPlusDurationFields.OPTIMISTIC);
             int nMostLikely = m_dataAccess.GetRiskPlusDurationField(p_task, MSPDataAccess.RiskPlusDurationFields.EXPECTED);
             int nMaximum = m_dataAccess.GetRiskPlusDurationField(p_task, MSPDataAccess.RiskPlusDurationFields.PESSIMISTIC);
-            if (nRemaining <= 0 || nMinimum < 0 || nMinimum > nMostLikely || nMostLikely > nMaximum || nMinimum == nMaximum)
+            bool bMostLikely = (eType == Sampler.DistributionTypeIndices.DIST_TRIANGULAR || eType == Sampler.DistributionTypeIndices.DIST_BETA);
+            if (nRemaining <= 0 || nMinimum < 0 || nMinimum >= nMaximum || (bMostLikely && (nMinimum > nMostLikely || nMostLikely > nMaximum)))
             {
                 return false;
             }
-            bool bMostLikely = (eType == Sampler.DistributionTypeIndices.DIST_TRIANGULAR || eType == Sampler.DistributionTypeIndices.DIST_BETA);
             p_sDistribution = Sampler.arrDistributionTypeStrings[(int)eType].Substring(0, 1).ToLower()
                 + ToPercent(nMinimum, nRemaining) + ","
                 + (bMostLikely ? ToPercent(nMostLikely, nRemaining) : string.Empty) + ","

@@ -1257,7 +1257,7 @@ namespace EvvoLix
                     }
                     if (bInputDataPopulated)
                     {
-                        BlankOutInputDatafield();
+                        BlankOutInputDatafield(p_project);
                     }
                     return true;
                 }
@@ -1284,7 +1284,7 @@ namespace EvvoLix
                     ClearAllFormulae(map);
                     if (bInputDataPopulated)
                     {
-                        BlankOutInputDatafield();
+                        BlankOutInputDatafield(p_project);
                     }
                     return true;
                 }
@@ -1442,12 +1442,12 @@ namespace EvvoLix
             }
         }
 
-        private void BlankOutInputDatafield()
+        private void BlankOutInputDatafield(MSP.Project p_project)
         {
             try
             {
                 m_dataAccess.StartBulkUpdate();
-                foreach (MSP.Task t in m_project.Tasks)
+                foreach (MSP.Task t in p_project.Tasks)
                 {
                     if (t != null)
                     {
@@ -2017,6 +2017,10 @@ namespace EvvoLix
             string sDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\Zenvilio\\Full Monte\\";
             Directory.CreateDirectory(sDir);
             string fileName = System.IO.Path.Combine(sDir, sName);
+            // Installing puts the demonstration project here; where no copy is here yet, the
+            // installation's is copied.
+            if (!File.Exists(fileName + ".mpp"))
+                File.Copy(System.IO.Path.Combine(TopLevelObject.s_sInstallDir, sName + ".mpp"), fileName + ".mpp");
 
             s_Application.FileOpenEx(fileName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                 Type.Missing, Type.Missing, Type.Missing, PjPoolOpen.pjPromptPool, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
