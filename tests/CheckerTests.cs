@@ -276,6 +276,23 @@ namespace Tests
         }
 
         [Fact]
+        public void LinkTypesAreReadInProjectsLanguage()
+        {
+            Relationship.SetRelationTypes("V1,AA,AE,EA,EE");
+            try
+            {
+                CheckerRelationship rel = new CheckerRelationship("12AA");
+                Assert.Equal(PjTaskLinkType.pjStartToStart, rel.GetRelType());
+                Assert.Equal(12, rel.GetUniqueID());
+                Assert.Equal(PjTaskLinkType.pjFinishToFinish, new CheckerRelationship("Sub.mpp\\7EE").GetRelType());
+            }
+            finally
+            {
+                Relationship.SetRelationTypes("V1,SS,SF,FS,FF");
+            }
+        }
+
+        [Fact]
         public void EachExclusionLetterSkipsItsTasks()
         {
             Add("Plain", 62, 2);                                            // 1
@@ -443,6 +460,35 @@ namespace Tests
             Assert.Equal("1 of 1 tasks (100.00%)", rowPlanned.Cells[5].Value);
             rowPlanned.Cells[2].Value = "3d";
             Assert.Equal("0 of 1 tasks (0.00%)", rowPlanned.Cells[5].Value);
+        }
+
+        [Fact]
+        public void WindowFollowsAnotherProjectOnlyWithinTheAcademicLimit()
+        {
+            Add("Task", 0, 2);
+            Checker checker = Open();
+            m_project = NewProject();
+            Add("Other", 0, 2);
+            Call(checker, "Checker_Enter", null, EventArgs.Empty);
+            Assert.Equal("Schedule Inspector - " + m_project.Name, checker.Text);
+            // An expired licence keeps its limit of 100 tasks when the window switches project.
+            m_project = NewProject();
+            for (int n = 0; n < 101; n++)
+            {
+                Add("Task " + n, 0, 1);
+            }
+            TopLevelObject.RegistrationStatus eStatus = TopLevelObject.s_eStatus;
+            TopLevelObject.s_eStatus = TopLevelObject.RegistrationStatus.RESTRICTED_MAC;
+            try
+            {
+                Call(checker, "Checker_Enter", null, EventArgs.Empty);
+            }
+            finally
+            {
+                TopLevelObject.s_eStatus = eStatus;
+            }
+            Assert.Contains(m_listBoxes, s => s.StartsWith("Academic Version: "));
+            Assert.True(checker.m_bIsClosed);
         }
 
         [Fact]

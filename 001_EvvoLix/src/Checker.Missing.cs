@@ -60,6 +60,7 @@ namespace EvvoLix
         private DateTime m_dateStartComplete;
         private DateTime m_dateStatus;
         private Form m_dlgAbout;
+        private TopLevelObject m_tlo;
         private MilestoneDefinition.MilestoneDef m_eMilestoneDef;
         private Checker.ProjectMatch m_eProjectMatch;
         private ListSortDirection m_eSortDirection;
@@ -110,6 +111,7 @@ namespace EvvoLix
             InitializeComponent();
             m_dataAccess = p_dataAccess;
             m_dlgAbout = p_aboutDlg;
+            m_tlo = p_tlo;
             m_colorWhite = Color.White;
             m_colorGrey = Color.LightGray;
             m_cSplit1 = '*';
@@ -129,6 +131,13 @@ namespace EvvoLix
         /// </summary>
         private void Restart(MSP.Project p_project)
         {
+            // Another project passes the add-in's project check first, as at the ribbon button:
+            // the academic limit and the project's own settings; a refused one closes the window.
+            if (m_project != null && !m_tlo.CheckProject(true))
+            {
+                Close();
+                return;
+            }
             m_project = p_project;
             CheckerTest.s_checker = this;
             Text = "Schedule Inspector - " + m_project.Name;

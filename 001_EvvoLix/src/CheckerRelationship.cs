@@ -37,12 +37,8 @@ namespace EvvoLix
             m_eType = MSP.PjTaskLinkType.pjFinishToStart;
             if (s.Length >= 2 && char.IsLetter(s[0]))
             {
-                switch (s.Substring(0, 2).ToUpper())
-                {
-                    case "SS": m_eType = MSP.PjTaskLinkType.pjStartToStart; break;
-                    case "FF": m_eType = MSP.PjTaskLinkType.pjFinishToFinish; break;
-                    case "SF": m_eType = MSP.PjTaskLinkType.pjStartToFinish; break;
-                }
+                // In Project's own language, as LanguageProbe read its link types.
+                m_eType = Relationship.GetRelType(s.Substring(0, 2).ToUpper());
                 s = s.Substring(2).Trim();
             }
             // The lag follows with its sign: "+3 days", "-2d" or "+50%" of the predecessor.
