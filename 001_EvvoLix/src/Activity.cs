@@ -294,7 +294,7 @@ namespace EvvoLix
                 int nUID;
                 double dPercent;
                 if (ss.Length != 2 || !int.TryParse(ss[0].Trim(), out nUID)
-                    || !double.TryParse(ss[1].Trim().TrimEnd('%'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dPercent)
+                    || !Sampler.ParsePercent(ss[1], out dPercent)
                     || dPercent < 0)
                 {
                     AddLog("Branching data \"" + p_sBranching + "\" is not valid.");

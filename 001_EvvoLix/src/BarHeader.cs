@@ -32,8 +32,6 @@ namespace EvvoLix
 
         public BarHeader(int p_nWidth, int p_nDate1, int p_nDate2)
         {
-            m_nDate1 = p_nDate1;
-            m_nDate2 = p_nDate2;
             int nMarkers = Math.Max(1, p_nWidth / 50);
             int nEnd = 0;
             for (int i = 0; i < s_arrIntervals.Length; i++)

@@ -172,7 +172,6 @@ namespace EvvoLix
             {
                 string[] fields = p_arrDefaults[(int)t.m_eTest].Split('|');
                 t.SetSelected(fields[0][0] == 'T');
-                t.m_nExclusions = 0;
                 t.SetExclusions(int.Parse(fields[0].Substring(1)));
                 t.SetThreshold(fields[1]);
                 t.SetGoal(fields[2] == "GT95" ? p_sGTPoint95 : fields[2]);

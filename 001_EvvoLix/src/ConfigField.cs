@@ -9,8 +9,6 @@ namespace EvvoLix
     /// </summary>
     public class ConfigField
     {
-        public const string s_sNone = "(None)";
-
         private string m_sName;
         private MSP.PjField m_eField;
 
@@ -19,7 +17,7 @@ namespace EvvoLix
         /// </summary>
         public ConfigField()
         {
-            m_sName = s_sNone;
+            m_sName = FieldMappingDialog.s_sNone;
         }
 
         public ConfigField(string p_sName)

@@ -58,15 +58,12 @@ namespace EvvoLix
         /// </summary>
         internal static void FillFieldCombo(ComboBox p_combo, ConfigField p_field, bool p_bText)
         {
-            p_combo.Items.Add(ConfigField.s_sNone);
-            for (int i = 1; p_bText && i <= 30; ++i)
+            p_combo.Items.Add(FieldMappingDialog.s_sNone);
+            if (p_bText)
             {
-                p_combo.Items.Add("Text" + i.ToString());
+                p_combo.Items.AddRange(MSPDataAccess.GetPossibleTextFieldNames());
             }
-            for (int i = 1; i <= 20; ++i)
-            {
-                p_combo.Items.Add("Flag" + i.ToString());
-            }
+            p_combo.Items.AddRange(MSPDataAccess.GetPossibleFlagFieldNames());
             p_combo.SelectedIndex = Math.Max(0, p_combo.Items.IndexOf(p_field.ToString()));
         }
 

@@ -11,7 +11,6 @@ namespace EvvoLix
     public class CostPercentileColumn : PercentileColumn
     {
         private MSPDataAccess.PercentileCostFields m_eField;
-        private double m_dPercentile;
 
         public CostPercentileColumn(MSPDataAccess p_dataAccess, string p_spec)
         {
@@ -35,11 +34,6 @@ namespace EvvoLix
                 p_dataAccess.GetTextFieldMSPString(MSPDataAccess.TextFields.HIST_COST));
 
             DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-        }
-
-        public override string GetSpec()
-        {
-            return base.GetSpec() + "," + m_dPercentile.ToString(CultureInfo.InvariantCulture);
         }
 
         public override DataGridViewCell GetCell(MSPDataAccess p_dataAccess, TaskCell p_taskCellValue)

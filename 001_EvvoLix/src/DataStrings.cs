@@ -1,4 +1,3 @@
-using System.Globalization;
 using MSP = Microsoft.Office.Interop.MSProject;
 
 namespace EvvoLix
@@ -175,7 +174,7 @@ namespace EvvoLix
             }
             string[] ss = m_sDistribution.Substring(1).Split(',');
             double dPercent;
-            if (ss.Length <= p_nField || !double.TryParse(ss[p_nField].Trim().TrimEnd('%'), NumberStyles.Float, CultureInfo.InvariantCulture, out dPercent))
+            if (ss.Length <= p_nField || !Sampler.ParsePercent(ss[p_nField], out dPercent))
             {
                 return string.Empty;
             }

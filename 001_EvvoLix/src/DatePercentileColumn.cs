@@ -11,7 +11,6 @@ namespace EvvoLix
     public class DatePercentileColumn : PercentileColumn
     {
         private MSPDataAccess.PercentileDateFields m_eField;
-        private double m_dPercentile;
 
         public DatePercentileColumn(MSPDataAccess p_dataAccess, string p_spec)
         {
@@ -41,11 +40,6 @@ namespace EvvoLix
         private MSPDataAccess.TextFields GetHistogramField()
         {
             return MSPDataAccess.TextFields.HIST_ES + (int)m_eField;
-        }
-
-        public override string GetSpec()
-        {
-            return base.GetSpec() + "," + m_dPercentile.ToString(CultureInfo.InvariantCulture);
         }
 
         public override DataGridViewCell GetCell(MSPDataAccess p_dataAccess, TaskCell p_taskCellValue)

@@ -11,7 +11,6 @@ namespace EvvoLix
     public class DurationPercentileColumn : PercentileColumn
     {
         private MSPDataAccess.PercentileDurationFields m_eField;
-        private double m_dPercentile;
 
         public DurationPercentileColumn(MSPDataAccess p_dataAccess, string p_spec)
         {
@@ -40,11 +39,6 @@ namespace EvvoLix
         private MSPDataAccess.TextFields GetHistogramField()
         {
             return MSPDataAccess.TextFields.HIST_FF + (int)m_eField;
-        }
-
-        public override string GetSpec()
-        {
-            return base.GetSpec() + "," + m_dPercentile.ToString(CultureInfo.InvariantCulture);
         }
 
         public override DataGridViewCell GetCell(MSPDataAccess p_dataAccess, TaskCell p_taskCellValue)

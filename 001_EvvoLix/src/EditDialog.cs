@@ -115,7 +115,7 @@ namespace EvvoLix
         private static void ParseStoredPercent(string p_sText, ref double p_dPercent)
         {
             double d;
-            if (double.TryParse(p_sText, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+            if (Sampler.ParsePercent(p_sText, out d))
                 p_dPercent = d;
         }
 

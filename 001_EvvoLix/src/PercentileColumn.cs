@@ -190,7 +190,17 @@ namespace EvvoLix
 
   public abstract class PercentileColumn : ZenvilioColumn
   {
+    protected double m_dPercentile;
+
     #region Methods
+
+    /// <summary>
+    /// The column's spec with its percentile, e.g. "P1,90".
+    /// </summary>
+    public override string GetSpec()
+    {
+      return base.GetSpec() + "," + m_dPercentile.ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
 
     public override bool IsNumeric()
     {

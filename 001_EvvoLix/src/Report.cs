@@ -192,9 +192,9 @@ namespace EvvoLix
         #endregion
 
         /// <summary>
-        /// Shows the histogram field of the task. A null title gives the task and field names, a
-        /// null subtitle the run date and iterations, and a null location or size the defaults.
-        /// From the grid the window is modal over the report.
+        /// Shows the histogram field of the task, titled with the task and field names and the
+        /// run date and iterations, modal over the window that asks for it. Every caller shows it
+        /// from a grid with the default title, subtitle, location and size.
         /// </summary>
         public void ShowReport(Form p_owner, Report.Mode p_eMode, MSP.Task p_task, MSPDataAccess.TextFields p_eField, string p_sTitle, string p_sSubtitle, Point? p_location, Size? p_size)
         {
@@ -204,26 +204,10 @@ namespace EvvoLix
             string sFlags;
             m_bHasData = InterpretOneHistogram(m_dataAccess.GetTextField(p_task, p_eField), out m_nDateRun, out m_nIterations, out m_bSingleValue, ref nPosition,
                 out m_eUnits, out m_nMean, out m_nSD, out m_nHistStart, out m_nHistCount, out m_nHistInterval, out sFlags, out m_arrCumValues, out m_nLow, out m_nHigh);
-            m_sTitle = (p_sTitle != null) ? p_sTitle : FormatTaskName(p_task) + " - " + m_dataAccess.GetTextFieldUserString(p_eField);
-            m_sSubtitle = p_sSubtitle;
-            if (m_sSubtitle == null && m_bHasData)
-            {
-                m_sSubtitle = m_nIterations.ToString() + " iterations, run " + Date.FormatDate(m_nDateRun, Form1.m_sDateFormatBody);
-            }
+            m_sTitle = FormatTaskName(p_task) + " - " + m_dataAccess.GetTextFieldUserString(p_eField);
+            m_sSubtitle = m_bHasData ? m_nIterations.ToString() + " iterations, run " + Date.FormatDate(m_nDateRun, Form1.m_sDateFormatBody) : null;
             Text = m_sTitle;
-            if (p_size.HasValue)
-            {
-                Size = p_size.Value;
-            }
-            if (p_location.HasValue)
-            {
-                StartPosition = FormStartPosition.Manual;
-                Location = p_location.Value;
-            }
-            if (p_eMode == Mode.FROM_GRID)
-            {
-                ShowDialog(p_owner);
-            }
+            ShowDialog(p_owner);
         }
 
         /// <summary>

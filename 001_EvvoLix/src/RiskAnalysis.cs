@@ -342,7 +342,7 @@ namespace EvvoLix
                 }
                 double dPercent = 0.0;
                 if (ds.GetCorrelationGroups().Length > 0
-                    && !double.TryParse(ds.GetCorrelationPercent().TrimEnd('%'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dPercent))
+                    && !Sampler.ParsePercent(ds.GetCorrelationPercent(), out dPercent))
                 {
                     act.AddLog("Correlation coefficient \"" + ds.GetCorrelationPercent() + "\" is not a number.");
                 }

@@ -118,13 +118,7 @@ namespace EvvoLix
         /// </summary>
         private static int GetEntryUID(string p_sEntry)
         {
-            string sEntry = p_sEntry.Substring(p_sEntry.LastIndexOf('\\') + 1);
-            int nPos = 0;
-            while (nPos < sEntry.Length && sEntry[nPos] >= '0' && sEntry[nPos] <= '9')
-            {
-                ++nPos;
-            }
-            return nPos == 0 ? 0 : int.Parse(sEntry.Substring(0, nPos));
+            return Math.Max(0, new CheckerRelationship(p_sEntry).GetUniqueID());
         }
 
         private static string FormatDate(object p_oDate)

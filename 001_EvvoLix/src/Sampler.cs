@@ -134,7 +134,7 @@ namespace EvvoLix
         /// <summary>
         /// Percents are stored with '.' as decimal point; a trailing '%' is accepted.
         /// </summary>
-        static bool ParsePercent(string p_s, out double p_dPercent)
+        internal static bool ParsePercent(string p_s, out double p_dPercent)
         {
             string s = p_s.Trim().TrimEnd('%');
             return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out p_dPercent);

@@ -1,5 +1,7 @@
 // Stands in for Microsoft Project: the working time of one calendar day (a week day, a day of a
 // work week, or the period Calendar.Period gives for a date).
+using System;
+using System.Collections.Generic;
 using System.Xml.Linq;
 
 namespace Microsoft.Office.Interop.MSProject
@@ -69,6 +71,31 @@ namespace Microsoft.Office.Interop.MSProject
                 }
             }
             return day;
+        }
+
+        /// <summary>
+        /// The WeekDays element of a calendar or work week.
+        /// </summary>
+        internal static XElement WeekDaysToMspdi(IEnumerable<CalendarDay> p_days, XNamespace p_ns)
+        {
+            XElement days = new XElement(p_ns + "WeekDays");
+            foreach (CalendarDay day in p_days)
+            {
+                XElement element = new XElement(p_ns + "WeekDay", new XElement(p_ns + "DayType", day.Index));
+                day.AddMspdi(element, p_ns);
+                days.Add(element);
+            }
+            return days;
+        }
+
+        /// <summary>
+        /// The TimePeriod element of an exception or work week.
+        /// </summary>
+        internal static XElement TimePeriodToMspdi(DateTime p_dtFrom, DateTime p_dtTo, XNamespace p_ns)
+        {
+            return new XElement(p_ns + "TimePeriod",
+                new XElement(p_ns + "FromDate", MspdiFile.FormatDate(p_dtFrom)),
+                new XElement(p_ns + "ToDate", MspdiFile.FormatDate(p_dtTo)));
         }
 
         /// <summary>

@@ -14,16 +14,14 @@ namespace Microsoft.Office.Interop.MSProject
     /// </summary>
     public class CalendarException
     {
-        private const string DATE_FORMAT = "yyyy-MM-ddTHH:mm:ss";
-
-        private int m_nType = 1;
-        private int m_nPeriod = 1;
+        private int m_nType;
+        private int m_nPeriod;
         private int m_nDaysOfWeek;
         private int m_nMonthItem;
         private int m_nMonthPosition;
         private int m_nMonth;
         private int m_nMonthDay;
-        private CalendarDay m_day = new CalendarDay(0);
+        private CalendarDay m_day;
 
         public string Name { get; set; }
 
@@ -134,9 +132,7 @@ namespace Microsoft.Office.Interop.MSProject
         internal XElement ToMspdi(XNamespace p_ns)
         {
             XElement element = new XElement(p_ns + "Exception",
-                new XElement(p_ns + "TimePeriod",
-                    new XElement(p_ns + "FromDate", Start.ToString(DATE_FORMAT, CultureInfo.InvariantCulture)),
-                    new XElement(p_ns + "ToDate", Finish.ToString(DATE_FORMAT, CultureInfo.InvariantCulture))),
+                CalendarDay.TimePeriodToMspdi(Start, Finish, p_ns),
                 new XElement(p_ns + "Name", Name ?? string.Empty),
                 new XElement(p_ns + "Type", m_nType),
                 new XElement(p_ns + "Period", m_nPeriod),

@@ -53,7 +53,7 @@ namespace Microsoft.Office.Interop.MSProject
         private static object ToTime(int p_nMinutes)
         {
             if (p_nMinutes < 0)
-                return "NA";
+                return MSProjectApplication.NotAvailable;
             return s_dtZero.AddMinutes(p_nMinutes % 1440);
         }
     }

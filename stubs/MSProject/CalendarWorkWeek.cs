@@ -56,19 +56,10 @@ namespace Microsoft.Office.Interop.MSProject
 
         internal XElement ToMspdi(XNamespace p_ns)
         {
-            XElement days = new XElement(p_ns + "WeekDays");
-            foreach (CalendarDay day in m_days)
-            {
-                XElement element = new XElement(p_ns + "WeekDay", new XElement(p_ns + "DayType", day.Index));
-                day.AddMspdi(element, p_ns);
-                days.Add(element);
-            }
             return new XElement(p_ns + "WorkWeek",
-                new XElement(p_ns + "TimePeriod",
-                    new XElement(p_ns + "FromDate", ((DateTime)Start).ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)),
-                    new XElement(p_ns + "ToDate", ((DateTime)Finish).ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture))),
+                CalendarDay.TimePeriodToMspdi((DateTime)Start, (DateTime)Finish, p_ns),
                 new XElement(p_ns + "Name", Name ?? string.Empty),
-                days);
+                CalendarDay.WeekDaysToMspdi(m_days, p_ns));
         }
     }
 }

@@ -148,7 +148,7 @@ namespace Microsoft.Office.Interop.MSProject
             }
         }
 
-        private static bool IsMissing(object p_o)
+        internal static bool IsMissing(object p_o)
         {
             return p_o == null || p_o is Missing;
         }

@@ -140,7 +140,7 @@ namespace Microsoft.Office.Interop.MSProject
 
             foreach (XElement xTask in listElements)
             {
-                ReadLinks(project, mapTasks[(int)(Number(xTask, ns, "UID") ?? 0)], xTask, ns, mapTasks);
+                ReadLinks(mapTasks[(int)(Number(xTask, ns, "UID") ?? 0)], xTask, ns, mapTasks);
             }
 
             project.ResourcesElement = root.Element(ns + "Resources");
@@ -211,7 +211,7 @@ namespace Microsoft.Office.Interop.MSProject
             p_task.m_nOutlineLevel = (short)(Number(p_xTask, p_ns, "OutlineLevel") ?? (p_task.m_nUniqueID == 0 ? 0 : 1));
             string sFormat = Text(p_xTask, p_ns, "DurationFormat");
             var eUnits = sFormat == null ? (PjFormatUnit)(int)p_project.DefaultDurationUnits : UnitsFromMspdi(sFormat);
-            ReadValues(p_project, p_task, p_xTask, p_ns, s_aTaskElements, eUnits);
+            ReadValues(p_task, p_xTask, p_ns, s_aTaskElements, eUnits);
             if (Text(p_xTask, p_ns, "IsSubproject") == "1")
             {
                 p_task.m_mapValues[(int)F.pjTaskSubproject] = Text(p_xTask, p_ns, "SubprojectName") ?? string.Empty;
@@ -227,7 +227,7 @@ namespace Microsoft.Office.Interop.MSProject
             foreach (XElement xBaseline in p_xTask.Elements(p_ns + "Baseline").Where(x => Text(x, p_ns, "Number") == "0"))
             {
                 string sBaselineFormat = Text(xBaseline, p_ns, "DurationFormat");
-                ReadValues(p_project, p_task, xBaseline, p_ns, s_aBaselineElements, sBaselineFormat == null ? eUnits : UnitsFromMspdi(sBaselineFormat));
+                ReadValues(p_task, xBaseline, p_ns, s_aBaselineElements, sBaselineFormat == null ? eUnits : UnitsFromMspdi(sBaselineFormat));
             }
 
             foreach (XElement xValue in p_xTask.Elements(p_ns + "ExtendedAttribute"))
@@ -240,23 +240,23 @@ namespace Microsoft.Office.Interop.MSProject
                 }
 
                 string sValueFormat = Text(xValue, p_ns, "DurationFormat");
-                ReadValue(p_project, p_task, nField, KindCode(TaskField.Get(nField).ValueKind), sValue, sValueFormat == null ? eUnits : UnitsFromMspdi(sValueFormat));
+                ReadValue(p_task, nField, KindCode(TaskField.Get(nField).ValueKind), sValue, sValueFormat == null ? eUnits : UnitsFromMspdi(sValueFormat));
             }
         }
 
-        private static void ReadValues(ProjectDocument p_project, ProjectTask p_task, XElement p_x, XNamespace p_ns, Tuple<string, int, char>[] p_aElements, PjFormatUnit p_eUnits)
+        private static void ReadValues(ProjectTask p_task, XElement p_x, XNamespace p_ns, Tuple<string, int, char>[] p_aElements, PjFormatUnit p_eUnits)
         {
             foreach (var element in p_aElements)
             {
                 string sValue = Text(p_x, p_ns, element.Item1);
                 if (sValue != null)
                 {
-                    ReadValue(p_project, p_task, element.Item2, element.Item3, sValue, p_eUnits);
+                    ReadValue(p_task, element.Item2, element.Item3, sValue, p_eUnits);
                 }
             }
         }
 
-        private static void ReadValue(ProjectDocument p_project, ProjectTask p_task, int p_nField, char p_cKind, string p_sValue, PjFormatUnit p_eUnits)
+        private static void ReadValue(ProjectTask p_task, int p_nField, char p_cKind, string p_sValue, PjFormatUnit p_eUnits)
         {
             object oValue;
             switch (p_cKind)
@@ -296,7 +296,7 @@ namespace Microsoft.Office.Interop.MSProject
             p_task.m_mapValues[p_nField] = oValue;
         }
 
-        private static void ReadLinks(ProjectDocument p_project, ProjectTask p_task, XElement p_xTask, XNamespace p_ns, Dictionary<int, ProjectTask> p_mapTasks)
+        private static void ReadLinks(ProjectTask p_task, XElement p_xTask, XNamespace p_ns, Dictionary<int, ProjectTask> p_mapTasks)
         {
             foreach (XElement xLink in p_xTask.Elements(p_ns + "PredecessorLink"))
             {
@@ -316,7 +316,7 @@ namespace Microsoft.Office.Interop.MSProject
         private static PjFormatUnit UnitsFromMspdi(string p_s)
         {
             int nUnits = (int)ParseNumber(p_s);
-            int nBase = nUnits >= 35 ? nUnits - 32 : nUnits;
+            int nBase = (int)DurationValue.BaseUnit((PjFormatUnit)nUnits);
             return (nBase >= 3 && nBase <= 12) ? (PjFormatUnit)nUnits : PjFormatUnit.pjDays;
         }
 
@@ -425,7 +425,7 @@ namespace Microsoft.Office.Interop.MSProject
             PjFormatUnit eUnits = p_task.GetDuration((int)F.pjTaskDuration).Units;
             foreach (var element in s_aTaskElements)
             {
-                AddValue(p_project, p_task, xTask, p_ns, element);
+                AddValue(p_task, xTask, p_ns, element);
                 if (element.Item1 == "Name")
                 {
                     xTask.Add(new XElement(p_ns + "OutlineNumber", p_project.OutlineNumber(p_task)),
@@ -463,7 +463,7 @@ namespace Microsoft.Office.Interop.MSProject
             {
                 var xValue = new XElement(p_ns + "ExtendedAttribute", new XElement(p_ns + "FieldID", nField));
                 var element = Tuple.Create("Value", nField, KindCode(TaskField.Get(nField).ValueKind));
-                AddValue(p_project, p_task, xValue, p_ns, element);
+                AddValue(p_task, xValue, p_ns, element);
                 if (element.Item3 == 'U')
                 {
                     xValue.Add(new XElement(p_ns + "DurationFormat", (int)p_task.GetDuration(nField).Units));
@@ -478,7 +478,7 @@ namespace Microsoft.Office.Interop.MSProject
             var xBaseline = new XElement(p_ns + "Baseline", new XElement(p_ns + "Number", 0));
             foreach (var element in s_aBaselineElements)
             {
-                AddValue(p_project, p_task, xBaseline, p_ns, element);
+                AddValue(p_task, xBaseline, p_ns, element);
                 if (element.Item1 == "Duration" && xBaseline.Element(p_ns + "Duration") != null)
                 {
                     xBaseline.Add(new XElement(p_ns + "DurationFormat", (int)p_task.GetDuration(element.Item2).Units));
@@ -494,7 +494,7 @@ namespace Microsoft.Office.Interop.MSProject
         }
 
         /// <summary>Adds the element of a held value; values never set are left out, as defaults.</summary>
-        private static void AddValue(ProjectDocument p_project, ProjectTask p_task, XElement p_x, XNamespace p_ns, Tuple<string, int, char> p_element)
+        private static void AddValue(ProjectTask p_task, XElement p_x, XNamespace p_ns, Tuple<string, int, char> p_element)
         {
             object oValue;
             if (!p_task.m_mapValues.TryGetValue(p_element.Item2, out oValue))
@@ -564,7 +564,7 @@ namespace Microsoft.Office.Interop.MSProject
             }
         }
 
-        private static string FormatDate(DateTime p_dt)
+        internal static string FormatDate(DateTime p_dt)
         {
             return p_dt.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
         }

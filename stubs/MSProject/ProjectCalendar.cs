@@ -115,19 +115,12 @@ namespace Microsoft.Office.Interop.MSProject
         /// <summary>Writes the calendar as a Calendar element of a Microsoft Project XML file.</summary>
         public XElement ToMspdi(XNamespace p_ns)
         {
-            XElement days = new XElement(p_ns + "WeekDays");
-            foreach (CalendarDay day in m_days)
-            {
-                XElement element = new XElement(p_ns + "WeekDay", new XElement(p_ns + "DayType", day.Index));
-                day.AddMspdi(element, p_ns);
-                days.Add(element);
-            }
             XElement cal = new XElement(p_ns + "Calendar",
                 new XElement(p_ns + "UID", UID),
                 new XElement(p_ns + "Name", Name ?? string.Empty),
                 new XElement(p_ns + "IsBaseCalendar", IsBaseCalendar ? 1 : 0),
                 new XElement(p_ns + "BaseCalendarUID", BaseCalendarUID),
-                days);
+                CalendarDay.WeekDaysToMspdi(m_days, p_ns));
             if (m_exceptions.Count > 0)
             {
                 XElement exceptions = new XElement(p_ns + "Exceptions");

@@ -34,7 +34,7 @@ namespace Microsoft.Office.Interop.MSProject
             get { return m_listTasks.Count; }
         }
 
-        /// <summary>Adds a task named p_name at the end, or before the row whose ID p_before gives.</summary>
+        /// <summary>Adds a task named p_name at the end; the add-in gives no row to insert it before.</summary>
         public Task Add(dynamic p_name = null, dynamic p_before = null)
         {
             if (m_project == null)

@@ -1,5 +1,4 @@
 // Stands in for Microsoft Project: the links of a task, to which predecessors are added.
-using System.Reflection;
 
 namespace Microsoft.Office.Interop.MSProject
 {
@@ -23,7 +22,7 @@ namespace Microsoft.Office.Interop.MSProject
         {
             ProjectDocument project = m_task.Owner;
             PjFormatUnit eUnits = (PjFormatUnit)(int)project.DefaultDurationUnits;
-            DurationValue lag = (p_lag == null || p_lag is Missing) ? new DurationValue(0, eUnits) : DurationValue.FromObject((object)p_lag, eUnits, project);
+            DurationValue lag = MSProjectApplication.IsMissing((object)p_lag) ? new DurationValue(0, eUnits) : DurationValue.FromObject((object)p_lag, eUnits, project);
             return TaskLink.Add((ProjectTask)p_from, m_task, (PjTaskLinkType)(int)p_type, lag);
         }
     }

@@ -238,7 +238,6 @@ namespace MSProjectHost
                 }
             }
 
-            m_grid.ClearSelection();
             if (nCurrentRow >= 0 && nCurrentRow < m_grid.Rows.Count)
             {
                 m_grid.CurrentCell = m_grid.Rows[nCurrentRow].Cells[0];
