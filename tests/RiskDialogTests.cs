@@ -111,8 +111,12 @@ namespace Tests
                 Assert.True(Get<CheckBox>(form, "m_checkboxSelectedOnly").Checked && Get<CheckBox>(form, "m_checkboxSelectedOnly").Enabled);
                 Get<ComboBox>(form, "m_comboboxGlobalSelectDistributionType").SelectedIndex = (int)Sampler.DistributionTypeIndices.DIST_TRIANGULAR;
                 Get<TextBox>(form, "m_textboxGlobalOptimisticDuration").Text = "90";
-                Get<TextBox>(form, "m_textboxGlobalPessimisticDuration").Text = "150";
-                Get<TextBox>(form, "m_textboxGlobalMostLikelyDuration").Text = "110";
+                // A most likely value typed before the pessimistic one is kept.
+                TextBox pessimistic = Get<TextBox>(form, "m_textboxGlobalPessimisticDuration");
+                form.ActiveControl = Get<TextBox>(form, "m_textboxGlobalMostLikelyDuration");
+                form.ActiveControl.Text = "110";
+                form.ActiveControl = pessimistic;
+                pessimistic.Text = "150";
                 Get<CheckBox>(form, "m_checkboxNoRiskDataOnly").Checked = false;
                 Click(form, "m_buttonOK");
                 Click(form, "m_buttonCancel");

@@ -79,6 +79,7 @@ namespace EvvoLix
             System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix();
             matrix.Rotate((float) angle, System.Drawing.Drawing2D.MatrixOrder.Append);
             g.Transform = matrix;
+            matrix.Dispose();
             // After a 90 degree rotation, a point (u, v) lands on screen at (-v, u). Drawing at
             // (y, -x) therefore puts the text at screen (x, y). The transform stays on the
             // Graphics, so anything drawn afterwards is rotated too.
@@ -470,6 +471,12 @@ namespace EvvoLix
         {
             string displayText;
             EditDialog.TextboxPercent_Leave((TextBox) sender, out displayText);
+            // A most likely value the user typed is the one SetMostLikely keeps from now on.
+            double mostLikely;
+            if ((sender == this.m_textboxGlobalMostLikelyDuration) && EditDialog.ParsePercent(displayText, out mostLikely))
+            {
+                this.m_dMostLikely = mostLikely;
+            }
         }
 
         private void m_textboxGlobalMostLikelyDuration_TextChanged(object sender, EventArgs e)

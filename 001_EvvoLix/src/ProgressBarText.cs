@@ -67,7 +67,12 @@ namespace EvvoLix
             Maximum = p_nMax;
             Value = 0;
             ForeColor = Color.LawnGreen;
-            Font = new Font(SystemFonts.CaptionFont, FontStyle.Bold);
+            // The bold caption font is made on the first call, while Start is still unset; later
+            // runs keep it.
+            if (Start == DateTime.MinValue)
+            {
+                Font = new Font(SystemFonts.CaptionFont, FontStyle.Bold);
+            }
             Start = System.DateTime.Now;
             // Starting LastPaint at Start means steps within the first Interval do not trigger a
             // repaint.
@@ -139,11 +144,13 @@ namespace EvvoLix
             if (nWidth > 0)
             {
                 rect.Width = nWidth;
-                e.Graphics.FillRectangle(new LinearGradientBrush(rect,
+                using (LinearGradientBrush brush = new LinearGradientBrush(rect,
                                                                     Color.White,
                                                                     ForeColor,
-                                                                    LinearGradientMode.Vertical),
-                                            rect);
+                                                                    LinearGradientMode.Vertical))
+                {
+                    e.Graphics.FillRectangle(brush, rect);
+                }
             }
 
             // Draw a border around the progress bar
@@ -198,10 +205,13 @@ namespace EvvoLix
                     sRemaining = ((nSecondsRemaining + (30 * 60)) / 3600).ToString() +
                                     " hours remaining";
                 }
-                size = e.Graphics.MeasureString(sRemaining, SystemFonts.CaptionFont);
-                e.Graphics.DrawString(sRemaining, Font, Brushes.DarkBlue,
-                                        (Width - size.Width) / 2,
-                                        (Height - size.Height) / 2);
+                size = e.Graphics.MeasureString(sRemaining, Font);
+                using (SolidBrush brush = new SolidBrush(TextColor))
+                {
+                    e.Graphics.DrawString(sRemaining, Font, brush,
+                                            (Width - size.Width) / 2,
+                                            (Height - size.Height) / 2);
+                }
             }
             // Every paint resets the throttle, including paints Windows requests on its own.
             LastPaint = System.DateTime.Now;

@@ -113,6 +113,7 @@ namespace EvvoLix
                 if (sk != null)
                 {
                     object v = sk.GetValue("CPMDebug");
+                    sk.Close();
                     if (v is String && (String)v == "true")
                     {
                         return true;
@@ -178,6 +179,7 @@ namespace EvvoLix
                 {
                     String v = "V1," + localFilterEquals + "," + localFilterYes;
                     sk.SetValue("FilterText", v);
+                    sk.Close();
                 }
             }
             catch (System.Exception)
@@ -998,6 +1000,7 @@ namespace EvvoLix
             catch (System.Exception ex)
             {
                 ShowMessage(ex.Message, "Check Project (1)");
+                return false;
             }
 
             try
