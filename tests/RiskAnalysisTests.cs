@@ -106,9 +106,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// The lowest and highest value the histogram record of the field holds.
+        /// The lowest and highest value the histogram record of the field holds; returns its bin width.
         /// </summary>
-        private void Spread(int p_nRow, MSPDataAccess.TextFields p_e, out int p_nLow, out int p_nHigh)
+        private int Spread(int p_nRow, MSPDataAccess.TextFields p_e, out int p_nLow, out int p_nHigh)
         {
             int nRun, nIterations, nMean, nSD, nStart, nCount, nInterval, nPosition = 0;
             bool bSingle;
@@ -117,6 +117,7 @@ namespace Tests
             double[] arrCum;
             Assert.True(Report.InterpretOneHistogram(m_da.GetTextField(Row(p_nRow), p_e), out nRun, out nIterations, out bSingle, ref nPosition,
                 out eUnits, out nMean, out nSD, out nStart, out nCount, out nInterval, out sFlags, out arrCum, out p_nLow, out p_nHigh));
+            return nInterval;
         }
 
         [Fact]
@@ -172,6 +173,12 @@ namespace Tests
             Assert.Equal(nSD, Minutes(13, MSPDataAccess.DurationFields.SDEV_EF));
             Assert.Equal(sHistogram.Split(',').Skip(4), m_da.GetTextField(Row(13), MSPDataAccess.TextFields.HIST_EF).Split(',').Skip(4));
             Assert.Equal(dPath1, Number(6, MSPDataAccess.NumericFields.CRITICAL));
+
+            // Fewer runs than a histogram buffers: the costs alone set its range, so its bins
+            // stay fine across their spread.
+            Assert.True(Run(40));
+            int nCostLow, nCostHigh, nInterval = Spread(4, MSPDataAccess.TextFields.HIST_COST, out nCostLow, out nCostHigh);
+            Assert.True(nCostHigh - nCostLow > 15 * nInterval, nCostLow + " " + nCostHigh + " " + nInterval);
 
             // With every duration constant the runs give the deterministic schedule without
             // spread; its finish lies within the spread of the uncertain runs, below their mean.
@@ -310,6 +317,18 @@ namespace Tests
             acc.GetMeanAndVariance(10000, out nMean, out dVariance);
             Assert.Equal(21000017, nMean);
             Assert.Equal(0.0, dVariance);
+            // Without a histogram the record is a single step at that date.
+            Assert.EndsWith(",10000,TF,21000017,0,21000017,0,0,0,RS", acc.GetHistogramData(10000));
+        }
+
+        [Fact]
+        public void RankCorrelationOrdersTiedFinishesByTheDraws()
+        {
+            // Draws rising with the target's finish, which ties in runs of ten.
+            Spearman spearman = new Spearman();
+            for (int i = 39; i >= 0; i--)
+                spearman.AddValuePair(1000 + i, 5000 + i / 10);
+            Assert.Equal(1.0, spearman.CalculateSpearman(), 9);
         }
 
         /// <summary>

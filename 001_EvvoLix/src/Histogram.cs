@@ -39,11 +39,11 @@ namespace EvvoLix
 
 			// m_nInterval holds the state. int.MinValue means values are still being buffered in
 			// m_list. int.MaxValue means a failure occurred, and every later value is dropped.
-			if (m_nInterval != int.MinValue)
+			if ((m_nInterval != int.MinValue) && (m_nInterval != int.MaxValue))
 			{
 				AddToHistogram(p_nNewValue);
 			}
-			else if (m_list.Count == HISTOGRAM_SIZE)
+			else if ((m_nInterval == int.MinValue) && (m_list.Count == HISTOGRAM_SIZE))
 			{
 				CreateHistogram(p_nNewValue, true);
 			}
@@ -440,8 +440,8 @@ namespace EvvoLix
 
 		protected override void CreateHistogram(int p_nNewValue, bool p_bIncludeValue)
 		{
-			int nLow = p_nNewValue;
-			int nHigh = p_nNewValue;
+			int nLow = p_bIncludeValue ? p_nNewValue : int.MaxValue;
+			int nHigh = p_bIncludeValue ? p_nNewValue : int.MinValue;
 			double dSum = p_nNewValue;
 			foreach (int nValue in m_list)
 			{

@@ -227,7 +227,7 @@ namespace EvvoLix
 
                     default:
 
-                        return int.MinValue;
+                        return Double.NaN;
 
                 }
             }

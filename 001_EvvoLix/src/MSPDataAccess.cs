@@ -3021,10 +3021,10 @@ namespace EvvoLix
 	    {
 		    // Summary tasks carry no input data. UniqueID 0 is the project summary task, which
 		    // gets an empty string instead.
-		    if ( p_task.Summary )
-			    return NotAvailableStringLocal;
 		    if ( p_task.UniqueID == 0 )	// project summary task
 			    return String.Empty;
+		    if ( p_task.Summary )
+			    return NotAvailableStringLocal;
         
 		    // All data strings for the task are read on every call, even though only one value is
 		    // returned.
@@ -3703,11 +3703,11 @@ namespace EvvoLix
 		        }
 
 		        // Duration results come back as Int32 and are shown as raw numbers, not in MS
-		        // Project's duration format.
+		        // Project's duration format. Int32.MinValue here, like a NaN cost, means no value.
 		        if ( o is Int32 )
-			        return o.ToString();
+			        return ((int)o == Int32.MinValue) ? MSPDataAccess.NotAvailableStringLocal : o.ToString();
 
-		        if ( o is Double )
+		        if ( o is Double && !Double.IsNaN((Double)o) )
 			        return Formatting.FormatCurrency((Double)o);			
 	        }
 

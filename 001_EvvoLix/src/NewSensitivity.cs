@@ -244,7 +244,7 @@ namespace EvvoLix
             var dYBar = p_dY / dN;
             // These are sums of squared deviations, not variances divided by n.
             var dVarianceOfX = p_dXX - dXBar * p_dX;
-            var dVarianceR = (p_dYY - dYBar * p_dY) * (1 - p_dPearson);
+            var dVarianceR = (p_dYY - dYBar * p_dY) * (1 - p_dPearson * p_dPearson);
             // Standard error of the fitted mean at each endpoint; it is truncated to an integer
             // before the spread test below.
             var nStdLow = (int)Math.Sqrt(1 / (dN - 2) * dVarianceR * (1 / dN + (p_nLowX - dXBar) * (p_nLowX - dXBar) / dVarianceOfX));
@@ -286,10 +286,10 @@ namespace EvvoLix
             }
 
             var dR2 = p_dPearson * p_dPearson;
-            // |r| = 1 would divide by zero below, so a perfect fit counts as significant.
+            // |r| = 1 would divide by zero below, so a perfect positive fit counts as significant.
             if (dR2 >= 1)
             {
-                return true;
+                return p_dPearson > 0;
             }
 
             var dT = p_dPearson / Math.Sqrt((1 - dR2) / (p_dCount - 2));

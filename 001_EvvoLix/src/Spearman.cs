@@ -75,9 +75,9 @@ namespace EvvoLix
 			//	If we stored valueB and rankA as a single object that would make this easier.
 			listValuePairs.Sort(delegate(ValuePair x, ValuePair y)
 			{
-				// Pairs equal in both A and B are ordered by RankA, so their RankB follows the
-				// same order as their RankA.
-				if (x.GetValueB().CompareTo(y.GetValueB()) != 0 || x.GetValueA().CompareTo(y.GetValueA()) != 0)
+				// Pairs equal in B are ordered by RankA, so their RankB follows the same order as
+				// their RankA.
+				if (x.GetValueB().CompareTo(y.GetValueB()) != 0)
 					return x.GetValueB().CompareTo(y.GetValueB());
 				else
 					return x.GetRankA().CompareTo(y.GetRankA());

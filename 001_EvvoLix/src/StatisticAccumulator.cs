@@ -134,9 +134,8 @@ namespace EvvoLix
 			StringBuilder sb = new StringBuilder();
 			int nMean, nSD;
 			GetRawMeanAndSD(p_nIterations, out nMean, out nSD);
-			// Dereferences m_histogram before the null check below, so this needs an accumulator
-			// built with a histogram.
-			m_histogram.PrepareHistogram();
+			if (m_histogram != null)
+				m_histogram.PrepareHistogram();
 			sb.Append("FMSRAH,2,");
 			sb.Append(p_sType);
 			sb.Append(',');

@@ -105,7 +105,7 @@ namespace EvvoLix
                 }
 
                 // Calculate how many more accumulators are needed
-                if (p_date2 > (m_nStartDate + m_nInterval * m_listAccumulators.Count))
+                if (p_date2 > (m_nStartDate + m_nInterval * (m_listAccumulators.Count - 1)))
                 {
                     int nDate2 = p_date2;
                     if (p_date2 % m_nInterval > 0)
@@ -116,7 +116,8 @@ namespace EvvoLix
 
                     for (int i = m_listAccumulators.Count; i < nCount; i++)
                     {
-                        m_listAccumulators.Add(new SpecialCostAccumulator());
+                        // A later bucket starts as the last one, which holds the full costs so far.
+                        m_listAccumulators.Add(m_listAccumulators[i - 1].Copy());
                     }
                 }
             }
@@ -127,7 +128,7 @@ namespace EvvoLix
             // Cost is spread per working minute of the calendar, not per elapsed minute, so
             // non-working time adds no cost.
             double dCostPerMinute = (double)p_nCost / (double)p_cal.Subtract(p_date2, p_date1);
-            for (int i = 1; i < m_listAccumulators.Count; i++)
+            for (int i = 0; i < m_listAccumulators.Count; i++)
             {
                 // If we haven't reached the interval, just skip
                 if (nInterval <= p_date1)
@@ -213,6 +214,14 @@ namespace EvvoLix
             // double-count.
             AddValue(m_nCache);
             m_nCache = 0;
+        }
+
+        /// <summary>
+        /// A copy with the same cached amount and totals
+        /// </summary>
+        public SpecialCostAccumulator Copy()
+        {
+            return (SpecialCostAccumulator)MemberwiseClone();
         }
 
         #endregion
