@@ -401,6 +401,28 @@ namespace Tests
             Assert.Equal(System.Drawing.Color.Red, box.SelectionColor);
             box.Select(0, 1);
             Assert.True(box.SelectionFont.Bold, "bold");
+
+            // Links of an inserted project lead to the tasks of that project, which are traced
+            // once each as well.
+            Project sub = m_app.Projects.Add();
+            foreach (string sName in new[] { "A1", "A2", "B", "C1", "C2" })
+            {
+                sub.Tasks.Add(sName);
+            }
+            sub.Tasks[3].UniqueIDPredecessors = "1" + Duration.cListSeparator + "2";
+            sub.Tasks[4].UniqueIDPredecessors = sub.Tasks[5].UniqueIDPredecessors = "3";
+            string sSub = Path.Combine(m_sLocalDir, "sub.xml");
+            m_app.Save(sub, sSub);
+            m_project.Tasks.Add("Sub").SetField(PjField.pjTaskSubproject, sSub);
+            m_project.ProjectSummaryTask.OutlineShowAllTasks();
+            trace = new TraceLogic(m_project);
+            ComboBox combo = Get<ComboBox>(trace, "comboboxTraceFrom");
+            combo.SelectedItem = combo.Items.Cast<ListBoxTask>().Single(i => i.m_nUniqueID == m_project.Tasks.Cast<Task>().Single(t => t.Name == "B").UniqueID);
+            Get<ComboBox>(trace, "comboBoxResultField").SelectedIndex = 3;
+            Call(trace, "buttonOK_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { 1.0, 1, 2, 3, 3 }, sub.Tasks.Cast<Task>().Select(t => t.Number3));
+            // With no task to trace from the dialog opens with OK disabled.
+            Assert.False(Get<Button>(new TraceLogic(m_app.Projects.Add()), "buttonOK").Enabled);
         }
 
         [Fact]
@@ -423,6 +445,25 @@ namespace Tests
             Assert.Equal("Float traced from task: 5 (Finish)  Total Slack: 0 days", asLines[1]);
             Assert.Equal(new[] { "Tasks on Path 1  Total Slack: 0 days", "5\tFinish", "3\tPour", "2\tDig", "1\tStart", "Tasks on Path 2  Total Slack: 1 day", "4\tPaint" },
                 asLines.Skip(3));
+
+            // Predecessors in an inserted project are each traced.
+            Project sub = m_app.Projects.Add();
+            foreach (string sName in new[] { "A1", "A2", "B" })
+            {
+                sub.Tasks.Add(sName);
+            }
+            sub.Tasks[3].UniqueIDPredecessors = "1" + Duration.cListSeparator + "2";
+            string sSub = Path.Combine(m_sLocalDir, "sub.xml");
+            m_app.Save(sub, sSub);
+            m_project.Tasks.Add("Sub").SetField(PjField.pjTaskSubproject, sSub);
+            m_project.ProjectSummaryTask.OutlineShowAllTasks();
+            trace = new TraceFloat(m_project);
+            ComboBox combo = Get<ComboBox>(trace, "comboboxTargetEndTask");
+            combo.SelectedItem = combo.Items.Cast<ListBoxTask>().Single(i => i.m_nUniqueID == m_project.Tasks.Cast<Task>().Single(t => t.Name == "B").UniqueID);
+            Get<ComboBox>(trace, "comboBoxResultField").SelectedIndex = 4;
+            Call(trace, "buttonOK_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { 1.0, 1, 1 }, sub.Tasks.Cast<Task>().Select(t => t.Number4));
+            Assert.False(Get<Button>(new TraceFloat(m_app.Projects.Add()), "buttonOK").Enabled);
         }
 
         [Fact]

@@ -82,6 +82,7 @@ namespace EvvoLix
             {
                 oSubkey.DeleteValue("FilterText");
             }
+            oSubkey.Close();
         }
 
         /// <summary>
@@ -247,7 +248,7 @@ namespace EvvoLix
                             }
                             catch (Exception exx)
                             {
-                                TopLevelObject.ShowMessage(exx.Message, iDuration.ToString() + ", " + iI.ToString() + ", " + sDurationUnitsCommas[iDuration].ToString());
+                                TopLevelObject.ShowMessage(exx.Message, iDuration.ToString() + ", " + iI.ToString() + ", " + asDurations[iDuration]);
                             }
                         }
                         // The week label from asDurations[3] is combined with trial letters until

@@ -138,8 +138,12 @@ namespace EvvoLix
 								// Extend our shift to cover the other's interior.
 								m_listShifts[indexThis].m_nFinish = p_other.m_listShifts[indexOther].m_nFinish;
 							else
-								// Contract our interior to the other's exterior.
-								m_listShifts[indexThis].m_nStart = p_other.m_listShifts[indexOther].m_nStart;
+							{
+								// Widen our shift to the union, which then covers the other's.
+								m_listShifts[indexThis].m_nFinish = Math.Max(m_listShifts[indexThis].m_nFinish, p_other.m_listShifts[indexOther].m_nFinish);
+								++indexOther;
+								continue;
+							}
 							indexThis++;
 							if (indexThis < m_listShifts.Count && m_listShifts[indexThis].m_nStart >= p_other.m_listShifts[indexOther].m_nFinish)
 									++indexOther;

@@ -82,6 +82,7 @@ namespace EvvoLix
                 if (ToolsKey != null)
                 {
                     object o = ToolsKey.GetValue("TraceFloat");
+                    ToolsKey.Close();
 
                     // Stored format: "V1,<task UID>,<total slack YES/NO>,<paths
                     // YES/NO>,<count>,<split YES/NO>,<field index + 1>,<display YES/NO>", for
@@ -155,6 +156,13 @@ namespace EvvoLix
                 // Counts every entry, including null and summary rows, and keeps growing across
                 // calls.
                 iTasksCount++;
+            }
+
+            // With no task to list there is nothing to trace from, so OK stays disabled.
+            buttonOK.Enabled = comboboxTargetEndTask.Items.Count > 0;
+            if (!buttonOK.Enabled)
+            {
+                return;
             }
 
             comboboxTargetEndTask.SelectedIndex = iSelect;
@@ -471,201 +479,219 @@ namespace EvvoLix
                 bCalculationsPaused = false;
             }
 
-            int iMaxTaskIndex = 0;
-
-            // Build the dictionary of tasks to accelerate lookups.
-            foreach (MSTA.Task t in m_project.Tasks)
+            try
             {
-                if (t != null)
-                {
-                    // Every task's result field is zeroed first, so tasks off the traced paths
-                    // read 0 and values from an earlier trace do not linger.
-                    if (comboBoxResultField.SelectedIndex > 0)
-                    {
-                        SetNumericField(t, comboBoxResultField.SelectedIndex, 0);
-                    }
+                int iMaxTaskIndex = 0;
 
-                    // Gives each task a dense slot for ProcessedTasks and PathResultParms.
-                    // Dictionary.Add throws on a repeated key, so each project/ID pair must be
-                    // unique.
-                    IndexMap.Add(t.Project + "." + t.ID.ToString(), iMaxTaskIndex++);
+                // Build the dictionary of tasks to accelerate lookups.
+                foreach (MSTA.Task t in m_project.Tasks)
+                {
+                    if (t != null)
+                    {
+                        // Every task's result field is zeroed first, so tasks off the traced paths
+                        // read 0 and values from an earlier trace do not linger.
+                        if (comboBoxResultField.SelectedIndex > 0)
+                        {
+                            SetNumericField(t, comboBoxResultField.SelectedIndex, 0);
+                        }
+
+                        // Gives each task a dense slot for ProcessedTasks and PathResultParms.
+                        // Dictionary.Add throws on a repeated key, so each project/ID pair must be
+                        // unique.
+                        IndexMap.Add(t.Project + "." + t.ID.ToString(), iMaxTaskIndex++);
+                    }
                 }
-            }
 
-            // One slot per task. ProcessedTasks keeps a task from being traced twice when it
-            // precedes several traced tasks.
-            bool[] ProcessedTasks = new bool[iMaxTaskIndex];
-            PathResult[] PathResultParms = new PathResult[iMaxTaskIndex];
-            int iLastPathIndex = -1;
-            // Begin processing tasks
-            while (tskTrace != null)
-            {
-                // Lookup keys use the task's project as IndexMap was filled with it.
-                sProjectNamePar = tskTrace.Project;
-
-                tskTraceID = tskTrace.ID;
-                // iMaxTaskIndex no longer holds the task count; it is reused as the looked-up
-                // slot. On a missing key TryGetValue sets it to 0.
-                IndexMap.TryGetValue(sProjectNamePar + "." + tskTraceID.ToString(), out iMaxTaskIndex);
-
-                if (!ProcessedTasks[iMaxTaskIndex])
+                // One slot per task. ProcessedTasks keeps a task from being traced twice when it
+                // precedes several traced tasks.
+                bool[] ProcessedTasks = new bool[iMaxTaskIndex];
+                PathResult[] PathResultParms = new PathResult[iMaxTaskIndex];
+                int iLastPathIndex = -1;
+                // Begin processing tasks
+                while (tskTrace != null)
                 {
-                    ProcessedTasks[iMaxTaskIndex] = true;
-                    // A new path number means the previous path's rows are complete, so they are
-                    // written and the used slots cleared. TaskID 0 makes WriteResults skip a slot.
-                    // ESDate MinValue matches an untouched default slot.
-                    if (checkBoxDisplayTrace.Checked && iLastPath != iPath && iLastPath != -1)
+                    // Lookup keys use the task's project as IndexMap was filled with it.
+                    sProjectNamePar = tskTrace.Project;
+
+                    tskTraceID = tskTrace.ID;
+                    // iMaxTaskIndex no longer holds the task count; it is reused as the looked-up
+                    // slot. Every task traced here has one: a predecessor gets it when it is queued.
+                    IndexMap.TryGetValue(sProjectNamePar + "." + tskTraceID.ToString(), out iMaxTaskIndex);
+
+                    if (!ProcessedTasks[iMaxTaskIndex])
                     {
-                        WriteResults(PathResultParms, dlg, iLastPath, iPrevFloat);
+                        ProcessedTasks[iMaxTaskIndex] = true;
+                        // A new path number means the previous path's rows are complete, so they are
+                        // written and the used slots cleared. TaskID 0 makes WriteResults skip a slot.
+                        // ESDate MinValue matches an untouched default slot.
+                        if (checkBoxDisplayTrace.Checked && iLastPath != iPath && iLastPath != -1)
+                        {
+                            WriteResults(PathResultParms, dlg, iLastPath, iPrevFloat);
                         
-                        for (int i = 0; i <= iLastPathIndex; i++)
-                        {
-                            PathResultParms[i].TaskID = 0;
-                            PathResultParms[i].ESDate = DateTime.MinValue;
+                            for (int i = 0; i <= iLastPathIndex; i++)
+                            {
+                                PathResultParms[i].TaskID = 0;
+                                PathResultParms[i].ESDate = DateTime.MinValue;
+                            }
+
+                            // Reset to new Path
+                            iLastPathIndex = -1;
+                            iLastPath = iPath;
                         }
 
-                        // Reset to new Path
-                        iLastPathIndex = -1;
-                        iLastPath = iPath;
-                    }
-
-                    // Re-read from the project named by the task's own Project, so tasks in linked
-                    // projects are numbered there.
-                    MSTA.Task tskCurrent = m_projects[sProjectNamePar].Tasks.get_Item(tskTraceID);
-                    if (comboBoxResultField.SelectedIndex > 0)
-                    {
-                        SetNumericField(tskCurrent, comboBoxResultField.SelectedIndex, iPath);
-                    }
-
-                    if (checkBoxDisplayTrace.Checked)
-                    {
-                        // Total slack is stored even in Zero Free Slack mode; the listing always
-                        // shows it.
-                        iLastPathIndex = AddResult(PathResultParms, iLastPathIndex, tskCurrent.ID, tskCurrent.Name, tskCurrent.Start, tskCurrent.TotalSlack);
-                    }
-
-                    if (tskTrace.Predecessors.Length > 0)
-                    {
-                        iLastPred = -1;
-
-                        // Process Each Predecessor
-                        foreach (string s in tskTrace.Predecessors.Split(Duration.cListSeparator))
+                        // Re-read from the project named by the task's own Project, so tasks in linked
+                        // projects are numbered there.
+                        MSTA.Task tskCurrent = m_projects[sProjectNamePar].Tasks.get_Item(tskTraceID);
+                        if (comboBoxResultField.SelectedIndex > 0)
                         {
-                            sProjName = string.Empty;
-                            iTaskUID = 0;
+                            SetNumericField(tskCurrent, comboBoxResultField.SelectedIndex, iPath);
+                        }
 
-                            int index = s.LastIndexOf("\\");
-                            if (index > 0)
+                        if (checkBoxDisplayTrace.Checked)
+                        {
+                            // Total slack is stored even in Zero Free Slack mode; the listing always
+                            // shows it.
+                            iLastPathIndex = AddResult(PathResultParms, iLastPathIndex, tskCurrent.ID, tskCurrent.Name, tskCurrent.Start, tskCurrent.TotalSlack);
+                        }
+
+                        if (tskTrace.Predecessors.Length > 0)
+                        {
+                            iLastPred = -1;
+
+                            // Process Each Predecessor
+                            foreach (string s in tskTrace.Predecessors.Split(Duration.cListSeparator))
                             {
-                                sProjName = s.Substring(0, index);
-                                iTaskUID = GetPredID(s.Substring(index + 1));
+                                sProjName = string.Empty;
+                                iTaskUID = 0;
 
-                                int sepIndex2 = sProjName.LastIndexOf("\\");
-                                sProjectNamePred = sProjName.Substring(sepIndex2 + 1);
-
-                                int lastIndex2 = sProjectNamePred.LastIndexOf(".");
-                                if (lastIndex2 > 0)
+                                int index = s.LastIndexOf("\\");
+                                if (index > 0)
                                 {
-                                    sProjectNamePred = sProjectNamePred.Substring(0, lastIndex2);
+                                    sProjName = s.Substring(0, index);
+                                    iTaskUID = GetPredID(s.Substring(index + 1));
+
+                                    int sepIndex2 = sProjName.LastIndexOf("\\");
+                                    sProjectNamePred = sProjName.Substring(sepIndex2 + 1);
+
+                                    int lastIndex2 = sProjectNamePred.LastIndexOf(".");
+                                    if (lastIndex2 > 0)
+                                    {
+                                        sProjectNamePred = sProjectNamePred.Substring(0, lastIndex2);
+                                    }
+
+                                }
+                                else
+                                {
+                                    sProjName = tskTrace.Project;
+                                    iTaskUID = GetPredID(s);
+                                    sProjectNamePred = sProjName;
                                 }
 
+                                Task pPred = null;
+
+                                // A predecessor that cannot be fetched is listed with the earliest
+                                // date and float 0 and is not traced further. iForeignTaskUID = 0
+                                // marks the skip.
+                                try
+                                {
+                                    pPred = m_projects[sProjName].Tasks.get_Item(iTaskUID);
+                                    iForeignTaskUID = iTaskUID;
+                                }
+                                catch
+                                {
+                                    iForeignTaskUID = 0;
+                                    if (checkBoxDisplayTrace.Checked)
+                                    {
+                                        iLastPathIndex = AddResult(PathResultParms, iLastPathIndex, iTaskUID, "Foreign Task Not Available : " + s, Date.DTEARLIEST, 0);
+                                    }
+                                }
+
+                                if (iForeignTaskUID != 0)
+                                {
+                                    // A task of another project gets the next slot in both arrays.
+                                    if (!IndexMap.TryGetValue(pPred.Project + "." + pPred.ID.ToString(), out iMaxTaskIndex))
+                                    {
+                                        IndexMap.Add(pPred.Project + "." + pPred.ID.ToString(), iMaxTaskIndex = IndexMap.Count);
+                                        Array.Resize(ref ProcessedTasks, IndexMap.Count);
+                                        Array.Resize(ref PathResultParms, IndexMap.Count);
+                                    }
+                                    // Already processed predecessors are never queued again, so each
+                                    // task is traced once. The float used depends on the chosen slack
+                                    // mode.
+                                    if (!ProcessedTasks[iMaxTaskIndex])
+                                    {
+                                        iPredFloat = radioButtonTotalSlack.Checked ? pPred.TotalSlack : pPred.FreeSlack;
+                                        iLastPred = AddToStack(PredToDo, iLastPred, pPred, iPredFloat, sProjName, iTaskUID);
+                                    }
+                                }
+                            }
+
+                            // iPrevFloat holds the float of the path being traced while the next task
+                            // is chosen.
+                            iPrevFloat = iFreeSlack;
+                            // Sort the stack for the highest priority tasks.
+                            if (iLastPred > 0)
+                            {
+                                // Sorted by descending float because GetFromStack pops the last entry,
+                                // so the predecessor with the least float comes off first. This only
+                                // runs with two or more entries.
+                                PredToDo.Sort((x, y) => y.iFloat.CompareTo(x.iFloat));
+                            }
+
+                            if (iLastPred > -1)
+                            {
+                                iLastPred = GetFromStack(PredToDo, iLastPred, out tskTrace, out iFreeSlack, out sProjName, out iTaskUID);
+                                if (iPrevFloat < iFreeSlack)
+                                {
+                                    iLastIndex = AddToStack(ToDo, iLastIndex, tskTrace, iFreeSlack, sProjName, iTaskUID);
+                                    AlreadyListed = true;
+                                    tskTrace = null;
+                                }
+                                else
+                                {
+                                    // A predecessor with equal or less float keeps the path's float,
+                                    // so it never starts a new path at this point.
+                                    iFreeSlack = iPrevFloat;
+                                }
+
+                                while (iLastPred > -1)
+                                {
+                                    iLastPred = GetFromStack(PredToDo, iLastPred, out tskPred, out iFloat, out sProjName, out iTaskUID);
+                                    iLastIndex = AddToStack(ToDo, iLastIndex, tskPred, iFloat, sProjName, iTaskUID);
+                                    AlreadyListed = true;
+                                }
+
+                                // Sort the ToDo Stack for the highest priority tasks.
+                                if (AlreadyListed && iLastIndex > 0)
+                                {
+                                    ToDo.Sort((x, y) => y.iFloat.CompareTo(x.iFloat));
+                                }
+
+                                if (tskTrace == null)
+                                {
+                                    iLastIndex = GetFromStack(ToDo, iLastIndex, out tskTrace, out iFreeSlack, out sProjName, out iTaskUID);
+                                }
+
+                                // In this branch only a change of float starts a new path; the split
+                                // option is not consulted. Example: path float 0, next task float 480
+                                // gives a new path number.
+                                if (iFreeSlack != iPrevFloat)
+                                {
+                                    iPath++;
+                                }
                             }
                             else
-                            {
-                                sProjName = tskTrace.Project;
-                                iTaskUID = GetPredID(s);
-                                sProjectNamePred = sProjName;
-                            }
-
-                            Task pPred = null;
-
-                            // A predecessor that cannot be fetched is listed with the earliest
-                            // date and float 0 and is not traced further. iForeignTaskUID = 0
-                            // marks the skip.
-                            try
-                            {
-                                pPred = m_projects[sProjName].Tasks.get_Item(iTaskUID);
-                                iForeignTaskUID = iTaskUID;
-                            }
-                            catch
-                            {
-                                iForeignTaskUID = 0;
-                                if (checkBoxDisplayTrace.Checked)
-                                {
-                                    iLastPathIndex = AddResult(PathResultParms, iLastPathIndex, iTaskUID, "Foreign Task Not Available : " + s, Date.DTEARLIEST, 0);
-                                }
-                            }
-
-                            if (iForeignTaskUID != 0)
-                            {
-                                IndexMap.TryGetValue(pPred.Project + "." + pPred.ID.ToString(), out iMaxTaskIndex);
-                                // Already processed predecessors are never queued again, so each
-                                // task is traced once. The float used depends on the chosen slack
-                                // mode.
-                                if (!ProcessedTasks[iMaxTaskIndex])
-                                {
-                                    iPredFloat = radioButtonTotalSlack.Checked ? pPred.TotalSlack : pPred.FreeSlack;
-                                    iLastPred = AddToStack(PredToDo, iLastPred, pPred, iPredFloat, sProjName, iTaskUID);
-                                }
-                            }
-                        }
-
-                        // iPrevFloat holds the float of the path being traced while the next task
-                        // is chosen.
-                        iPrevFloat = iFreeSlack;
-                        // Sort the stack for the highest priority tasks.
-                        if (iLastPred > 0)
-                        {
-                            // Sorted by descending float because GetFromStack pops the last entry,
-                            // so the predecessor with the least float comes off first. This only
-                            // runs with two or more entries.
-                            PredToDo.Sort((x, y) => y.iFloat.CompareTo(x.iFloat));
-                        }
-
-                        if (iLastPred > -1)
-                        {
-                            iLastPred = GetFromStack(PredToDo, iLastPred, out tskTrace, out iFreeSlack, out sProjName, out iTaskUID);
-                            if (iPrevFloat < iFreeSlack)
-                            {
-                                iLastIndex = AddToStack(ToDo, iLastIndex, tskTrace, iFreeSlack, sProjName, iTaskUID);
-                                AlreadyListed = true;
-                                tskTrace = null;
-                            }
-                            else
-                            {
-                                // A predecessor with equal or less float keeps the path's float,
-                                // so it never starts a new path at this point.
-                                iFreeSlack = iPrevFloat;
-                            }
-
-                            while (iLastPred > -1)
-                            {
-                                iLastPred = GetFromStack(PredToDo, iLastPred, out tskPred, out iFloat, out sProjName, out iTaskUID);
-                                iLastIndex = AddToStack(ToDo, iLastIndex, tskPred, iFloat, sProjName, iTaskUID);
-                                AlreadyListed = true;
-                            }
-
-                            // Sort the ToDo Stack for the highest priority tasks.
-                            if (AlreadyListed && iLastIndex > 0)
-                            {
-                                ToDo.Sort((x, y) => y.iFloat.CompareTo(x.iFloat));
-                            }
-
-                            if (tskTrace == null)
                             {
                                 iLastIndex = GetFromStack(ToDo, iLastIndex, out tskTrace, out iFreeSlack, out sProjName, out iTaskUID);
-                            }
-
-                            // In this branch only a change of float starts a new path; the split
-                            // option is not consulted. Example: path float 0, next task float 480
-                            // gives a new path number.
-                            if (iFreeSlack != iPrevFloat)
-                            {
-                                iPath++;
+                                if (checkBoxSplitSameFloatPaths.Checked || iPrevFloat != iFreeSlack)
+                                {
+                                    iPath++;
+                                }
                             }
                         }
                         else
                         {
+                            iPrevFloat = iFreeSlack;
                             iLastIndex = GetFromStack(ToDo, iLastIndex, out tskTrace, out iFreeSlack, out sProjName, out iTaskUID);
                             if (checkBoxSplitSameFloatPaths.Checked || iPrevFloat != iFreeSlack)
                             {
@@ -677,50 +703,44 @@ namespace EvvoLix
                     {
                         iPrevFloat = iFreeSlack;
                         iLastIndex = GetFromStack(ToDo, iLastIndex, out tskTrace, out iFreeSlack, out sProjName, out iTaskUID);
+
                         if (checkBoxSplitSameFloatPaths.Checked || iPrevFloat != iFreeSlack)
                         {
                             iPath++;
                         }
                     }
-                }
-                else
-                {
-                    iPrevFloat = iFreeSlack;
-                    iLastIndex = GetFromStack(ToDo, iLastIndex, out tskTrace, out iFreeSlack, out sProjName, out iTaskUID);
 
-                    if (checkBoxSplitSameFloatPaths.Checked || iPrevFloat != iFreeSlack)
+                   // Check if done.
+                    if (radioButtonNumberOfPaths.Checked)
                     {
-                        iPath++;
+                        if (numericNumberOfPaths.Value != 0 && iPath > numericNumberOfPaths.Value)
+                            tskTrace = null;
+                    }
+                    else if (radioButtonSlackThreshold.Checked)
+                    {
+                        // iThreshold is in minutes. The trace stops at the first next task whose float
+                        // exceeds it.
+                        if (iFreeSlack > iThreshold)
+                            tskTrace = null;
                     }
                 }
 
-               // Check if done.
-                if (radioButtonNumberOfPaths.Checked)
+                if (checkBoxDisplayTrace.Checked)
                 {
-                    if (numericNumberOfPaths.Value != 0 && iPath > numericNumberOfPaths.Value)
-                        tskTrace = null;
-                }
-                else if (radioButtonSlackThreshold.Checked)
-                {
-                    // iThreshold is in minutes. The trace stops at the first next task whose float
-                    // exceeds it.
-                    if (iFreeSlack > iThreshold)
-                        tskTrace = null;
+                    // The loop only flushes a path when the next one starts, so the last path is
+                    // written here.
+                    WriteResults(PathResultParms, dlg, iLastPath, iPrevFloat);
                 }
             }
-
-            if (checkBoxDisplayTrace.Checked)
+            finally
             {
-                // The loop only flushes a path when the next one starts, so the last path is
-                // written here.
-                WriteResults(PathResultParms, dlg, iLastPath, iPrevFloat);
-            }
+                // Restored however the trace ends, so Project is not left frozen.
+                app.ScreenUpdating = true;
 
-            app.ScreenUpdating = true;
-
-            if (bCalculationsPaused)
-            {
-                app.Calculation = PjCalculation.pjAutomatic;
+                if (bCalculationsPaused)
+                {
+                    app.Calculation = PjCalculation.pjAutomatic;
+                }
             }
         }
 
@@ -970,6 +990,7 @@ namespace EvvoLix
             if (ToolsKey != null)
             {
                 ToolsKey.SetValue("TraceFloat", sValue);
+                ToolsKey.Close();
             }
 
         }

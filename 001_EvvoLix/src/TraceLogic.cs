@@ -24,7 +24,7 @@ namespace EvvoLix
         RegistryKey rk = Registry.CurrentUser;
         /// <summary>
         /// This maps a "project.ID" key to the task's position in ArrDone. It is filled in
-        /// TraceLogicFrom.
+        /// TraceLogicFrom, and tasks of other projects are added as the trace reaches them.
         /// </summary>
         public Dictionary<string, int> IndexMap = new Dictionary<string, int>();
 
@@ -36,7 +36,8 @@ namespace EvvoLix
         public int iTotalTasks;
         /// <summary>
         /// This holds one visited flag per task, indexed through IndexMap. It is sized in
-        /// TraceLogicFrom and cleared between the predecessor and successor passes.
+        /// TraceLogicFrom, grows with IndexMap and is cleared between the predecessor and
+        /// successor passes.
         /// </summary>
         private bool[] ArrDone;
 
@@ -102,6 +103,7 @@ namespace EvvoLix
                 if (oKey != null)
                 {
                     Object o = oKey.GetValue("TraceLogic");
+                    oKey.Close();
                     // The stored format is "V1,uid,pred,succ,steps,display,field,driving,summary,"
                     // as written by SaveSettings. Any value without the V1 prefix is ignored and
                     // the defaults stay.
@@ -168,6 +170,12 @@ namespace EvvoLix
                         nSelectedIndex = nItem;
                     }
                 }
+            }
+            // With no task to list there is nothing to trace from, so OK stays disabled.
+            buttonOK.Enabled = (comboboxTraceFrom.Items.Count > 0);
+            if (!buttonOK.Enabled)
+            {
+                return;
             }
             // After Items.Clear the index is -1, so this assignment always raises
             // SelectedIndexChanged, which sets the Enabled state of the direction check boxes.
@@ -430,11 +438,16 @@ namespace EvvoLix
         /// <param name="p_sLookingFor">"S"-Parent Summary Task lookahead, "F"-Summary Task child with the same Finish, "X"-Search Everything</param>
         private void TracePreds(Task pTask, RichTextOutput p_dlg, string p_sLookingFor)
         {
-            // The key is the task's project as IndexMap was filled with it.
+            // The key is the task's project as IndexMap was filled with it. A task of another
+            // project gets the next position, so it has a done flag of its own.
             string sProj = pTask.Project;
             int nDotPos;
             int iiii = 0;
-            IndexMap.TryGetValue(String.Concat(sProj, ".", pTask.ID), out iiii);
+            if (!IndexMap.TryGetValue(String.Concat(sProj, ".", pTask.ID), out iiii))
+            {
+                IndexMap.Add(String.Concat(sProj, ".", pTask.ID), iiii = iTotalTasks++);
+                Array.Resize<bool>(ref ArrDone, iTotalTasks);
+            }
             if ((p_sLookingFor != "S") && (!ArrDone[iiii]))
             {
                 //if we are not doing the lookahead for the parent summary task
@@ -594,7 +607,11 @@ namespace EvvoLix
             string sPj = string.Empty;
             int iTaskId = 0;
             int itask = 0;
-            IndexMap.TryGetValue(String.Concat(sProj, ".", pTask.ID), out itask);
+            if (!IndexMap.TryGetValue(String.Concat(sProj, ".", pTask.ID), out itask))
+            {
+                IndexMap.Add(String.Concat(sProj, ".", pTask.ID), itask = iTotalTasks++);
+                Array.Resize<bool>(ref ArrDone, iTotalTasks);
+            }
             if ((p_sLookingFor != "F") && (!ArrDone[itask]))
             {
                 //if we are not doing the lookahead for the parent summary task
@@ -785,6 +802,7 @@ namespace EvvoLix
             if (oKey != null)
             {
                 oKey.SetValue("TraceLogic", sbSettings.ToString());
+                oKey.Close();
             }
         }
 
