@@ -426,6 +426,16 @@ namespace Tests
             Assert.NotSame(checker, reopened);
             Assert.Equal(sSelected, string.Join(",", CheckerTest.GetSelectedTestList().Select(t => t.GetEnum())));
             Assert.Equal("Logic Type (CIOB metric # 4)", CheckerTest.GetTestObject(T.REL_TYPES).ToString());
+            // Closing while the checks run and answering Yes cancels the run.
+            for (int n = 0; n < 100; n++)
+            {
+                Add("Task " + n, 62, 2);
+            }
+            reopened.BeginInvoke((MethodInvoker)reopened.Close);
+            Call(reopened, "runNowToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.True(reopened.m_bIsClosed);
+            Assert.Contains("Closing: Cancel tests?", m_listBoxes);
+            Assert.DoesNotContain(CheckerTest.GetSelectedTestList(), t => t.GetCurrent());
         }
 
         [Fact]
@@ -460,6 +470,13 @@ namespace Tests
             Assert.Equal("1 of 1 tasks (100.00%)", rowPlanned.Cells[5].Value);
             rowPlanned.Cells[2].Value = "3d";
             Assert.Equal("0 of 1 tasks (0.00%)", rowPlanned.Cells[5].Value);
+            // An edited order stays a number; other text, or none, puts the check's own back.
+            foreach (string sOrder in new[] { "7", "x", null })
+            {
+                rowPlanned.Cells[6].Value = sOrder;
+                Call(checker, "dataGridView1_CellEndEdit", grid, new DataGridViewCellEventArgs(6, rowPlanned.Index));
+                Assert.Equal(sOrder == "7" ? 7 : planned.GetSortOrder(), rowPlanned.Cells[6].Value);
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -79,9 +80,10 @@ namespace EvvoLix
                 if (CheckFlag(kvp.Value, p_test, false, false))
                 {
                     var task = GetTaskFromUID(kvp.Key);
-                    // Each assignment of a flagged task is deleted; unlike the date fixes, an
-                    // exception here is not caught and stops the loop.
-                    foreach (var assignment in task.Assignments)
+                    // Each assignment of a flagged task is deleted, from a copy of the list,
+                    // since Project's collection shrinks with each deletion; unlike the date
+                    // fixes, an exception here is not caught and stops the loop.
+                    foreach (var assignment in task.Assignments.Cast<object>().ToList())
                         ((Microsoft.Office.Interop.MSProject.Assignment)assignment).Delete();
                 }
             }

@@ -29,9 +29,12 @@ namespace EvvoLix
 
         private void Checker_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Answering No keeps the form open, but options are saved in either case.
+            // Answering No keeps the form open and the run going; Yes cancels the run. Options
+            // are saved in either case.
             if (m_bRunning && MessageBox.Show("Cancel tests?", "Closing", MessageBoxButtons.YesNo) == DialogResult.No)
                 e.Cancel = true;
+            else if (m_bRunning)
+                cancelToolStripMenuItem_Click(sender, e);
             SaveOptions();
         }
 
@@ -181,24 +184,26 @@ namespace EvvoLix
                 TopLevelObject.ShowMessage(e.Message, "Show Redundancies");
                 return;
             }
-            tw.WriteLine("Redundancies (" + p_sCaption + ")");
-            tw.WriteLine(m_dateStart);
-            // Sorting by successor UID groups each successor's redundant links together in the
-            // text file.
-            m_listRedundant.Sort(delegate(Relationship x, Relationship y)
+            using (tw)
             {
-                return x.GetSuccessor().GetUniqueId().CompareTo(y.GetSuccessor().GetUniqueId());
-            });
-            foreach (Relationship rel in m_listRedundant)
-                tw.WriteLine(rel.GetSuccessor().GetUniqueId().ToString() + ", " + rel.ToString() + CheckRel(p_tasks, rel));
-            tw.WriteLine("End");
-            tw.WriteLine(m_dateFinish);
-            tw.WriteLine(m_dateFinish.Subtract(m_dateStart).ToString());
-            // A cancelled run still writes the file, marked so a partial list is not mistaken for
-            // a complete one.
-            if (m_riskAnalysisObject.m_bCancelled)
-                tw.WriteLine("CANCELLED!");
-            tw.Close();
+                tw.WriteLine("Redundancies (" + p_sCaption + ")");
+                tw.WriteLine(m_dateStart);
+                // Sorting by successor UID groups each successor's redundant links together in the
+                // text file.
+                m_listRedundant.Sort(delegate(Relationship x, Relationship y)
+                {
+                    return x.GetSuccessor().GetUniqueId().CompareTo(y.GetSuccessor().GetUniqueId());
+                });
+                foreach (Relationship rel in m_listRedundant)
+                    tw.WriteLine(rel.GetSuccessor().GetUniqueId().ToString() + ", " + rel.ToString() + CheckRel(p_tasks, rel));
+                tw.WriteLine("End");
+                tw.WriteLine(m_dateFinish);
+                tw.WriteLine(m_dateFinish.Subtract(m_dateStart).ToString());
+                // A cancelled run still writes the file, marked so a partial list is not mistaken for
+                // a complete one.
+                if (m_riskAnalysisObject.m_bCancelled)
+                    tw.WriteLine("CANCELLED!");
+            }
         }
 
         private string CheckRel(Tasks p_tasks, Relationship p_rel)
@@ -294,6 +299,8 @@ private void configureToolStripMenuItem_Click(object sender, EventArgs e)
             document.BeginPrint += new PrintEventHandler(printDocument_BeginPrintDisplay);
             document.PrintPage += new PrintPageEventHandler(printDocument_PrintPageDisplay);
             printPreviewDialog.ShowDialog();
+            printPreviewDialog.Dispose();
+            document.Dispose();
         }
 
         public void printDocument_BeginPrintDisplay(object sender, PrintEventArgs e)
@@ -338,6 +345,8 @@ private void configureToolStripMenuItem_Click(object sender, EventArgs e)
                 this.dataGridView1.DrawToBitmap(bitmap, this.dataGridView1.ClientRectangle);
                 // Draw the bitmap to the printer
                 e.Graphics.DrawImage(bitmap, e.MarginBounds);
+                bitmap.Dispose();
+                gr.Dispose();
                 // Restore the original settings
                 this.dataGridView1.ClientSize = origClientSize;
                 this.dataGridView1.ScrollBars = origScrollBars;
@@ -374,6 +383,7 @@ private void configureToolStripMenuItem_Click(object sender, EventArgs e)
             // keeps the on-screen colours.
             Graphics gr = this.CreateGraphics();
             Bitmap bitmap = new Bitmap(nWidth, nHeight, gr);
+            gr.Dispose();
             this.dataGridView1.DrawToBitmap(bitmap, this.dataGridView1.ClientRectangle);
             Clipboard.SetImage(bitmap);
             this.dataGridView1.ClientSize = origClientSize;
@@ -719,8 +729,10 @@ private void resetStandardToolStripMenuItem_Click(object sender, EventArgs e)
             if (e.ColumnIndex != ColumnSortOrder.Index)
                 return;
             // Edited sort-order text is stored back as an int so the column sorts numerically;
-            // text that is not a whole number throws here.
-            this.dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = int.Parse(this.dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString());
+            // text that is not a whole number, or an empty cell, puts the test's own order back.
+            int nSortOrder;
+            this.dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = int.TryParse(Convert.ToString(this.dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value), out nSortOrder)
+                ? nSortOrder : GetTestFromRow(e.RowIndex).GetSortOrder();
         }
 
         public void InitializeTest12Slacks(string p_s)
@@ -884,6 +896,7 @@ if (regHKCU != null)
         object userDefaultSettings = regKey.GetValue("UserDefaultSettings");
         if (userDefaultSettings is string)
             settings = (string)userDefaultSettings;
+        regKey.Close();
         }
     }
     // When no user default is stored, nothing changes.
@@ -918,6 +931,7 @@ private void SaveCurrentAsMyDefaultToolStripMenuItem_Click(object sender, EventA
             regKey.SetValue("UserDefaultSettings", settings);
             this.ForUserDefaultTestsToolStripMenuItem.Enabled = true;
             this.ForUserDefaultTestsToolStripMenuItem.ToolTipText = string.Empty;
+            regKey.Close();
         }
     }
 }

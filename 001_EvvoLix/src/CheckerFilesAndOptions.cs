@@ -161,6 +161,7 @@ namespace EvvoLix
                         {
                             sOptions = (string)objOptions;
                         }
+                        regKey.Close();
                     }
                 }
 
@@ -525,6 +526,7 @@ namespace EvvoLix
         private void PopulateGrid()
         {
             dataGridView1.Rows.Clear();
+            dataGridView2.Rows.Clear();
             for (CheckerTest.Tests test = CheckerTest.Tests.SUMMARY_RELS; (int)test < 31; ++test)
             {
                 CheckerTest t = CheckerTest.GetTestObject(test);

@@ -36,6 +36,8 @@ namespace EvvoLix
             document.BeginPrint += new PrintEventHandler(this.printDocument_BeginPrint);
             document.PrintPage += new PrintPageEventHandler(this.printDocument_PrintPage);
             printPreviewDialog.ShowDialog();
+            printPreviewDialog.Dispose();
+            document.Dispose();
         }
 
         public void printDocument_BeginPrint(object sender, PrintEventArgs e)
@@ -46,6 +48,12 @@ namespace EvvoLix
             m_nPageNumber = 0;
             m_nRowCount = 0;
             m_bBeginPrint = true;
+            // The fonts of an earlier job are released before this job's are made.
+            if (m_font != null)
+            {
+                m_fontHeader.Dispose();
+                m_font.Dispose();
+            }
             m_fontHeader = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold);
             m_font = new Font(FontFamily.GenericSansSerif, 10);
         }
@@ -253,6 +261,7 @@ namespace EvvoLix
             g.DrawString(@"Exclusions", fontBold, Brushes.Black, m_nLeftMargin + m_nColWid1, m_nY);
             g.DrawString(@"Result", fontBold, Brushes.Black, m_nLeftMargin + m_nColWid1 + m_nColWid2, m_nY);
             m_nY = m_nY + (int)g.MeasureString("Result", fontBold, m_nColWid3).Height;
+            fontBold.Dispose();
 
             Rectangle rectTest = new Rectangle(
                 m_nLeftMargin,
@@ -300,7 +309,10 @@ namespace EvvoLix
                         // When a row does not fit above the footer, the method stops without
                         // advancing and tells the caller more pages are needed.
                         if (m_nRowHeight > m_nPageHeight + m_nTopMargin - m_nFooterHeight - rectTest.Y)
+                        {
+                            font.Dispose();
                             return true;
+                        }
 
                         g.DrawString(sTest, font, Brushes.Black, rectTest);
                         g.DrawString(sException, font, Brushes.Black, rectExcep);
@@ -313,6 +325,7 @@ namespace EvvoLix
                 }
                 ++m_nRowCount;
             }
+            font.Dispose();
             return false;
         }
 
