@@ -377,6 +377,38 @@ namespace Tests
         }
 
         /// <summary>
+        /// The mended slips where Find read an amount only with a dollar sign, whatever the
+        /// project's currency, and where a hierarchy sort reversed tasks without a value.
+        /// </summary>
+        [Fact]
+        public void FindAndSortFollowTheProject()
+        {
+            m_project.CurrencySymbol = "€";
+            m_project.Tasks.Add("Review").OutlineLevel = 1;
+            Assert.True(m_addIn.GetTopLevelObject().CheckProject(true));
+            Form1 form = OpenReport("Default");
+            foreach (string sCode in new[] { "C0", "G3" })
+            {
+                Set(form, "m_RightMouseColumn", Column(form, "Name"));
+                Call(form, "AddColumn", new ToolStripItemClickedEventArgs(new ToolStripMenuItem { Tag = sCode }), false);
+            }
+            Set(form, "m_RightMouseColumn", Column(form, "Cost Expected Value"));
+            Drive(delegate { Call(form, "findInColumnToolStripMenuItem_Click", null, EventArgs.Empty); }, f =>
+            {
+                Get<TextBox>(f, "m_textBox").Text = "€1005";
+                Call(f, "OnOK", null, EventArgs.Empty);
+                return true;
+            });
+            Assert.Equal(Row(form, "Build").Index, Get<int>(form, "m_nFindRow"));
+
+            // Tasks without a graph come first, in project order.
+            Call(form, "dataGridView1_CellClick", Grid(form), new DataGridViewCellEventArgs(Column(form, "Early Finish Histogram").Index, -1));
+            Grid(form).Sort(Get<DataGridViewColumn>(form, "m_columnHierarchySort"), System.ComponentModel.ListSortDirection.Ascending);
+            Assert.Equal(new[] { "Phase", "Design", "Build", "Done", "Review", "Test" }, VisibleTaskNames(form));
+            Close(form);
+        }
+
+        /// <summary>
         /// The mended slip F1: a column code one past its field list made an empty column.
         /// </summary>
         [Fact]

@@ -158,6 +158,7 @@ namespace EvvoLix
             {
                 p_g.FillRectangle(brush, p_rect);
                 p_g.DrawRectangle(Pens.Black, p_rect);
+                brush.Dispose();
                 return;
             }
             GraphicsPath path = new GraphicsPath();
@@ -168,6 +169,8 @@ namespace EvvoLix
             path.CloseFigure();
             p_g.FillPath(brush, path);
             p_g.DrawPath(Pens.Black, path);
+            brush.Dispose();
+            path.Dispose();
         }
     }
 }

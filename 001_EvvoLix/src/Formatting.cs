@@ -30,12 +30,15 @@ namespace EvvoLix
                 if (p_project.CurrencySymbol != null)
                 {
                     NumberFormat.CurrencySymbol = p_project.CurrencySymbol;
+                    CurrencySymbol = p_project.CurrencySymbol;
                 }
 
                 // The cast relies on PjPlacement values matching the .NET positive currency
-                // patterns: 0 is "$n", 1 is "n$", 2 is "$ n" and 3 is "n $".
+                // patterns: 0 is "$n", 1 is "n$", 2 is "$ n" and 3 is "n $". The negative
+                // patterns are numbered otherwise; these keep the same placement: "($n)", "-n$",
+                // "-$ n" and "-n $".
                 NumberFormat.CurrencyPositivePattern = (int)p_project.CurrencySymbolPosition;
-                NumberFormat.CurrencyNegativePattern = (int)p_project.CurrencySymbolPosition;
+                NumberFormat.CurrencyNegativePattern = new int[] { 0, 5, 9, 8 }[(int)p_project.CurrencySymbolPosition];
 
                 // Kept separately because the string branch of FormatCurrency places the symbol
                 // itself and does not use NumberFormat.
@@ -115,10 +118,10 @@ namespace EvvoLix
                 l_iGroupSize = l_iGroups[0];
             }
 
-            //strip off the dollar sign so we can add our own back in.
+            //strip off the currency symbol so we can add our own back in.
             if (l_s.IndexOf(CurrencySymbol) == 0)
             {
-                l_s = l_s.Substring(1);
+                l_s = l_s.Substring(CurrencySymbol.Length);
             }
 
             if (l_iGroupSize > 0)

@@ -48,10 +48,10 @@ namespace EvvoLix
 
         int IComparable.CompareTo(object p_other)
         {
-            // A node without sort data sorts before everything, even another node without data, so
-            // the comparison is not symmetric for two such nodes.
+            // A node without sort data sorts before every node that has some, and equals another
+            // node without data.
             if (m_sortData == null || m_sortData.m_sortValue == null)
-                return -1;
+                return ((p_other as MSPTaskHierarchyNode).m_sortData == null || (p_other as MSPTaskHierarchyNode).m_sortData.m_sortValue == null) ? 0 : -1;
 
             if ((p_other as MSPTaskHierarchyNode).m_sortData == null || (p_other as MSPTaskHierarchyNode).m_sortData.m_sortValue == null)
                 return 1;

@@ -27,10 +27,10 @@ namespace EvvoLix
 		public static int GetSpannedIntervals(int p_nNumber1, int p_nNumber2, int p_nInterval, 
 											out int p_nBarStart, out double p_dBarFactor)
 		{
-			// Integer division truncates toward zero, so n1 is the floor only for non-negative
-			// input. n2 always lands one interval past p_nNumber2. Example: 7..23 with interval 5
+			// n1 is the floor, so the bar starts at or below p_nNumber1 also for negative input.
+			// n2 always lands one interval past p_nNumber2. Example: 7..23 with interval 5
 			// gives n1=1, n2=5, bar start 5, span 20, factor 1/20, result 4.
-			int n1 = p_nNumber1 / p_nInterval;
+			int n1 = (int)Math.Floor((double)p_nNumber1 / p_nInterval);
 			int n2 = (p_nNumber2 + p_nInterval)/ p_nInterval;
 
 			p_nBarStart = n1 * p_nInterval;

@@ -78,8 +78,12 @@ namespace EvvoLix
 
                     // Each half gets a vertical gradient from white at its own top to its colour
                     // at its bottom.
-                    p_g.FillRectangle( new LinearGradientBrush( rectBefore, Color.White, p_color, LinearGradientMode.Vertical ), rectBefore );
-                    p_g.FillRectangle( new LinearGradientBrush( rectAfter, Color.White, m_colorAfterSplit, LinearGradientMode.Vertical ), rectAfter );
+                    using ( LinearGradientBrush brushBefore = new LinearGradientBrush( rectBefore, Color.White, p_color, LinearGradientMode.Vertical ) )
+                    using ( LinearGradientBrush brushAfter = new LinearGradientBrush( rectAfter, Color.White, m_colorAfterSplit, LinearGradientMode.Vertical ) )
+                    {
+                        p_g.FillRectangle( brushBefore, rectBefore );
+                        p_g.FillRectangle( brushAfter, rectAfter );
+                    }
                     p_g.DrawRectangle( Pens.Black, p_rect );
 
                 }
@@ -94,7 +98,11 @@ namespace EvvoLix
 
                     // The brush covers the whole bar, so both halves shade over the same vertical
                     // range.
-                    p_g.FillPath( new LinearGradientBrush( p_rect, Color.White, p_color, LinearGradientMode.Vertical ), pathBefore );
+                    using ( LinearGradientBrush brushBefore = new LinearGradientBrush( p_rect, Color.White, p_color, LinearGradientMode.Vertical ) )
+                    {
+                        p_g.FillPath( brushBefore, pathBefore );
+                    }
+                    pathBefore.Dispose();
 
                     GraphicsPath pathAfter = new GraphicsPath();
                     pathAfter.AddLine( nSplitStart, p_rect.Top, p_rect.Right - p_radius, p_rect.Top );
@@ -104,7 +112,11 @@ namespace EvvoLix
 
                     pathAfter.CloseFigure();
 
-                    p_g.FillPath( new LinearGradientBrush( p_rect, Color.White, m_colorAfterSplit, LinearGradientMode.Vertical ), pathAfter );
+                    using ( LinearGradientBrush brushAfter = new LinearGradientBrush( p_rect, Color.White, m_colorAfterSplit, LinearGradientMode.Vertical ) )
+                    {
+                        p_g.FillPath( brushAfter, pathAfter );
+                    }
+                    pathAfter.Dispose();
 
                     // The outline is drawn as one separate path, so no black line appears at the
                     // split.
@@ -116,6 +128,7 @@ namespace EvvoLix
                     pathAll.CloseFigure();
 
                     p_g.DrawPath( Pens.Black, pathAll );
+                    pathAll.Dispose();
                 }
             }
         }

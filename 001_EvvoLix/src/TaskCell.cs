@@ -155,11 +155,11 @@ namespace EvvoLix
 
         int IComparable.CompareTo(object p_other)
         {
-            // Nodes with no sort value order before those that have one; two such nodes both
-            // report -1, so their relative order is unspecified.
+            // Nodes with no sort value order before those that have one, and two such nodes are
+            // equal.
             if ((m_sortData == null) || (m_sortData.m_sortValue == null))
             {
-                return -1;
+                return ((((TaskCell)p_other).m_sortData == null) || (((TaskCell)p_other).m_sortData.m_sortValue == null)) ? 0 : -1;
             }
 
             if ((((TaskCell)p_other).m_sortData == null) || (((TaskCell)p_other).m_sortData.m_sortValue == null))
