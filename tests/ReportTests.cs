@@ -306,6 +306,25 @@ namespace Tests
         }
 
         /// <summary>
+        /// The mended slips where Cancel Sort and Add Column failed on the no-data row, whose
+        /// cell 0 is empty.
+        /// </summary>
+        [Fact]
+        public void NoDataRowTakesCancelSortAndNewColumns()
+        {
+            // A project without tasks.
+            m_project = m_app.Projects.Add();
+            Form1 form = OpenReport("Default");
+            Assert.Equal("No Data to Show.", Grid(form).Rows.Cast<DataGridViewRow>().Last().Cells[1].Value);
+            Call(form, "cancelSortToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal(SortOrder.None, Get<SortOrder>(form, "m_eSortOrder"));
+            Set(form, "m_RightMouseColumn", Column(form, "Name"));
+            Call(form, "AddColumn", new ToolStripItemClickedEventArgs(new ToolStripMenuItem { Tag = "N1" }), false);
+            Assert.Contains("Percent Critical", Columns(form).Select(c => c.HeaderText));
+            Close(form);
+        }
+
+        /// <summary>
         /// The mended slip where a window narrower than its columns squeezed the bar chart into
         /// what little room was left.
         /// </summary>

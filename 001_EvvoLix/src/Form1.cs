@@ -870,6 +870,7 @@ namespace EvvoLix
             toolStripMenuItemIncludeProjectSummary.Checked = m_bShowProjectSummary;
             toolStripMenuItemAllowEmptyRows.Checked = m_bAllowBlankRows;
             ToolStripMenuItemBandedRows.Checked = m_bBandedRows;
+            dataGridView1.AlternatingRowsDefaultCellStyle.BackColor = m_bBandedRows ? Color.Azure : Color.White;
             observeTaskHierarchyToolStripMenuItem.Checked = m_bObserveHierarchy;
             // s_bIndent is static, so every name cell follows the report that was loaded or
             // toggled last.
@@ -1411,7 +1412,7 @@ namespace EvvoLix
             {
                 row = dataGridView1.Rows[n];
                 name = row.Cells[0];
-                if (name != null)
+                if (name != null && name.Value != null)
                 {
                     row.Cells[column.Index] = column.GetCell(m_dataAccess, (TaskCell)name.Value);
                 }
@@ -1983,8 +1984,9 @@ namespace EvvoLix
             {
                 m_bPrintHeader = false;
                 m_bPrintFooter = false;
+                m_rectPrint = e.MarginBounds;
                 nUsable = m_rectPrint.Height - dataGridView1.Columns[0].HeaderCell.Size.Height;
-                m_nLinesPerPage = m_rectPrint.Height / dataGridView1.Rows[0].Height;
+                m_nLinesPerPage = nUsable / dataGridView1.Rows[0].Height;
                 if (m_nLinesPerPage < 1)
                 {
                     return;
@@ -1995,7 +1997,7 @@ namespace EvvoLix
             // Example: 700 px usable with 22 px rows gives 31 lines and a delta of 18.
             m_nDelta = nUsable % dataGridView1.Rows[0].Height;
             m_rectPrint.Height = m_rectPrint.Height - m_nDelta;
-            m_rectPrint.Location = new Point(m_rectPrint.Left, m_rectPrint.Top + m_header.GetSize().Height);
+            m_rectPrint.Location = new Point(m_rectPrint.Left, m_rectPrint.Top + (m_bPrintHeader ? m_header.GetSize().Height : 0));
             // need way to map int column displays to actual indices
             CreateDisplayIndexMap();
 
@@ -2100,7 +2102,7 @@ namespace EvvoLix
                 {
                     columns = new ColumnListObject();
                     m_listOfLists.Add(columns);
-                    nRunningWidthMark = nRunningRegularWidth - column.Width;
+                    nRunningWidthMark = nRunningRegularWidth + nRunningBarChartWidth - nAdjustedWidth;
                 }
                 columns.Add(column.Index);
             }
@@ -2189,11 +2191,11 @@ namespace EvvoLix
             e.Graphics.SetClip(new Rectangle(m_rectPrint.Left - 1, m_rectPrint.Top - 1, m_rectPrint.Width + 2, m_rectPrint.Height + 2));
             e.Graphics.DrawRectangle(Pens.Black, m_rectPrint.Left, m_rectPrint.Top, m_rectPrint.Width, m_rectPrint.Height);
 
-            // For a page range, HasMorePages stops at ToPage; otherwise it stops at the computed
-            // page count.
+            // For a page range, HasMorePages stops at ToPage or at the computed page count,
+            // whichever comes first; otherwise it stops at the computed page count.
             if (printSettings.PrintRange == PrintRange.SomePages)
             {
-                e.HasMorePages = (m_nPageNumber < printSettings.ToPage);
+                e.HasMorePages = (m_nPageNumber < printSettings.ToPage && m_nPageNumber < m_nPageCount);
             }
             else
             {
@@ -2255,7 +2257,10 @@ namespace EvvoLix
                             task = ((TaskCell)(cell.Value)).m_task;
                             cell = dataGridView1.Rows[n].Cells[p_column.Index];
                             rectCell = new Rectangle(p_nXOffset, nY, p_nClipWidth, cell.Size.Height);
-                            p_g.FillRectangle(new System.Drawing.SolidBrush(colorCurrent), rectCell);
+                            using (SolidBrush brush = new System.Drawing.SolidBrush(colorCurrent))
+                            {
+                                p_g.FillRectangle(brush, rectCell);
+                            }
                             column.PaintCell(m_dataAccess, task, p_g, rectCell);
                             nY += cell.Size.Height;
                             if (nY >= m_rectPrint.Bottom)
@@ -2289,7 +2294,10 @@ namespace EvvoLix
                         ++nEven;
                         cell = dataGridView1.Rows[n].Cells[p_column.Index];
                         rectCell = new Rectangle(p_nXOffset, nY, p_nClipWidth, cell.Size.Height);
-                        p_g.FillRectangle(new System.Drawing.SolidBrush(colorCurrent), rectCell);
+                        using (SolidBrush brush = new System.Drawing.SolidBrush(colorCurrent))
+                        {
+                            p_g.FillRectangle(brush, rectCell);
+                        }
                         if (cell.Value != null)
                         {
                             p_g.DrawString(cell.Value.ToString(), dataGridView1.Font, Brushes.Black, rectCell, dataStringFormat);
@@ -3331,6 +3339,7 @@ namespace EvvoLix
         {
             Graphics g = CreateGraphics();
             Bitmap bFull = new Bitmap(Width, Height, g);
+            g.Dispose();
             DrawToBitmap(bFull, new System.Drawing.Rectangle(0, 0, Width, Height));
             Point pt = PointToScreen(new Point(0, 0));
             // The offset from the window corner to the client area is the border and title bar.
@@ -3346,6 +3355,7 @@ namespace EvvoLix
             {
                 g2.DrawImage(bFull, 0, 0, new Rectangle(nX, nY, nWidth, nHeight), GraphicsUnit.Pixel);
             }
+            bFull.Dispose();
             return bNew;
         }
 
@@ -3792,7 +3802,10 @@ namespace EvvoLix
             }
             foreach (DataGridViewRow row in dataGridView1.Rows)
             {
-                row.Cells[m_columnHierarchySort.Index].Value = ((TaskCell)row.Cells[0].Value).m_nLine;
+                if (row.Cells[0].Value != null)
+                {
+                    row.Cells[m_columnHierarchySort.Index].Value = ((TaskCell)row.Cells[0].Value).m_nLine;
+                }
             }
             dataGridView1.Sort(m_columnHierarchySort, ListSortDirection.Ascending);
             m_bDirty = true;
