@@ -374,6 +374,33 @@ namespace Tests
             return System.Windows.Forms.Application.OpenForms.OfType<RichTextOutput>().Last(f => f.Text == p_sTitle);
         }
 
+        /// <summary>
+        /// Inserts at the end of m_project a project of A1, A2, B after both, and p_asAfterB
+        /// after B, with all tasks shown.
+        /// </summary>
+        private Project InsertProject(params string[] p_asAfterB)
+        {
+            Project sub = m_app.Projects.Add();
+            foreach (string sName in new[] { "A1", "A2", "B" }.Concat(p_asAfterB))
+            {
+                sub.Tasks.Add(sName).UniqueIDPredecessors = (sub.Tasks.Count > 3) ? "3" : string.Empty;
+            }
+            sub.Tasks[3].UniqueIDPredecessors = "1" + Duration.cListSeparator + "2";
+            string sSub = Path.Combine(m_sLocalDir, "sub.xml");
+            m_app.Save(sub, sSub);
+            m_project.Tasks.Add("Sub").SetField(PjField.pjTaskSubproject, sSub);
+            m_project.ProjectSummaryTask.OutlineShowAllTasks();
+            return sub;
+        }
+
+        /// <summary>
+        /// Selects the inserted task B in a trace dialog's task list.
+        /// </summary>
+        private void SelectB(ComboBox p_combo)
+        {
+            p_combo.SelectedItem = p_combo.Items.Cast<ListBoxTask>().Single(i => i.m_nUniqueID == m_project.Tasks.Cast<Task>().Single(t => t.Name == "B").UniqueID);
+        }
+
         [Fact]
         public void TraceLogicNumbersAndListsTheLinkedTasks()
         {
@@ -404,20 +431,9 @@ namespace Tests
 
             // Links of an inserted project lead to the tasks of that project, which are traced
             // once each as well.
-            Project sub = m_app.Projects.Add();
-            foreach (string sName in new[] { "A1", "A2", "B", "C1", "C2" })
-            {
-                sub.Tasks.Add(sName);
-            }
-            sub.Tasks[3].UniqueIDPredecessors = "1" + Duration.cListSeparator + "2";
-            sub.Tasks[4].UniqueIDPredecessors = sub.Tasks[5].UniqueIDPredecessors = "3";
-            string sSub = Path.Combine(m_sLocalDir, "sub.xml");
-            m_app.Save(sub, sSub);
-            m_project.Tasks.Add("Sub").SetField(PjField.pjTaskSubproject, sSub);
-            m_project.ProjectSummaryTask.OutlineShowAllTasks();
+            Project sub = InsertProject("C1", "C2");
             trace = new TraceLogic(m_project);
-            ComboBox combo = Get<ComboBox>(trace, "comboboxTraceFrom");
-            combo.SelectedItem = combo.Items.Cast<ListBoxTask>().Single(i => i.m_nUniqueID == m_project.Tasks.Cast<Task>().Single(t => t.Name == "B").UniqueID);
+            SelectB(Get<ComboBox>(trace, "comboboxTraceFrom"));
             Get<ComboBox>(trace, "comboBoxResultField").SelectedIndex = 3;
             Call(trace, "buttonOK_Click", null, EventArgs.Empty);
             Assert.Equal(new[] { 1.0, 1, 2, 3, 3 }, sub.Tasks.Cast<Task>().Select(t => t.Number3));
@@ -447,19 +463,9 @@ namespace Tests
                 asLines.Skip(3));
 
             // Predecessors in an inserted project are each traced.
-            Project sub = m_app.Projects.Add();
-            foreach (string sName in new[] { "A1", "A2", "B" })
-            {
-                sub.Tasks.Add(sName);
-            }
-            sub.Tasks[3].UniqueIDPredecessors = "1" + Duration.cListSeparator + "2";
-            string sSub = Path.Combine(m_sLocalDir, "sub.xml");
-            m_app.Save(sub, sSub);
-            m_project.Tasks.Add("Sub").SetField(PjField.pjTaskSubproject, sSub);
-            m_project.ProjectSummaryTask.OutlineShowAllTasks();
+            Project sub = InsertProject();
             trace = new TraceFloat(m_project);
-            ComboBox combo = Get<ComboBox>(trace, "comboboxTargetEndTask");
-            combo.SelectedItem = combo.Items.Cast<ListBoxTask>().Single(i => i.m_nUniqueID == m_project.Tasks.Cast<Task>().Single(t => t.Name == "B").UniqueID);
+            SelectB(Get<ComboBox>(trace, "comboboxTargetEndTask"));
             Get<ComboBox>(trace, "comboBoxResultField").SelectedIndex = 4;
             Call(trace, "buttonOK_Click", null, EventArgs.Empty);
             Assert.Equal(new[] { 1.0, 1, 1 }, sub.Tasks.Cast<Task>().Select(t => t.Number4));
