@@ -172,6 +172,10 @@ namespace EvvoLix
             RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"Software\Zenvilio\Schedule Inspector\MSP");
             ForUserDefaultTestsToolStripMenuItem.Enabled = regKey != null && regKey.GetValue("UserDefaultSettings") is string;
             ForUserDefaultTestsToolStripMenuItem.ToolTipText = ForUserDefaultTestsToolStripMenuItem.Enabled ? string.Empty : "No settings saved as my defaults yet.";
+            if (regKey != null)
+            {
+                regKey.Close();
+            }
             dataGridView1.Sort(dataGridView1.Columns[m_nColumnCurrentSortOrder], m_eSortDirection);
             HideOrShowRows();
             m_bSettingsChanged = false;
