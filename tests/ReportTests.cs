@@ -312,8 +312,14 @@ namespace Tests
         [Fact]
         public void NoDataRowTakesCancelSortAndNewColumns()
         {
-            // A project without tasks.
+            // A project whose only line is blank, which the add-in's check for tasks lets through.
             m_project = m_app.Projects.Add();
+            m_project.Tasks.Add("Blank");
+            string sPath = Path.Combine(m_sLocalDir, "blank.xml");
+            m_app.Save(m_project, sPath);
+            File.WriteAllText(sPath, File.ReadAllText(sPath).Replace("<Name>Blank</Name>", "<IsNull>1</IsNull>"));
+            m_project = m_app.Open(sPath);
+            Assert.True(m_addIn.GetTopLevelObject().CheckProject(true));
             Form1 form = OpenReport("Default");
             Assert.Equal("No Data to Show.", Grid(form).Rows.Cast<DataGridViewRow>().Last().Cells[1].Value);
             Call(form, "cancelSortToolStripMenuItem_Click", null, EventArgs.Empty);
