@@ -32,10 +32,10 @@ namespace EvvoLix
     public static double GetSigmaFromPercent(double p_dPercent)
     {
       p_dPercent -= 50.0;
-      double dPositive = 1.0;
+      double dSign = 1.0;
       if (p_dPercent < 0.0)
       {
-        dPositive = -1.0;
+        dSign = -1.0;
         p_dPercent = -p_dPercent;
       }
       int i;
@@ -53,7 +53,7 @@ namespace EvvoLix
       }
       if (!bFound)
         dReturn = Sigmas[7];
-      return dReturn * dPositive;
+      return dReturn * dSign;
     }
     
     /// <summary>
@@ -65,14 +65,14 @@ namespace EvvoLix
       try
       {
         string sHistRaw = p_dataAccess.GetTextField(p_task, m_eHistogram);
-        int Ignore1, Ignore2;
-        int hrSize = 0;
-        int Ignore4, Ignore5, Ignore6;
-        bool Ignore7;
-        Report.HistogramUnits Ignore8;
-        string Ignore9;
-        return Report.InterpretOneHistogram(sHistRaw, out Ignore1, out Ignore2, out Ignore7, ref hrSize, out Ignore8, out Ignore4, out Ignore5, out m_nHistStart,
-                                            out m_nHistCount, out m_nHistInterval, out Ignore9, out m_arrCumValues, out m_nLow, out m_nHigh);
+        int nDateRun, nIterations;
+        int nPosition = 0;
+        int nMean, nSD;
+        bool bSingleValue;
+        Report.HistogramUnits eUnits;
+        string sFlags;
+        return Report.InterpretOneHistogram(sHistRaw, out nDateRun, out nIterations, out bSingleValue, ref nPosition, out eUnits, out nMean, out nSD, out m_nHistStart,
+                                            out m_nHistCount, out m_nHistInterval, out sFlags, out m_arrCumValues, out m_nLow, out m_nHigh);
       }
       catch (Exception )
       {
@@ -105,7 +105,7 @@ namespace EvvoLix
 				if (dCum >= m_dPercentile)
 				{
 					// Did Interpolation to find value
-					return nLast + (int)((double)(nCurrentHigh - nLast) * (m_dPercentile - dCumLast) / (dCum - dCumLast));
+					return nLast + (int)((nCurrentHigh - nLast) * (m_dPercentile - dCumLast) / (dCum - dCumLast));
 				}
 				dCumLast = dCum;
 				nLast = nCurrentHigh;
