@@ -34,10 +34,7 @@ namespace EvvoLix
             m_listShifts = new List<Shift>();
             foreach (Shift shift in p_other.m_listShifts)
             {
-#pragma warning disable IDE0017 // Simplify object initialization
-                Shift s = new Shift(shift);
-#pragma warning restore IDE0017 // Simplify object initialization
-                m_listShifts.Add(s);
+                m_listShifts.Add(new Shift(shift));
             }
         }
 
