@@ -41,7 +41,7 @@ namespace EvvoLix
                 strData = (string)p_oData;
                 string[] astrParts = strData.Split('/');
                 string strNumber = astrParts[0];
-                MSP.PjFormatUnit nUnits;
+                MSP.PjFormatUnit eUnits;
                 int nDigitsStart = -1;
                 int nDigitsEnd = -1;
                 // Only the first unbroken run of digits, minus signs, commas and periods is kept,
@@ -81,10 +81,10 @@ namespace EvvoLix
                 {
                     return dRate;
                 }
-                // A suffix missing from the map leaves nUnits at its default value, so it falls to
+                // A suffix missing from the map leaves eUnits at its default value, so it falls to
                 // the default(PjFormatUnit) case below rather than the final default.
-                Duration.s_mapDurationUnits.TryGetValue(astrParts[1].ToUpper(), out nUnits);
-                switch (nUnits)
+                Duration.s_mapDurationUnits.TryGetValue(astrParts[1].ToUpper(), out eUnits);
+                switch (eUnits)
                 {
                     case MSP.PjFormatUnit.pjMinutes:
                         return dRate;
