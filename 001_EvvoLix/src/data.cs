@@ -61,10 +61,10 @@ namespace EvvoLix
 	    public void SetOffset(int p_nOffset)
 	    {	m_nOffset=p_nOffset; }
 
-	    public void AdjustHeight(double d)
+	    public void AdjustHeight(double p_dFactor)
 	    {
 		    // Scales the height and truncates toward zero, e.g. 0.75 × 15 gives 11.
-		    m_nHeight=(int) (d*m_nHeight);
+		    m_nHeight=(int) (p_dFactor*m_nHeight);
 	    }
 
 	    public int GetHeight()
@@ -97,10 +97,10 @@ namespace EvvoLix
 	    public bool m_bIsSortBar;
 	    public BarchartColumn.DataType m_eDataType;
 
-	    public TemporaryBarObject(string p_sdate1, string p_sdate2, MSPFieldSpec p_fs1, MSPFieldSpec p_fs2, BarchartColumn.BarSort p_eSort, LineSpec p_ls, Color p_color, int p_nHeight, bool p_bIsSortBar, BarchartColumn.DataType p_eDataType)
+	    public TemporaryBarObject(string p_sDate1, string p_sDate2, MSPFieldSpec p_fs1, MSPFieldSpec p_fs2, BarchartColumn.BarSort p_eSort, LineSpec p_ls, Color p_color, int p_nHeight, bool p_bIsSortBar, BarchartColumn.DataType p_eDataType)
 	    {
-		    m_sDate1=p_sdate1;
-		    m_sDate2=p_sdate2;
+		    m_sDate1=p_sDate1;
+		    m_sDate2=p_sDate2;
 		    m_fs1=p_fs1;
 		    m_fs2=p_fs2;
 		    m_eSort=p_eSort;
