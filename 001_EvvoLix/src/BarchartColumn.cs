@@ -106,15 +106,15 @@ namespace EvvoLix
                     {
                         string sDateField1 = arrVars[nIndex++];
                         string sDateField2 = arrVars[nIndex++];
-                        MSPFieldSpec f1 = AddField(sDateField1, p_persister);
-                        MSPFieldSpec f2 = AddField(sDateField2, p_persister);
+                        MSPFieldSpec fs1 = AddField(sDateField1, p_persister);
+                        MSPFieldSpec fs2 = AddField(sDateField2, p_persister);
                         Color color = Color.FromArgb(int.Parse(arrVars[nIndex++]));
                         int nLineNumber = int.Parse(arrVars[nIndex++]);
                         int nHeight = int.Parse(arrVars[nIndex++]);
                         int nOffset = int.Parse(arrVars[nIndex++]);
                         BarSort eBarSort = (BarSort)(int.Parse(arrVars[nIndex++].Substring(1)));
 
-                        BarChartBar bar = GetBarChartBar(sDateField1, sDateField2, f1, f2, color, nLineNumber, nHeight, nOffset);
+                        BarChartBar bar = GetBarChartBar(sDateField1, sDateField2, fs1, fs2, color, nLineNumber, nHeight, nOffset);
                         if (eBarSort != BarSort.NONE)
                         {
                             bar.m_bIsSortBar = true;

@@ -48,16 +48,16 @@ namespace EvvoLix
                 {
                     // field1
                     string sDateField1 = arrVars[nIndex++];
-                    MSPFieldSpec f1 = p_persister.GetMSPFieldSpec(sDateField1);
+                    MSPFieldSpec fs1 = p_persister.GetMSPFieldSpec(sDateField1);
                     MSPFieldSpec oldSpec;
                     // A field name shared by several bars is stored once; an empty name is never
                     // stored.
-                    if (sDateField1 != String.Empty && !m_mapDateFields.TryGetValue(sDateField1, out oldSpec)) m_mapDateFields.Add(sDateField1, f1);
+                    if (sDateField1 != String.Empty && !m_mapDateFields.TryGetValue(sDateField1, out oldSpec)) m_mapDateFields.Add(sDateField1, fs1);
 
                     // field2
                     string sDateField2 = arrVars[nIndex++];
-                    MSPFieldSpec f2 = p_persister.GetMSPFieldSpec(sDateField2);
-                    if (sDateField2 != String.Empty && !m_mapDateFields.TryGetValue(sDateField2, out oldSpec)) m_mapDateFields.Add(sDateField2, f2);
+                    MSPFieldSpec fs2 = p_persister.GetMSPFieldSpec(sDateField2);
+                    if (sDateField2 != String.Empty && !m_mapDateFields.TryGetValue(sDateField2, out oldSpec)) m_mapDateFields.Add(sDateField2, fs2);
 
                     Color color = Color.FromArgb(int.Parse(arrVars[nIndex++]));
 
@@ -72,7 +72,7 @@ namespace EvvoLix
                     BarChartBar bar = GetBarChartBar(
                         sDateField1,
                         sDateField2,
-                        f1, f2,
+                        fs1, fs2,
                         color,
                         nLineNumber,
                         nHeight,
