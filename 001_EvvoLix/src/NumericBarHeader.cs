@@ -18,7 +18,7 @@ namespace EvvoLix
 		/// Finds the total number of intervals spanned by two numbers taking into account
 		/// which intervals are already present.
 		/// </summary>
-		/// <param name="p_nNumber1">lower date</param>
+		/// <param name="p_nNumber1">lower number</param>
 		/// <param name="p_nNumber2">higher number</param>
 		/// <param name="p_nInterval">interval</param>
 		/// <param name="p_nBarStart">number corresponding with the start of the bar</param>
