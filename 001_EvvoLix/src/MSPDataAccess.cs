@@ -64,7 +64,7 @@ namespace EvvoLix
             try
             {
                 // The shared instance is created lazily and is never replaced here. StoreMappings
-                // is the only shown place that swaps it.
+                // is the only place that swaps it.
                 if (s_currentDataAccess == null)
                 {
                     s_currentDataAccess = new MSPDataAccess();
@@ -145,7 +145,7 @@ namespace EvvoLix
 
             // The project summary task's text fields are scanned from Text1 up to Text30 for a
             // value that starts with "FMSRA,". The mapping string is the part after the first ';'.
-            for (int i = 1; i <= ALL_DATE_FIELD_COUNT; i++)
+            for (int i = 1; i <= TEXT_FIELD_COUNT; i++)
             {
                 // This reads through the current installation's accessor, but with a raw field
                 // number, so the user's mappings do not affect which fields are scanned.
@@ -206,13 +206,13 @@ namespace EvvoLix
 
             if (p_sMSPField.StartsWith("Start"))
             {
-                nIndex = int.Parse(p_sMSPField.Substring(5)) + 10;
+                nIndex = int.Parse(p_sMSPField.Substring(5)) + DATE_FIELD_COUNT;
                 return NumberToChar(nIndex);
             }
 
             if (p_sMSPField.StartsWith("Finish"))
             {
-                nIndex = int.Parse(p_sMSPField.Substring(6)) + 20;
+                nIndex = int.Parse(p_sMSPField.Substring(6)) + DATE_FIELD_COUNT + START_FIELD_COUNT;
                 return NumberToChar(nIndex);
             }
 
@@ -490,8 +490,8 @@ namespace EvvoLix
 		        // Sections are recognised by their leading letter, not by position, so their order
 		        // does not matter. An unknown or empty section is silently ignored, and a
 		        // duplicated letter takes the last value.
-		        for (int nChecker = 0; nChecker < 8; nChecker++)
-			        SetMappingsForOneType(saMappings[nChecker]);
+		        for (int i = 0; i < 8; i++)
+			        SetMappingsForOneType(saMappings[i]);
 
 		        return true;
             }
@@ -684,11 +684,10 @@ namespace EvvoLix
             // With the defaults this yields
             // "DBLCMNO,U3456789A1,N6789A,C1234,T1IBCDEFGH0,X132,Y1,Z8". The section letters must
             // stay in sync with SetMappingsForOneType and with MappingsMatch's positional order.
-            string s = "D" + p_sDateMappings + ",U" + p_sDurationMappings
+            return "D" + p_sDateMappings + ",U" + p_sDurationMappings
                         + ",N" + p_sNumericMappings  + ",C" + p_sCostMappings + ",T" + p_sTextMappings
                         + ",X" + p_sRiskPlusDurationMappings  + ",Y" + p_sRiskPlusNumericMappings
                         + ",Z" + p_sRiskPlusTextMappings;
-            return s;
 	    }
 
         private bool AskOverwriteQuestion(string p_sField, string p_sValue, string p_sMessage, Task p_task)
@@ -712,7 +711,7 @@ namespace EvvoLix
             // Unique IDs at or above 4194304 (2^22) are treated below as belonging to an external
             // subproject. The remainder gives the ID within that subproject, so 4194309 is
             // reported as UID 5. IDs below 4194304 pass through unchanged.
-            int nMPPUID = p_task.UniqueID % 4194304;
+            int nMPPUID = p_task.UniqueID % TopLevelObject.SUBPROJECT_OFFSET;
 		    string sMessage = "Full Monte failed to update field " + p_sField
 			    + " on task UID " + nMPPUID.ToString() + " on project " + sProject
 			    + " with text value " + p_sValue + ".  Exception message string was \"" + p_sMessage
@@ -721,7 +720,7 @@ namespace EvvoLix
 		    // Only tasks of the open project can have their lookup or formula cancelled and be
 		    // rewritten. For subproject tasks the user is told, and the method returns false so
 		    // the caller records the field as not to be overwritten.
-		    if ( p_task.UniqueID < 4194304 )
+		    if ( p_task.UniqueID < TopLevelObject.SUBPROJECT_OFFSET )
             {
                 sMessage += "  Do you want to overwrite it?";
 			    // The default button is No, so pressing Enter keeps the user's formula or lookup
@@ -1180,17 +1179,17 @@ namespace EvvoLix
         {
             // Index 0 or a negative number still returns "Date0" and so on; only values above 30
             // return empty.
-            if (p_nIndex <= 10)
+            if (p_nIndex <= DATE_FIELD_COUNT)
             {
                 return "Date" + p_nIndex.ToString();
             }
-            if (p_nIndex <= START_FIELD_COUNT + 10)		// p_nIndex <= 20
+            if (p_nIndex <= DATE_FIELD_COUNT + START_FIELD_COUNT)		// p_nIndex <= 20
             {
-                return "Start" + (p_nIndex - 10).ToString();
+                return "Start" + (p_nIndex - DATE_FIELD_COUNT).ToString();
             }
             if (p_nIndex <= ALL_DATE_FIELD_COUNT)	// p_nIndex <= 30
             {
-                return "Finish" + (p_nIndex - 20).ToString();
+                return "Finish" + (p_nIndex - DATE_FIELD_COUNT - START_FIELD_COUNT).ToString();
             }
             return string.Empty;
         }
@@ -1216,9 +1215,7 @@ namespace EvvoLix
 		    else
 			    i -= '0';
 
-		    string sReply = p_sType + i.ToString();
-
-		    return sReply;
+		    return p_sType + i.ToString();
 	    }
 
 	    public UserFieldObject GetDateFieldObject(DateFields p_eDateField)
@@ -1360,7 +1357,7 @@ namespace EvvoLix
 		    string s = GetDurationFieldMSPString(CharToNumber(p_cIndex));
 		    int x;
 		    // Once the user has accepted the language message, every later duration write is
-		    // skipped for the life of this object. Nothing shown resets bLanguageChanged.
+		    // skipped for the life of this object. Nothing resets bLanguageChanged.
 		    if ( bLanguageChanged || ( mapDontOverwrite != null && mapDontOverwrite.TryGetValue(s, out x) == true ) )
 			    return;
 
@@ -1633,14 +1630,14 @@ namespace EvvoLix
 
 	    public string[] GetSomeDurationFields(Task p_task, List<DurationFields> p_list)
 	    {
-		    string[] na = new string[p_list.Count];
+		    string[] sa = new string[p_list.Count];
 
 		    for ( int i = 0; i < p_list.Count; i++ )
 		    {
-			    na[i] = GetDurationFieldMSPFormat(p_task,p_list[i]);
+			    sa[i] = GetDurationFieldMSPFormat(p_task,p_list[i]);
 		    }
 		
-		    return na;
+		    return sa;
 	    }
 
 	    public void SetSomeDurationFields(Task p_task, string[] p_durations, List<DurationFields> p_list)
@@ -2033,14 +2030,14 @@ namespace EvvoLix
 		    return na;
 	    }
 
-	    public void SetSomeNumericFields(Task p_task, double[] p_dates, List<NumericFields> p_list)
+	    public void SetSomeNumericFields(Task p_task, double[] p_numbers, List<NumericFields> p_list)
 	    {
-		    if ( p_dates.Length != p_list.Count )
+		    if ( p_numbers.Length != p_list.Count )
 			    return;
 
 		    for ( int i = 0; i < p_list.Count; i++ )
 		    {
-			    SetNumericField(p_task, NumericMappings[(int)p_list[i]], p_dates[i]);
+			    SetNumericField(p_task, NumericMappings[(int)p_list[i]], p_numbers[i]);
 		    }
 	    }
 
@@ -2500,14 +2497,14 @@ namespace EvvoLix
 		    return sa;
 	    }
 
-	    public void SetSomeTextFields(Task p_task, string[] p_dates, List<TextFields> p_list)
+	    public void SetSomeTextFields(Task p_task, string[] p_texts, List<TextFields> p_list)
 	    {
-		    if ( p_dates.Length != p_list.Count )
+		    if ( p_texts.Length != p_list.Count )
 			    return;
 
 		    for ( int i = 0; i < p_list.Count; i++ )
 		    {
-			    SetTextField(p_task, TextMappings[(int)p_list[i]], p_dates[i]);
+			    SetTextField(p_task, TextMappings[(int)p_list[i]], p_texts[i]);
 		    }
 	    }
 
@@ -2556,7 +2553,7 @@ namespace EvvoLix
 		    return ( CostMappings.ElementAt((int)p_eCostField) != '0' );
 	    }
 
-	    public void SetCostField(Task p_task, CostFields p_eCostField, double p_nCost)
+	    public void SetCostField(Task p_task, CostFields p_eCostField, double p_dCost)
 	    {
 		    if ( p_task == null )
 			    return;
@@ -2566,7 +2563,7 @@ namespace EvvoLix
 			    return;
 
 		    RenteroTimer.StartSpecialStatic();
-		    SetCostField(p_task, CostMappings[(int)p_eCostField], p_nCost);
+		    SetCostField(p_task, CostMappings[(int)p_eCostField], p_dCost);
 		    RenteroTimer.EndSpecialStatic();
 	    }
 
@@ -2586,7 +2583,7 @@ namespace EvvoLix
 		    RenteroTimer.EndSpecialStatic();
 	    }
 
-	    private void SetCostField(Task p_task, char p_cIndex, double p_nCost)
+	    private void SetCostField(Task p_task, char p_cIndex, double p_dCost)
 	    {
             string s = GetCostFieldMSPString(CharToNumber(p_cIndex));
 		    int x;
@@ -2602,41 +2599,41 @@ namespace EvvoLix
 				    case '0':
 					    return;
 				    case '1':
-					    p_task.Cost1 = p_nCost;
+					    p_task.Cost1 = p_dCost;
 					    return;
 				    case '2':
-					    p_task.Cost2 = p_nCost;
+					    p_task.Cost2 = p_dCost;
 					    return;
 				    case '3':
-					    p_task.Cost3 = p_nCost;
+					    p_task.Cost3 = p_dCost;
 					    return;
 				    case '4':
-					    p_task.Cost4 = p_nCost;
+					    p_task.Cost4 = p_dCost;
 					    return;
 				    case '5':
-					    p_task.Cost5 = p_nCost;
+					    p_task.Cost5 = p_dCost;
 					    return;
 				    case '6':
-					    p_task.Cost6 = p_nCost;
+					    p_task.Cost6 = p_dCost;
 					    return;
 				    case '7':
-					    p_task.Cost7 = p_nCost;
+					    p_task.Cost7 = p_dCost;
 					    return;
 				    case '8':
-					    p_task.Cost8 = p_nCost;
+					    p_task.Cost8 = p_dCost;
 					    return;
 				    case '9':
-					    p_task.Cost9 = p_nCost;
+					    p_task.Cost9 = p_dCost;
 					    return;
 				    case 'A':
-					    p_task.Cost10 = p_nCost;
+					    p_task.Cost10 = p_dCost;
 					    return;
 				    }
 			    }
 			    catch (Exception ex)
 			    {
                     RenteroTimer.nCountExceptions++;
-                    if (AskOverwriteQuestion(s, p_nCost.ToString(), ex.Message, p_task)) // false if we don't want to overwrite
+                    if (AskOverwriteQuestion(s, p_dCost.ToString(), ex.Message, p_task)) // false if we don't want to overwrite
                     {
 				           Microsoft.Office.Interop.MSProject._MSProject msproj = TopLevelObject.GetApplication();
 				           PjCustomField pjf = GetCustomCostFieldFromChar(p_cIndex);
@@ -2849,14 +2846,14 @@ namespace EvvoLix
 		    return na;
 	    }
 
-	    public void SetSomeCostFields(Task p_task, double[] p_dates, List<CostFields> p_list)
+	    public void SetSomeCostFields(Task p_task, double[] p_costs, List<CostFields> p_list)
 	    {
-		    if ( p_dates.Length != p_list.Count )
+		    if ( p_costs.Length != p_list.Count )
 			    return;
 
 		    for ( int i = 0; i < p_list.Count; i++ )
 		    {
-			    SetCostField(p_task, CostMappings[(int)p_list[i]], p_dates[i]);
+			    SetCostField(p_task, CostMappings[(int)p_list[i]], p_costs[i]);
 		    }
 	    }
 
@@ -3541,10 +3538,10 @@ namespace EvvoLix
 
 		    // The shared name arrays are changed in place. Every instance and later call sees
 		    // these labels until they are set again.
-		    NumericUserFieldNames[2] = "Sens. Index, " + s;
-		    NumericUserFieldNames[3] = "Sens. Var. Contr., " + s;
-		    DateUserFieldNames[4] = "Sens. Low, " + s;
-		    DateUserFieldNames[5] = "Sens. High, " + s;
+		    NumericUserFieldNames[(int)NumericFields.SENSITIVITY] = "Sens. Index, " + s;
+		    NumericUserFieldNames[(int)NumericFields.SCHED_VARIANCE] = "Sens. Var. Contr., " + s;
+		    DateUserFieldNames[(int)DateFields.SENS_OPT] = "Sens. Low, " + s;
+		    DateUserFieldNames[(int)DateFields.SENS_PESS] = "Sens. High, " + s;
 
 		    // A failed rename is reported to the user but does not undo the array changes above.
 		    try
@@ -3575,9 +3572,9 @@ namespace EvvoLix
                     s = s + ":" + p_task.Name;
             }
 
-		    NumericUserFieldNames[4] = "Sens. Var. Contr., " + s;
-		    CostUserFieldNames[2] = "Sens. Low, " + s;
-		    CostUserFieldNames[3] = "Sens. High, " + s;
+		    NumericUserFieldNames[(int)NumericFields.COST_VARIANCE] = "Sens. Var. Contr., " + s;
+		    CostUserFieldNames[(int)CostFields.SENS_OPT] = "Sens. Low, " + s;
+		    CostUserFieldNames[(int)CostFields.SENS_PESS] = "Sens. High, " + s;
 
 		    try
 		    {
