@@ -155,7 +155,7 @@ namespace EvvoLix
         {
             string name = string.Empty;
             PjCustomField field;
-            PjCustomField field2;
+            PjCustomField mappedField;
 
             _MSProject l_app = TopLevelObject.GetApplication();
 
@@ -166,7 +166,7 @@ namespace EvvoLix
 
             try
             {
-                for (int i = 1; i <= 30; i++)
+                for (int i = 1; i <= MSPDataAccess.ALL_DATE_FIELD_COUNT; i++)
                 {
                     field = MSPDataAccess.GetDateFieldMSPEnum(i);
                     name = l_app.CustomFieldGetName(field);
@@ -178,7 +178,7 @@ namespace EvvoLix
                         }
                     }
                 }
-                for (int i = 1; i <= 10; i++)
+                for (int i = 1; i <= MSPDataAccess.DURN_FIELD_COUNT; i++)
                 {
                     field = MSPDataAccess.GetDurationFieldMSPEnum(i);
                     name = l_app.CustomFieldGetName(field);
@@ -190,7 +190,7 @@ namespace EvvoLix
                         }
                     }
                 }
-                for (int i = 1; i <= 30; i++)
+                for (int i = 1; i <= MSPDataAccess.TEXT_FIELD_COUNT; i++)
                 {
                     field = MSPDataAccess.GetTextFieldMSPEnum(i);
                     name = l_app.CustomFieldGetName(field);
@@ -202,7 +202,7 @@ namespace EvvoLix
                         }
                     }
                 }
-                for (int i = 1; i <= 20; i++)
+                for (int i = 1; i <= MSPDataAccess.NUM_FIELD_COUNT; i++)
                 {
                     field = MSPDataAccess.GetNumericFieldMSPEnum(i);
                     name = l_app.CustomFieldGetName(field);
@@ -214,7 +214,7 @@ namespace EvvoLix
                         }
                     }
                 }
-                for (int i = 1; i <= 10; i++)
+                for (int i = 1; i <= MSPDataAccess.COST_FIELD_COUNT; i++)
                 {
                     field = MSPDataAccess.GetCostFieldMSPEnum(i);
                     name = l_app.CustomFieldGetName(field);
@@ -229,14 +229,14 @@ namespace EvvoLix
 
                 // Each result loop ends at a fixed count of enum values: 6 date, 9 duration, 10
                 // text, 5 number and 4 cost results.
-                for (MSPDataAccess.DateFields i = MSPDataAccess.DateFields.MEAN_ES; (int)i < 6; i++)
+                for (MSPDataAccess.DateFields i = MSPDataAccess.DateFields.MEAN_ES; i < MSPDataAccess.DateFields.DATEFIELD_COUNT; i++)
                 {
-                    field2 = MSPDataAccess.GetDateFieldMSPEnum(p_dataAccess.GetDateFieldMapping(i));
+                    mappedField = MSPDataAccess.GetDateFieldMSPEnum(p_dataAccess.GetDateFieldMapping(i));
                     name = MSPDataAccess.GetDateFieldName(i);
                     if (listOfUsedNames.TryGetValue(name, out field))
                     {
                         // The label is already on the right field, so nothing is renamed.
-                        if (field == field2)
+                        if (field == mappedField)
                         {
                             continue;
                         }
@@ -248,87 +248,87 @@ namespace EvvoLix
                     // A mapping that resolves to pjCustomTaskOutlineCode10 is never renamed. This
                     // shows up as the value a result gets when it has no field; any old label was
                     // still cleared above.
-                    if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
+                    if (mappedField != PjCustomField.pjCustomTaskOutlineCode10)
                     {
-                        l_app.CustomFieldRename(field2, name, Type.Missing);
+                        l_app.CustomFieldRename(mappedField, name, Type.Missing);
                     }
                 }
 
-                for (MSPDataAccess.DurationFields i = MSPDataAccess.DurationFields.SDEV_ES; (int)i < 9; i++)
+                for (MSPDataAccess.DurationFields i = MSPDataAccess.DurationFields.SDEV_ES; i < MSPDataAccess.DurationFields.DURNFIELD_COUNT; i++)
                 {
-                    field2 = MSPDataAccess.GetDurationFieldMSPEnum(p_dataAccess.GetDurationFieldMapping(i));
+                    mappedField = MSPDataAccess.GetDurationFieldMSPEnum(p_dataAccess.GetDurationFieldMapping(i));
                     name = MSPDataAccess.GetDurationFieldName(i);
                     if (listOfUsedNames.TryGetValue(name, out field))
                     {
-                        if (field == field2)
+                        if (field == mappedField)
                         {
                             continue;
                         }
                         if (l_app.CustomFieldGetName(field) == name)
                             l_app.CustomFieldRename(field, "", Type.Missing);
                     }
-                    if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
+                    if (mappedField != PjCustomField.pjCustomTaskOutlineCode10)
                     {
-                        l_app.CustomFieldRename(field2, name, Type.Missing);
+                        l_app.CustomFieldRename(mappedField, name, Type.Missing);
                     }
                 }
 
 
-                for (MSPDataAccess.TextFields i = MSPDataAccess.TextFields.DURN_DIST; (int)i < 10; i++)
+                for (MSPDataAccess.TextFields i = MSPDataAccess.TextFields.DURN_DIST; i < MSPDataAccess.TextFields.TEXTFIELD_COUNT; i++)
                 {
-                    field2 = MSPDataAccess.GetTextFieldMSPEnum(p_dataAccess.GetTextFieldMapping(i));
+                    mappedField = MSPDataAccess.GetTextFieldMSPEnum(p_dataAccess.GetTextFieldMapping(i));
                     name = MSPDataAccess.GetTextFieldName(i);
                     if (listOfUsedNames.TryGetValue(name, out field))
                     {
-                        if (field == field2)
+                        if (field == mappedField)
                         {
                             continue;
                         }
                         if (l_app.CustomFieldGetName(field) == name)
                             l_app.CustomFieldRename(field, "", Type.Missing);
                     }
-                    if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
+                    if (mappedField != PjCustomField.pjCustomTaskOutlineCode10)
                     {
-                        l_app.CustomFieldRename(field2, name, Type.Missing);
+                        l_app.CustomFieldRename(mappedField, name, Type.Missing);
                     }
                 }
 
-                for (MSPDataAccess.NumericFields i = MSPDataAccess.NumericFields.ACTIVE; (int)i < 5; i++)
+                for (MSPDataAccess.NumericFields i = MSPDataAccess.NumericFields.ACTIVE; i < MSPDataAccess.NumericFields.NUMFIELD_COUNT; i++)
                 {
-                    field2 = MSPDataAccess.GetNumericFieldMSPEnum(p_dataAccess.GetNumericFieldMapping(i));
+                    mappedField = MSPDataAccess.GetNumericFieldMSPEnum(p_dataAccess.GetNumericFieldMapping(i));
                     name = MSPDataAccess.GetNumericFieldName(i);
                     if (listOfUsedNames.TryGetValue(name, out field))
                     {
-                        if (field == field2)
+                        if (field == mappedField)
                         {
                             continue;
                         }
                         if (l_app.CustomFieldGetName(field) == name)
                             l_app.CustomFieldRename(field, "", Type.Missing);
                     }
-                    if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
+                    if (mappedField != PjCustomField.pjCustomTaskOutlineCode10)
                     {
-                        l_app.CustomFieldRename(field2, name, Type.Missing);
+                        l_app.CustomFieldRename(mappedField, name, Type.Missing);
                     }
 
                 }
 
-                for (MSPDataAccess.CostFields i = MSPDataAccess.CostFields.MEAN_COST; (int)i < 4; i++)
+                for (MSPDataAccess.CostFields i = MSPDataAccess.CostFields.MEAN_COST; i < MSPDataAccess.CostFields.COSTFIELD_COUNT; i++)
                 {
-                    field2 = MSPDataAccess.GetCostFieldMSPEnum(p_dataAccess.GetCostFieldMapping(i));
+                    mappedField = MSPDataAccess.GetCostFieldMSPEnum(p_dataAccess.GetCostFieldMapping(i));
                     name = MSPDataAccess.GetCostFieldName(i);
                     if (listOfUsedNames.TryGetValue(name, out field))
                     {
-                        if (field == field2)
+                        if (field == mappedField)
                         {
                             continue;
                         }
                         if (l_app.CustomFieldGetName(field) == name)
                             l_app.CustomFieldRename(field, "", Type.Missing);
                     }
-                    if (field2 != PjCustomField.pjCustomTaskOutlineCode10)
+                    if (mappedField != PjCustomField.pjCustomTaskOutlineCode10)
                     {
-                        l_app.CustomFieldRename(field2, name, Type.Missing);
+                        l_app.CustomFieldRename(mappedField, name, Type.Missing);
                     }
                 }
             }
@@ -398,7 +398,7 @@ namespace EvvoLix
         /// </summary>
         private void KillProjectMappings(Task p_task)
         {
-            for (int i = 1; i <= 30; i++)
+            for (int i = 1; i <= MSPDataAccess.TEXT_FIELD_COUNT; i++)
             {
                 if (m_oldDataAccess.GetTextField(p_task, i).StartsWith("FMSRA,"))
                 {
