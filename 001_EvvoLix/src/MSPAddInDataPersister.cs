@@ -539,31 +539,31 @@ namespace EvvoLix
         {
             m_listFullMonteFields = new List<FullMonteFieldSpec>();
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < (int)MSPDataAccess.DateFields.DATEFIELD_COUNT; i++)
             {
                 m_listFullMonteFields.Add(new FullMonteFieldSpec('D', i, MSPDataAccess.DateUserFieldNames[i]));
             }
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < (int)MSPDataAccess.DurationFields.DURNFIELD_COUNT; i++)
             {
                 m_listFullMonteFields.Add(new FullMonteFieldSpec('U', i, MSPDataAccess.DurationUserFieldNames[i]));
             }
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)MSPDataAccess.NumericFields.NUMFIELD_COUNT; i++)
             {
                 m_listFullMonteFields.Add(new FullMonteFieldSpec('N', i, MSPDataAccess.NumericUserFieldNames[i]));
             }
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < (int)MSPDataAccess.CostFields.COSTFIELD_COUNT; i++)
             {
                 m_listFullMonteFields.Add(new FullMonteFieldSpec('C', i, MSPDataAccess.CostUserFieldNames[i]));
             }
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < (int)MSPDataAccess.TextFields.HIST_FIRST; i++)
             {
                 m_listFullMonteFields.Add(new FullMonteFieldSpec('T', i, MSPDataAccess.TextUserFieldNames[i]));
             }
-            for (int i = 2; i < 9; i++)
+            for (int i = (int)MSPDataAccess.TextFields.HIST_FIRST; i < (int)MSPDataAccess.TextFields.HIST_COUNT; i++)
             {
                 m_listFullMonteFields.Add(new FullMonteFieldSpec('G', i, MSPDataAccess.TextUserFieldNames[i]));
             }
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < (int)MSPDataAccess.InputDataFields.IDF_COUNT; i++)
             {
                 m_listFullMonteFields.Add(new FullMonteFieldSpec('S', i, MSPDataAccess.InputDataFieldNames[i]));
             }
@@ -678,11 +678,11 @@ namespace EvvoLix
             m_listMSPFields.Sort();
 
             m_mapMSPFields = new Dictionary<int, MSPFieldSpec>();
-            foreach (MSPFieldSpec eFieldSpec in m_listMSPFields)
+            foreach (MSPFieldSpec spec in m_listMSPFields)
             {
                 // Dictionary.Add throws on a duplicate key, so two specs with the same index would
                 // abort the build.
-                m_mapMSPFields.Add(eFieldSpec.m_nIndex, eFieldSpec);
+                m_mapMSPFields.Add(spec.m_nIndex, spec);
             }
         }
 
@@ -875,8 +875,8 @@ namespace EvvoLix
                     if (iLevel > listMostRecentNodes.Count)
                     {
                         // New level
-                        MSPTaskHierarchyNode eNode = listMostRecentNodes[listMostRecentNodes.Count - 1].AddNode(task);
-                        listMostRecentNodes.Add(eNode);
+                        MSPTaskHierarchyNode node = listMostRecentNodes[listMostRecentNodes.Count - 1].AddNode(task);
+                        listMostRecentNodes.Add(node);
                     }
                     else
                     {
@@ -888,8 +888,8 @@ namespace EvvoLix
                         }
                         // iLevel - 2 is the parent's index. This needs OutlineLevel >= 1, because
                         // a level-0 task would index -1 and throw.
-                        MSPTaskHierarchyNode eNode = listMostRecentNodes[iLevel - 2].AddNode(task);
-                        listMostRecentNodes[iLevel - 1] = eNode;
+                        MSPTaskHierarchyNode node = listMostRecentNodes[iLevel - 2].AddNode(task);
+                        listMostRecentNodes[iLevel - 1] = node;
                     }
                 }
             }
