@@ -410,8 +410,7 @@ namespace EvvoLix
 
                 case 'E':
                     {
-                        string sTemp = oValue.ToString();
-                        cell.Value = Formatting.FormatMSPEnum(sTemp);
+                        cell.Value = Formatting.FormatMSPEnum(oValue.ToString());
                         break;
                     }
 
@@ -431,7 +430,7 @@ namespace EvvoLix
         /// </summary>
         private string FormatName(Task p_task)
         {
-            if (p_task.UniqueID >= 0x400000)
+            if (p_task.UniqueID >= TopLevelObject.SUBPROJECT_OFFSET)
             {
                 Task taskParent = p_task;
                 while (taskParent.UniqueID > 0)
