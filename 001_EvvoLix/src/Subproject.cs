@@ -146,11 +146,11 @@ namespace EvvoLix
             int nTaskId;
 
             // Construct the full path and filename of the subproject's source project
-            string project = System.IO.Path.Combine(p_subproject.SourceProject.Path, p_subproject.SourceProject.Name);
+            string sProjectFile = System.IO.Path.Combine(p_subproject.SourceProject.Path, p_subproject.SourceProject.Name);
 
             // From the path and filename, get the subproject's offset,
             // and use that to get the subproject task id
-            if (s_mapSubprojectFileNameToOffset.TryGetValue(project.ToLower(), out nTaskOffset) &&
+            if (s_mapSubprojectFileNameToOffset.TryGetValue(sProjectFile.ToLower(), out nTaskOffset) &&
                 s_mapSubprojectOffsetToInternalTaskID.TryGetValue(nTaskOffset, out nTaskId))
             {
                 // Returns 0 when the file or its offset is not in the maps, including when this is
