@@ -9,7 +9,7 @@ namespace EvvoLix
 {
     public partial class Checker : ZenvilioForm
     {
-        private void saveDetailsToCSVToolStripMenuItem_Click(object sener, EventArgs e)
+        private void saveDetailsToCSVToolStripMenuItem_Click(object sender, EventArgs e)
         {
             var save = new SaveFileDialog();
             save.OverwritePrompt = true;
@@ -53,17 +53,17 @@ namespace EvvoLix
                 {
                     continue;
                 }
-                Populate2(m_project.Tasks, m_mapUIDtoFlags, checkerTest.GetMask());
-                uint mask;
+                SetDetailTasks(m_project.Tasks, m_mapUIDtoFlags, checkerTest.GetMask());
+                uint uFlags;
                 foreach (Task ptask in m_tasks)
                 {
                     if (ptask == null)
                         continue;
-                    if (!m_map.TryGetValue(ptask.UniqueID, out mask))
+                    if (!m_map.TryGetValue(ptask.UniqueID, out uFlags))
                         continue;
                     // A task is listed only when its flags share at least one bit with this
                     // check's mask.
-                    if ((mask & m_uMask) == 0)
+                    if ((uFlags & m_uMask) == 0)
                         continue;
                     // Commas in task names become spaces so the field count stays fixed.
                     sLine = ptask.ID.ToString() + "," + ptask.UniqueID.ToString() + "," + ptask.Name.Replace(",", " ") + ",";
@@ -84,7 +84,7 @@ namespace EvvoLix
             tw.Close();
         }
 
-        public void Populate2(Tasks p_tasks, Dictionary<int, uint> p_map, uint p_uMask)
+        public void SetDetailTasks(Tasks p_tasks, Dictionary<int, uint> p_map, uint p_uMask)
         {
             // With a null map the fields keep the values from the previous call.
             if (p_map == null)
