@@ -60,7 +60,7 @@ namespace EvvoLix
         /// </summary>
         private void SetFilter(Boolean p_bHighlight, MSProjectAPI.PjField p_pjFlagField)
         {
-            MSProjectAPI.Application oProject = TopLevelObject.GetApplication();
+            MSProjectAPI.Application oApp = TopLevelObject.GetApplication();
             string sEq = TopLevelObject.localFilterEquals;
             string sYes = TopLevelObject.localFilterYes;
             // Each failed attempt shows the language dialog and tries again with the words the
@@ -71,15 +71,15 @@ namespace EvvoLix
                 string sName = string.Empty;
                 try {
                     sName = TopLevelObject.GetApplication().FieldConstantToFieldName(p_pjFlagField);
-                    if (oProject.FilterEdit("Zenvilio SI", true, true, true, false, Missing.Value, sName, Missing.Value, sEq, sYes, Missing.Value, true, true))
+                    if (oApp.FilterEdit("Zenvilio SI", true, true, true, false, Missing.Value, sName, Missing.Value, sEq, sYes, Missing.Value, true, true))
                     {
-                        oProject.FilterApply("Zenvilio SI", p_bHighlight);
+                        oApp.FilterApply("Zenvilio SI", p_bHighlight);
                     }
                     // This call overwrites sName with the display name chosen by
                     // GetCustomFieldEnum, so the flag column gets renamed after the filter has
                     // already been built from the original field name. If the rename throws, the
                     // user is asked for filter words even though the filter itself succeeded.
-                    oProject.CustomFieldRename(GetCustomFieldEnum(p_pjFlagField, out sName), sName);
+                    oApp.CustomFieldRename(GetCustomFieldEnum(p_pjFlagField, out sName), sName);
                     // The words that worked are saved so later calls start from them and skip the
                     // dialog.
                     TopLevelObject.SetFilterText(sEq, sYes);
@@ -433,26 +433,26 @@ namespace EvvoLix
             DataGridViewCell gridCell = dataGridView1.Rows[p_nRow].Cells[ColumnTest.Index];
             if (gridCell.ReadOnly) { return; }
             dataGridView1.EndEdit();
-            bool cellValue = gridCell.Value is Boolean && (bool)gridCell.Value == true;
+            bool bChecked = gridCell.Value is Boolean && (bool)gridCell.Value == true;
             if (p_bToggleControl)
             {
-                cellValue = !cellValue;
-                gridCell.Value = cellValue;
+                bChecked = !bChecked;
+                gridCell.Value = bChecked;
             }
             CheckerTest test = GetTestFromRow(p_nRow);
-            test.SetSelected(cellValue);
+            test.SetSelected(bChecked);
             // Selecting a test whose results are not current marks the whole set as not current.
-            if (cellValue) { if (!test.GetCurrent()) m_bTestCurrent = false; }
+            if (bChecked) { if (!test.GetCurrent()) m_bTestCurrent = false; }
             bool bReRun = false;
             // Counts consecutive clicks that set the checkbox to the same state. On the second one
             // the user is asked whether to apply that state to every editable row. After a "No",
             // the next matching click makes the count 3, so the question is not asked again until
             // the direction changes.
-            if (cellValue == m_bLastCheckboxValue) m_nCheckboxCount++;
+            if (bChecked == m_bLastCheckboxValue) m_nCheckboxCount++;
             else m_nCheckboxCount = 1;
             if (m_nCheckboxCount == 2)
             {
-                if (MessageBox.Show((cellValue ? "Select" : "Deselect") + " all tests?", string.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                if (MessageBox.Show((bChecked ? "Select" : "Deselect") + " all tests?", string.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     bReRun = true;
                     foreach (DataGridViewRow row in dataGridView1.Rows)
@@ -460,14 +460,14 @@ namespace EvvoLix
                         gridCell = row.Cells[ColumnTest.Index];
                         if (!gridCell.ReadOnly)
                         {
-                            gridCell.Value = cellValue;
+                            gridCell.Value = bChecked;
                             test = GetTestFromRow(row.Index);
-                            test.SetSelected(cellValue);
+                            test.SetSelected(bChecked);
                         }
                     }
                     // After deselecting everything while unchecked rows are hidden, every row
                     // would disappear, so hiding is turned off.
-                    if (!cellValue && m_bHideUnchecked)
+                    if (!bChecked && m_bHideUnchecked)
                     {
                         hideUncheckedTestsToolStripMenuItem.Checked = false;
                         m_bHideUnchecked = false;
@@ -486,7 +486,7 @@ namespace EvvoLix
                 InvalidateTest(p_nRow);
                 HideOrShowRow(p_nRow);
             }
-            m_bLastCheckboxValue = cellValue;
+            m_bLastCheckboxValue = bChecked;
             EnableControls();
         }
         private void ShowDetailDialog(int p_nRow)
