@@ -129,7 +129,7 @@ namespace EvvoLix
                 eMethodChild = rename.m_eMethodChild;
                 eMethod = rename.m_eMethod;
                 var renamedDictionary = new Dictionary<string, int>();
-                int num;
+                int nCount;
                 this.Cursor = Cursors.WaitCursor;
                 // Walking the project's tasks in order keeps the GENERATE numbering in outline
                 // order.
@@ -166,12 +166,12 @@ namespace EvvoLix
                                 break;
                             case RenameTask.RenamingMethod.GENERATE:
                                 // The first task with a given name keeps it and is recorded with
-                                // 1; later ones get " (1)", " (2)" and so on, because num is read
+                                // 1; later ones get " (1)", " (2)" and so on, because nCount is read
                                 // before the increment.
-                                if (renamedDictionary.TryGetValue(task.Name, out num))
+                                if (renamedDictionary.TryGetValue(task.Name, out nCount))
                                 {
                                     renamedDictionary[task.Name]++;
-                                    task.Name = task.Name + " (" + num.ToString() + ")";
+                                    task.Name = task.Name + " (" + nCount.ToString() + ")";
                                 }
                                 else
                                 {
