@@ -101,7 +101,6 @@ namespace EvvoLix
         public bool UnsetFlagBit(int p_nUID, uint p_nFlag)
         {
             bool bRetVal = false;
-            uint flag = p_nFlag;
             if (null == m_mapUIDtoFlags)
                 return false;
             uint nFlags = 0;
@@ -110,8 +109,8 @@ namespace EvvoLix
                 // The return value reports whether the bit was set before clearing, so callers
                 // only decrement counts for flags that were actually removed. A UID with no entry
                 // is left unmapped rather than added with zero.
-                bRetVal = ( (nFlags & flag) > 0 );
-                m_mapUIDtoFlags[p_nUID] = nFlags & ~flag;
+                bRetVal = ( (nFlags & p_nFlag) > 0 );
+                m_mapUIDtoFlags[p_nUID] = nFlags & ~p_nFlag;
             }
             else
                 return false;
@@ -120,8 +119,7 @@ namespace EvvoLix
 
         public void UnsetLocalFlag(ref uint p_nFlags, uint p_nFlag)
         {
-            uint flag = p_nFlag;
-            p_nFlags = p_nFlags & ~flag;
+            p_nFlags = p_nFlags & ~p_nFlag;
         }
 
         /// <summary>
@@ -415,7 +413,7 @@ private void configureToolStripMenuItem_Click(object sender, EventArgs e)
         /// </summary>
         private bool AreAllSelectedTestsCurrent()
         {
-            int i = 0;
+            int nSelected = 0;
             foreach (DataGridViewRow row in this.dataGridView1.Rows)
             {
                 CheckerTest test = GetTestFromRow(row.Index);
@@ -423,10 +421,10 @@ private void configureToolStripMenuItem_Click(object sender, EventArgs e)
                 {
                     if (!test.GetCurrent())
                         return false;
-                    i++;
+                    nSelected++;
                 }
             }
-            if (i == 0)
+            if (nSelected == 0)
                 return false;
             return true;
         }
