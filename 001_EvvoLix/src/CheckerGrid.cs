@@ -123,22 +123,22 @@ namespace EvvoLix
             g.MeasureString(sTitle, m_fontHeader);
 
             string sDate = System.DateTime.Now.ToLongDateString();
-            SizeF gSize1 = g.MeasureString(sDate, m_fontHeader);
+            SizeF sizeDate = g.MeasureString(sDate, m_fontHeader);
             // The date is right-aligned: it starts at the page width minus its own width, from the
             // left margin.
-            int d = (int)(m_nPageWidth - gSize1.Width);
-            int x = m_nLeftMargin + d;
-            g.DrawString(sDate, m_fontHeader, Brushes.Black, x, m_nY);
+            int nDateOffset = (int)(m_nPageWidth - sizeDate.Width);
+            int nDateX = m_nLeftMargin + nDateOffset;
+            g.DrawString(sDate, m_fontHeader, Brushes.Black, nDateX, m_nY);
 
             string sProject = m_project.Name;
-            SizeF gSize2 = g.MeasureString(sProject, m_fontHeader);
-            float f = m_nPageWidth - gSize2.Width;
-            int z = m_nLeftMargin + (int)(f / 2);
+            SizeF sizeProject = g.MeasureString(sProject, m_fontHeader);
+            float fProjectSpace = m_nPageWidth - sizeProject.Width;
+            int nProjectX = m_nLeftMargin + (int)(fProjectSpace / 2);
 
-            g.DrawString(sProject, m_fontHeader, Brushes.Black, z, m_nY);
+            g.DrawString(sProject, m_fontHeader, Brushes.Black, nProjectX, m_nY);
 
             // The body starts below two header-line heights.
-            m_nY = m_nTopMargin + (int)gSize2.Height + (int)gSize1.Height;
+            m_nY = m_nTopMargin + (int)sizeProject.Height + (int)sizeDate.Height;
         }
 
         private void DrawFooter(Graphics g)
