@@ -350,7 +350,7 @@ namespace EvvoLix
         /// Does nothing unless settings changed and the user agrees. Writes to the notes and to the
         /// parameter file independently, so a failure in one does not stop the other.
         /// </summary>
-        public void SaveCheckerOptions(string sChecker)
+        public void SaveCheckerOptions(string p_sOptions)
         {
 
             if (!m_bSettingsChanged)
@@ -372,7 +372,7 @@ namespace EvvoLix
                 // settings, so user text in the notes is kept.
                 if (sConfig.Length == 0 || sConfig.StartsWith(@"ZenvilioSI:", StringComparison.Ordinal))
                 {
-                    m_project.ProjectSummaryTask.Notes = @"ZenvilioSI:" + sChecker;
+                    m_project.ProjectSummaryTask.Notes = @"ZenvilioSI:" + p_sOptions;
                 }
             }
             catch (Exception e)
@@ -395,7 +395,7 @@ namespace EvvoLix
                     {
                         writer.Write(m_cSplit1);
                         writer.WriteLine(m_cSplit2New);
-                        writer.WriteLine(m_project.FullName+ m_cSplit1 + sChecker);
+                        writer.WriteLine(m_project.FullName+ m_cSplit1 + p_sOptions);
                     }
                     catch (Exception)
                     {
@@ -427,7 +427,7 @@ namespace EvvoLix
         /// </summary>
         private bool SetOptionsFromString(string p_s)
         {
-            string sVersion = "start";
+            string sField = "start";
             try
             {
                 string[] splittedParameters = p_s.Split(m_cSplit2New);
@@ -435,42 +435,42 @@ namespace EvvoLix
                 {
                     return false;
                 }
-                int p = m_config.m_nNextParameter;
-                if (p < 0)
+                int nParameter = m_config.m_nNextParameter;
+                if (nParameter < 0)
                 {
                     return false;
                 }
                 // At least two fields must follow the options field; the length checks inside the
                 // loop handle the rest.
-                if (splittedParameters.Length < p + 2)
+                if (splittedParameters.Length < nParameter + 2)
                 {
                     return false;
                 }
 
-                sVersion = splittedParameters[p++].Trim();
-                if (sVersion.Length > 0)
+                sField = splittedParameters[nParameter++].Trim();
+                if (sField.Length > 0)
                 {
-                    m_bHideUnchecked = sVersion[0] == 'T';
+                    m_bHideUnchecked = sField[0] == 'T';
                 }
-                if (sVersion.Length > 1)
+                if (sField.Length > 1)
                 {
-                    m_nColumnCurrentSortOrder = MSPDataAccess.CharToNumber(sVersion[1]);
+                    m_nColumnCurrentSortOrder = MSPDataAccess.CharToNumber(sField[1]);
                 }
-                if (sVersion.Length > 2)
+                if (sField.Length > 2)
                 {
-                    m_eSortDirection = sVersion[2] == 'D' ? ListSortDirection.Descending : ListSortDirection.Ascending;
+                    m_eSortDirection = sField[2] == 'D' ? ListSortDirection.Descending : ListSortDirection.Ascending;
                 }
-                if (sVersion.Length > 3)
+                if (sField.Length > 3)
                 {
-                    m_bAutoRun = sVersion[3] == 'T';
+                    m_bAutoRun = sField[3] == 'T';
                 }
-                if (sVersion.Length > 4)
+                if (sField.Length > 4)
                 {
-                    m_bIncludeDCMANumber = sVersion[4] == 'T';
+                    m_bIncludeDCMANumber = sField[4] == 'T';
                 }
-                if (sVersion.Length > 5)
+                if (sField.Length > 5)
                 {
-                    m_bIncludeCIOBNumber = sVersion[5] == 'T';
+                    m_bIncludeCIOBNumber = sField[5] == 'T';
                 }
 
                 // A stored column outside the grid falls back to the sort-order column.
@@ -482,32 +482,32 @@ namespace EvvoLix
                 for (CheckerTest.Tests test = CheckerTest.Tests.SUMMARY_RELS; (int)test < 31; ++test)
                 {
                     CheckerTest t = CheckerTest.GetTestObject(test);
-                    if (p >= splittedParameters.Length)
+                    if (nParameter >= splittedParameters.Length)
                     {
                         return false;
                     }
-                    sVersion = splittedParameters[p++].Trim();
-                    t.SetSelected(sVersion.Length > 0 && sVersion[0] == 'T');
-                    if (sVersion.Length > 1)
+                    sField = splittedParameters[nParameter++].Trim();
+                    t.SetSelected(sField.Length > 0 && sField[0] == 'T');
+                    if (sField.Length > 1)
                     {
                         // After the 'T' or 'F' flag come the exclusions as an integer, for example
                         // "T12" selects the test and sets exclusions to 12. A non-number throws
                         // and the method returns false.
-                        t.SetExclusions(int.Parse(sVersion.Substring(1)));
+                        t.SetExclusions(int.Parse(sField.Substring(1)));
                     }
 
-                    if (p >= splittedParameters.Length)
+                    if (nParameter >= splittedParameters.Length)
                     {
                         return false;
                     }
-                    sVersion = splittedParameters[p++].Trim();
-                    t.SetThreshold(sVersion);
-                    if (p >= splittedParameters.Length)
+                    sField = splittedParameters[nParameter++].Trim();
+                    t.SetThreshold(sField);
+                    if (nParameter >= splittedParameters.Length)
                     {
                         return false;
                     }
-                    sVersion = splittedParameters[p++].Trim();
-                    t.SetGoal(sVersion);
+                    sField = splittedParameters[nParameter++].Trim();
+                    t.SetGoal(sField);
                 }
                 
                 return true;
