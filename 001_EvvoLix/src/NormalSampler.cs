@@ -39,24 +39,24 @@ namespace EvvoLix {
     public NormalSampler(double p_dLow, double p_dHigh, int p_nConfidence) {
       this.m_dLow = p_dLow * 0.01;
       this.m_dGap = p_dHigh * 0.01 - this.m_dLow;
-      double num1;
-      double num2;
-      Sampler.GetPercentilesFromConfidence(p_nConfidence, out num1, out num2);
+      double dPercentLow;
+      double dPercentHigh;
+      Sampler.GetPercentilesFromConfidence(p_nConfidence, out dPercentLow, out dPercentHigh);
       // Full confidence (0 and 1) keeps the given bounds as the plus and minus three sigma points.
-      if(num1 <= 0.0 && num2 >= 1.0)
+      if(dPercentLow <= 0.0 && dPercentHigh >= 1.0)
         return;
-      double num3 = 0.0;
-      double num4 = 1.0;
-      if(num1 > 0.0)
-        num3 = NormalSampler.GetPercentileStatic(num1);
-      if(num2 > 0.0)
-        num4 = NormalSampler.GetPercentileStatic(num2);
+      double dZLow = 0.0;
+      double dZHigh = 1.0;
+      if(dPercentLow > 0.0)
+        dZLow = NormalSampler.GetPercentileStatic(dPercentLow);
+      if(dPercentHigh > 0.0)
+        dZHigh = NormalSampler.GetPercentileStatic(dPercentHigh);
       // Widens the gap so the given bounds sit at the confidence percentiles instead of at three
       // sigma; e.g. z of -1.28 and 1.28 turn a gap of 0.5 into 0.5*6/2.56, about 1.17.
-      double num5 = this.m_dGap * 6.0 / (num4 - num3);
+      double dGap = this.m_dGap * 6.0 / (dZHigh - dZLow);
       // Moves the low end down by half the added width so the centre stays fixed.
-      this.m_dLow -= (num5 - this.m_dGap) / 2.0;
-      this.m_dGap = num5;
+      this.m_dLow -= (dGap - this.m_dGap) / 2.0;
+      this.m_dGap = dGap;
     }
 
     public static double GetTrueSample() {
@@ -71,103 +71,99 @@ namespace EvvoLix {
     /// and 4.
     /// </summary>
     public static double GetPercentileStatic(double percent) {
-      double num1 = percent;
-      double num2;
-      if(num1 < NormalSampler.VERY_SMALL) {
-        num2 = -4.0;
-      } else if(num1 < 0.02425) {
-        double num3 = Math.Sqrt(-2.0 * Math.Log(num1));
-        num2 = (((((NormalSampler.c1 * num3 + NormalSampler.c2) * num3 + NormalSampler.c3) * num3 + NormalSampler.c4) * num3 + NormalSampler.c5) * num3 + NormalSampler.c6) / ((((NormalSampler.d1 * num3 + NormalSampler.d2) * num3 + NormalSampler.d3) * num3 + NormalSampler.d4) * num3 + 1.0);
-      } else if(num1 < 0.97575) {
-        double num3 = num1 - 0.5;
-        double num4 = num3 * num3;
-        num2 = (((((NormalSampler.a1 * num4 + NormalSampler.a2) * num4 + NormalSampler.a3) * num4 + NormalSampler.a4) * num4 + NormalSampler.a5) * num4 + NormalSampler.a6) * num3 / (((((NormalSampler.b1 * num4 + NormalSampler.b2) * num4 + NormalSampler.b3) * num4 + NormalSampler.b4) * num4 + NormalSampler.b5) * num4 + 1.0);
-      } else if(num1 < NormalSampler.NEARLY_ONE) {
-        double num3 = Math.Sqrt(-2.0 * Math.Log(1.0 - num1));
-        num2 = -(((((NormalSampler.c1 * num3 + NormalSampler.c2) * num3 + NormalSampler.c3) * num3 + NormalSampler.c4) * num3 + NormalSampler.c5) * num3 + NormalSampler.c6) / ((((NormalSampler.d1 * num3 + NormalSampler.d2) * num3 + NormalSampler.d3) * num3 + NormalSampler.d4) * num3 + 1.0);
+      double dZ;
+      if(percent < NormalSampler.VERY_SMALL) {
+        dZ = -4.0;
+      } else if(percent < NormalSampler.pLow) {
+        double dQ = Math.Sqrt(-2.0 * Math.Log(percent));
+        dZ = (((((NormalSampler.c1 * dQ + NormalSampler.c2) * dQ + NormalSampler.c3) * dQ + NormalSampler.c4) * dQ + NormalSampler.c5) * dQ + NormalSampler.c6) / ((((NormalSampler.d1 * dQ + NormalSampler.d2) * dQ + NormalSampler.d3) * dQ + NormalSampler.d4) * dQ + 1.0);
+      } else if(percent < NormalSampler.pHigh) {
+        double dQ = percent - 0.5;
+        double dR = dQ * dQ;
+        dZ = (((((NormalSampler.a1 * dR + NormalSampler.a2) * dR + NormalSampler.a3) * dR + NormalSampler.a4) * dR + NormalSampler.a5) * dR + NormalSampler.a6) * dQ / (((((NormalSampler.b1 * dR + NormalSampler.b2) * dR + NormalSampler.b3) * dR + NormalSampler.b4) * dR + NormalSampler.b5) * dR + 1.0);
+      } else if(percent < NormalSampler.NEARLY_ONE) {
+        double dQ = Math.Sqrt(-2.0 * Math.Log(1.0 - percent));
+        dZ = -(((((NormalSampler.c1 * dQ + NormalSampler.c2) * dQ + NormalSampler.c3) * dQ + NormalSampler.c4) * dQ + NormalSampler.c5) * dQ + NormalSampler.c6) / ((((NormalSampler.d1 * dQ + NormalSampler.d2) * dQ + NormalSampler.d3) * dQ + NormalSampler.d4) * dQ + 1.0);
       } else {
-        num2 = 4.0;
+        dZ = 4.0;
       }
-      return num2;
+      return dZ;
     }
 
     public override int GetSample(int p_nDuration) {
-      double p = 0.0;
+      double dZ = 0.0;
       // Redraws up to three times to avoid draws beyond three sigma; a fourth extreme draw is
       // clamped below rather than redrawn.
       for(int index = 0; index < 3; ++index) {
-        p = this.GetNextDouble();
-        p = NormalSampler.GetPercentileStatic(p);
-        if(p >= -3.0 && p <= 3.0)
+        dZ = this.GetNextDouble();
+        dZ = NormalSampler.GetPercentileStatic(dZ);
+        if(dZ >= -3.0 && dZ <= 3.0)
           break;
       }
-      double num = Math.Min(Math.Max(-3.0, p), 3.0);
-      double d = (num + 3.0) / 6.0;
-      double a = this.m_dLow + d * this.m_dGap;
+      double dZClamped = Math.Min(Math.Max(-3.0, dZ), 3.0);
+      double dFraction = (dZClamped + 3.0) / 6.0;
+      double dFactor = this.m_dLow + dFraction * this.m_dGap;
       // Adding 0.5 before the int cast rounds non-negative results to the nearest whole unit.
-      return (int)(a * (double)p_nDuration + 0.5);
+      return (int)(dFactor * p_nDuration + 0.5);
     }
 
     public override int GetOptimistic(int p_nDuration) {
-      return (int)(this.m_dLow * (double)p_nDuration + 0.5);
+      return (int)(this.m_dLow * p_nDuration + 0.5);
     }
 
     public override int GetPessimistic(int p_nDuration) {
-      return (int)((this.m_dLow + this.m_dGap) * (double)p_nDuration + 0.5);
+      return (int)((this.m_dLow + this.m_dGap) * p_nDuration + 0.5);
     }
 
     public override int GetStandardDeviation(int p_nDuration) {
-      return (int)(this.m_dGap * (double)p_nDuration / 6.0 + 0.5);
+      return (int)(this.m_dGap * p_nDuration / 6.0 + 0.5);
     }
 
     public override int GetMode(int p_nDuration) {
-      return (int)((double)p_nDuration * (this.m_dLow + this.m_dGap / 2.0) + 0.5);
+      return (int)(p_nDuration * (this.m_dLow + this.m_dGap / 2.0) + 0.5);
     }
 
     /// <summary>
     /// The normal is symmetric, so mean and mode share one formula.
     /// </summary>
     public override int GetMean(int p_nDuration) {
-      return (int)((double)p_nDuration * (this.m_dLow + this.m_dGap / 2.0) + 0.5);
+      return (int)(p_nDuration * (this.m_dLow + this.m_dGap / 2.0) + 0.5);
     }
 
     public override double GetMeanInZeroOne() { return 0.5; }
 
     public override double GetPercentile(double percent) {
-      double num = ((NormalSampler.GetPercentileStatic(percent * 0.01) + 3.0) / 6.0 * this.m_dGap) + this.m_dLow;
-      return num;
+      return ((NormalSampler.GetPercentileStatic(percent * 0.01) + 3.0) / 6.0 * this.m_dGap) + this.m_dLow;
     }
 
     /// <summary>
     /// Clamped because the quantile can reach plus or minus 4, which falls outside 0..1.
     /// </summary>
     public override double GetPercentileInZeroOne(double fraction) {
-      double num1 = NormalSampler.GetPercentileStatic(fraction);
-      double num2 = (num1 + 3.0) / 6.0;
-      if(num2 < 0.0)
+      double dZ = NormalSampler.GetPercentileStatic(fraction);
+      double dFraction = (dZ + 3.0) / 6.0;
+      if(dFraction < 0.0)
         return 0.0;
-      if(num2 > 1.0)
+      if(dFraction > 1.0)
         return 1.0;
-      return num2;
+      return dFraction;
     }
 
     public override PointF[] GetFrequencyFunction(out float dMinX, out float dMaxX, out float dMaxY) {
       
-      PointF[] pointFs1 = new PointF[101];
+      PointF[] pointFs = new PointF[101];
       dMinX = (float)this.m_dLow;
       dMaxX = (float)(this.m_dLow + this.m_dGap);
       dMaxY = 1f;
       for(int index = 0; index < 101; ++index) {
-        float num2 = (float)((double)index * 0.01);
-        pointFs1[index].X = (float)((double)this.m_dLow + (double)num2 * this.m_dGap);
+        float fFraction = (float)(index * 0.01);
+        pointFs[index].X = (float)(this.m_dLow + fFraction * this.m_dGap);
         // Maps x in 0..1 back to z in -3..3; the heights are unnormalised with a peak of 1 at the
         // centre, matching dMaxY.
-        float num3 = num2 * 6f - 3f;
-        float num4 = (float)Math.Exp(-num3 * num3 * 0.5);
-        PointF[] pointFs2 = pointFs1;
-        pointFs2[index].Y = (float)num4;
+        float fZ = fFraction * 6f - 3f;
+        pointFs[index].Y = (float)Math.Exp(-fZ * fZ * 0.5);
       }
-      return pointFs1;
+      return pointFs;
     }
   }
 }
