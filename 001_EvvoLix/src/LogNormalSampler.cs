@@ -29,80 +29,79 @@ namespace EvvoLix {
       double b = p_dHigh * 0.01;
       // The log-space sigma puts the two bounds six sigma apart; requires both percentages to be
       // positive, or the log is undefined.
-      double num1 = Math.Log(b / a) / 6.0;
+      double dSigma = Math.Log(b / a) / 6.0;
       // The log-space mean is the midpoint of the log bounds, so the median factor is the square
       // root of a times b.
-      double num2 = Math.Log(a * b) / 2.0;
-      double num3;
-      double num4;
-      Sampler.GetPercentilesFromConfidence(p_nConfidence, out num3, out num4);
-      if(num3 > 0.0 || num4 < 1.0) {
-        double num5 = 0.0;
-        double num6 = 1.0;
-        if(num3 > 0.0)
-          num5 = NormalSampler.GetPercentileStatic(num3);
-        if(num4 > 0.0)
-          num6 = NormalSampler.GetPercentileStatic(num4);
+      double dMu = Math.Log(a * b) / 2.0;
+      double dPercentLow;
+      double dPercentHigh;
+      Sampler.GetPercentilesFromConfidence(p_nConfidence, out dPercentLow, out dPercentHigh);
+      if(dPercentLow > 0.0 || dPercentHigh < 1.0) {
+        double dZLow = 0.0;
+        double dZHigh = 1.0;
+        if(dPercentLow > 0.0)
+          dZLow = NormalSampler.GetPercentileStatic(dPercentLow);
+        if(dPercentHigh > 0.0)
+          dZHigh = NormalSampler.GetPercentileStatic(dPercentHigh);
         // Widens sigma so the bounds sit at the confidence percentiles rather than at three sigma.
-        num1 *= 6.0 / (num6 - num5);
+        dSigma *= 6.0 / (dZHigh - dZLow);
       }
-      this.m_dLow = num2 - num1 * 3.0;
-      this.m_dGap = num1 * 6.0;
-      // Standard deviation, mode and mean of the log-normal follow from sigma num1 and mean num2,
+      this.m_dLow = dMu - dSigma * 3.0;
+      this.m_dGap = dSigma * 6.0;
+      // Standard deviation, mode and mean of the log-normal follow from sigma dSigma and mean dMu,
       // and are kept as fractions of the duration.
-      this.m_dSD = Math.Sqrt((Math.Exp(num1 * num1) - 1.0) * Math.Exp(2.0 * num2 + num1 * num1));
-      double num7 = num1 * num1 / 2.0;
-      this.m_dMode = Math.Exp(num2 - num1 * num1);
-      this.m_dMean = Math.Exp(num2 + num7);
+      this.m_dSD = Math.Sqrt((Math.Exp(dSigma * dSigma) - 1.0) * Math.Exp(2.0 * dMu + dSigma * dSigma));
+      double dHalfVariance = dSigma * dSigma / 2.0;
+      this.m_dMode = Math.Exp(dMu - dSigma * dSigma);
+      this.m_dMean = Math.Exp(dMu + dHalfVariance);
     }
 
     public override int GetSample(int p_nDuration) {
-      double p = 0.0;
+      double dZ = 0.0;
       for(int index = 0; index < 3; ++index) {
-        p = this.GetNextDouble();
-        p = NormalSampler.GetPercentileStatic(p);
-        if(p >= -3.0 && p <= 3.0)
+        dZ = this.GetNextDouble();
+        dZ = NormalSampler.GetPercentileStatic(dZ);
+        if(dZ >= -3.0 && dZ <= 3.0)
           break;
       }
-      double num1 = Math.Min(Math.Max(-3.0, p), 3.0);
-      double num2 = (num1 + 3.0) / 6.0;
+      double dZClamped = Math.Min(Math.Max(-3.0, dZ), 3.0);
+      double dFraction = (dZClamped + 3.0) / 6.0;
       // The correlation factor scales only the spread above m_dLow, so the bounds that
       // GetPessimistic reports can differ from the ones sampled.
-      double num3 = this.m_dLow + num2 * this.m_dGap * Correlation.GetFactor(this.m_cNewCorrelation);
-      return (int)(Math.Exp(num3) * (double)p_nDuration + 0.5);
+      double dLog = this.m_dLow + dFraction * this.m_dGap * Correlation.GetFactor(this.m_cNewCorrelation);
+      return (int)(Math.Exp(dLog) * p_nDuration + 0.5);
     }
 
     public override int GetOptimistic(int p_nDuration) {
-      return (int)(Math.Exp(this.m_dLow) * (double)p_nDuration + 0.5);
+      return (int)(Math.Exp(this.m_dLow) * p_nDuration + 0.5);
     }
 
     public override int GetPessimistic(int p_nDuration) {
-      return (int)(Math.Exp(this.m_dLow + this.m_dGap) * (double)p_nDuration + 0.5);
+      return (int)(Math.Exp(this.m_dLow + this.m_dGap) * p_nDuration + 0.5);
     }
 
     public override int GetStandardDeviation(int p_nDuration) {
-      return (int)(this.m_dSD * (double)p_nDuration + 0.5);
+      return (int)(this.m_dSD * p_nDuration + 0.5);
     }
 
     public override int GetMode(int p_nDuration) {
-      return (int)(this.m_dMode * (double)p_nDuration + 0.5);
+      return (int)(this.m_dMode * p_nDuration + 0.5);
     }
 
     public override int GetMean(int p_nDuration) {
-      return (int)(this.m_dMean * (double)p_nDuration + 0.5);
+      return (int)(this.m_dMean * p_nDuration + 0.5);
     }
 
     public override double GetPercentile(double percent) {
-      double num1 = NormalSampler.GetPercentileStatic(percent * 0.01);
-      double num3 = (num1 + 3.0) / 6.0;
+      double dZ = NormalSampler.GetPercentileStatic(percent * 0.01);
+      double dFraction = (dZ + 3.0) / 6.0;
       // The quantile can reach plus or minus 4, so clamping keeps the result inside the
       // exponentiated bounds.
-      if(num3 < 0.0)
-        num3 = 0.0;
-      if(num3 > 1.0)
-        num3 = 1.0;
-      double num2 = (num3 * this.m_dGap) + this.m_dLow;
-      return Math.Exp(num2);
+      if(dFraction < 0.0)
+        dFraction = 0.0;
+      if(dFraction > 1.0)
+        dFraction = 1.0;
+      return Math.Exp((dFraction * this.m_dGap) + this.m_dLow);
     }
 
     public override double GetMeanInZeroOne() {
@@ -110,8 +109,8 @@ namespace EvvoLix {
     }
 
     public override double GetPercentileInZeroOne(double fraction) {
-      double num = this.GetPercentile(fraction * 100.0);
-      return (num - Math.Exp(this.m_dLow)) / (Math.Exp(this.m_dLow + this.m_dGap) - Math.Exp(this.m_dLow));
+      double dFactor = this.GetPercentile(fraction * 100.0);
+      return (dFactor - Math.Exp(this.m_dLow)) / (Math.Exp(this.m_dLow + this.m_dGap) - Math.Exp(this.m_dLow));
     }
 
     public override PointF[] GetFrequencyFunction(out float dMinX, out float dMaxX, out float dMaxY) {
@@ -119,20 +118,20 @@ namespace EvvoLix {
       dMinX = (float)Math.Exp(this.m_dLow);
       dMaxX = (float)Math.Exp(this.m_dLow + this.m_dGap);
       dMaxY = 0.0f;
-      float num1 = 0.0f;
+      float fLastCdf = 0.0f;
       for(int index = 0; index < 101; ++index) {
-        float num2 = (float)((double)index * 0.01);
-        pointFs[index].X = (float)Math.Exp(this.m_dLow + (double)num2 * this.m_dGap);
+        float fFraction = (float)(index * 0.01);
+        pointFs[index].X = (float)Math.Exp(this.m_dLow + fFraction * this.m_dGap);
         // Each point's height is the increase in the normal CDF since the previous step, giving
         // probability mass per bin; the first point has no bin and is zero.
-        float num3 = (float)Correlation.cdf(((double)num2 - 0.5) * 6.0);
+        float fCdf = (float)Correlation.cdf((fFraction - 0.5) * 6.0);
         if(index == 0)
           pointFs[index].Y = 0.0f;
         else
-          pointFs[index].Y = num3 - num1;
-        if((double)pointFs[index].Y > (double)dMaxY)
+          pointFs[index].Y = fCdf - fLastCdf;
+        if(pointFs[index].Y > dMaxY)
           dMaxY = pointFs[index].Y;
-        num1 = num3;
+        fLastCdf = fCdf;
       }
       return pointFs;
     }
