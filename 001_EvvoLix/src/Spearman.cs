@@ -50,7 +50,7 @@ namespace EvvoLix
 		/// </summary>
 		public double CalculateSpearman()
 		{
-			double sum1, sull2, sumsq1, sumsq2, prod;
+			double sum1, sum2, sumsq1, sumsq2, prod;
 			listValuePairs.Sort(delegate(ValuePair x, ValuePair y)
 			{
 				return x.GetValueA().CompareTo(y.GetValueA());
@@ -87,21 +87,21 @@ namespace EvvoLix
 				listValuePairs[i].SetRankB(i);
 			}
 			sum1 = 0;
-			sull2 = 0;
+			sum2 = 0;
 			sumsq1 = 0;
 			sumsq2 = 0;
 			prod = 0;
 			for (int i = 0; i < listValuePairs.Count; i++)
 			{
 				sum1 += listValuePairs[i].GetRankA();
-				sull2 += listValuePairs[i].GetRankB();
+				sum2 += listValuePairs[i].GetRankB();
 				sumsq1 += listValuePairs[i].GetSquareRankA();
 				sumsq2 += listValuePairs[i].GetSquareRankB();
 				prod += listValuePairs[i].GetRankProduct();
 			}
 			// Same product-moment formula as CalculatePearson, applied to ranks. With fewer than
 			// two pairs the denominator is zero and the result is NaN or infinite.
-			prod = (listValuePairs.Count * prod - sum1 * sull2) / Math.Sqrt((listValuePairs.Count * sumsq1 - sum1 * sum1) * (listValuePairs.Count * sumsq2 - sull2 * sull2));
+			prod = (listValuePairs.Count * prod - sum1 * sum2) / Math.Sqrt((listValuePairs.Count * sumsq1 - sum1 * sum1) * (listValuePairs.Count * sumsq2 - sum2 * sum2));
 			return prod;
 		}
 
