@@ -127,7 +127,7 @@ namespace EvvoLix
             int nInterval = m_nStartDate;
             // Cost is spread per working minute of the calendar, not per elapsed minute, so
             // non-working time adds no cost.
-            double dCostPerMinute = (double)p_nCost / (double)p_cal.Subtract(p_date2, p_date1);
+            double dCostPerMinute = (double)p_nCost / p_cal.Subtract(p_date2, p_date1);
             for (int i = 0; i < m_listAccumulators.Count; i++)
             {
                 // If we haven't reached the interval, just skip
@@ -199,10 +199,10 @@ namespace EvvoLix
         /// <summary>
         /// Caches the given amount to the accumulator
         /// </summary>
-        /// <param name="m_nValue">Value to accumulate</param>
-        public void AddValueToCache(int m_nValue)
+        /// <param name="p_nValue">Value to accumulate</param>
+        public void AddValueToCache(int p_nValue)
         {
-            m_nCache += m_nValue;
+            m_nCache += p_nValue;
         }
 
         /// <summary>
