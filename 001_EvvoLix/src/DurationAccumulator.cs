@@ -35,9 +35,9 @@ namespace EvvoLix
 			double dVar = m_dSumSquares / p_nActive - dMean * dMean;
 			if (dVar < 0)
 				dVar = 0;
-			int p_nSD = Convert.ToInt32(Math.Sqrt(dVar / p_nActive));
-			p_sMean = Duration.DurationToMSPStringRounded(Convert.ToInt32(dMean), p_nSD);
-			p_sSD = Duration.DurationToMSPStringRounded(Convert.ToInt32(Math.Sqrt(dVar)), p_nSD);
+			int nSD = Convert.ToInt32(Math.Sqrt(dVar / p_nActive));
+			p_sMean = Duration.DurationToMSPStringRounded(Convert.ToInt32(dMean), nSD);
+			p_sSD = Duration.DurationToMSPStringRounded(Convert.ToInt32(Math.Sqrt(dVar)), nSD);
 		}
 
 		public string GetHistogramData(int p_nIterations)
