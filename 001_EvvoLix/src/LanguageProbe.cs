@@ -147,11 +147,11 @@ namespace EvvoLix
                 // restored after the tasks are cleaned up.
                 MSProject.PjUnit iDefaultDurationUnits = oCurrentProject.DefaultDurationUnits;
                 string[] asRelationshipTypes = new string[4];
-                string sWeek = "NA";
-                string sCalender = "None";
+                string sNotAvailable = "NA";
+                string sCalendar = "None";
                 string sElapsedBefore = "e";
                 string sElapsedAfter = string.Empty;
-                MSProject.View iView = oCurrentProject.Views[oCurrentProject.CurrentView];
+                MSProject.View oView = oCurrentProject.Views[oCurrentProject.CurrentView];
                 TopLevelObject.GetApplication().ScreenUpdating = false;
                 MSProject.PjField[] apjfs = new MSProject.PjField[]
                 {
@@ -264,8 +264,8 @@ namespace EvvoLix
                         otask5.TaskDependencies.Add(otask3, MSProject.PjTaskLinkType.pjFinishToStart, 1440);
                         otask5.TaskDependencies.Add(otask4, MSProject.PjTaskLinkType.pjFinishToFinish);
 
-                        string sListSeparatr = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-                        var cListSeparator = sListSeparatr.Length == 1 ? sListSeparatr[0] : ',';
+                        string sListSeparator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+                        var cListSeparator = sListSeparator.Length == 1 ? sListSeparator[0] : ',';
                         // The predecessor text is split with the culture's list separator, because
                         // a culture may use ';' instead of ','. Any separator longer than one
                         // character falls back to ','.
@@ -277,8 +277,8 @@ namespace EvvoLix
                         // With no actual start, this field reads back as the application's local
                         // "not available" text, which is stored in slot [13] of the duration
                         // string.
-                        sWeek = otask5.GetField(MSProject.PjField.pjTaskActualStart);
-                        sCalender = otask5.GetField(MSProject.PjField.pjTaskCalendar);
+                        sNotAvailable = otask5.GetField(MSProject.PjField.pjTaskActualStart);
+                        sCalendar = otask5.GetField(MSProject.PjField.pjTaskCalendar);
 
                         break;
                     }
@@ -440,7 +440,7 @@ namespace EvvoLix
                 sDurationUnitsCommas += "," + sElapsedBefore + "," + sElapsedAfter;
 
                 // Not Available
-                sDurationUnitsCommas += "," + sWeek + "," + sCalender;
+                sDurationUnitsCommas += "," + sNotAvailable + "," + sCalendar;
 
                 sRelTypesCommas = "V1";
                 // The relationship labels are kept only when exactly four parts came back. Any
@@ -500,13 +500,13 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// Determines elapsed characters from duration iString.
+        /// Determines elapsed characters from duration string.
         /// </summary>
         /// <param name="p_task">Task on which to test.</param>
         /// <param name="p_pjf">Field on which to test.</param>
         /// <param name="sWeek">String used to represent duration <see cref="MSProject.PjUnit.pjWeek"/>.</param>
-        /// <param name="sElapsedBefore">Characters such as "e", "Days", where elapsed characters are placed before the duration iString.</param>
-        /// <param name="sElapsedAfter">Characters such as "Days", and "Days Elapsed", where elapsed characters are placed after the duration iString.</param>
+        /// <param name="sElapsedBefore">Characters such as "e", "Days", where elapsed characters are placed before the duration string.</param>
+        /// <param name="sElapsedAfter">Characters such as "Days", and "Days Elapsed", where elapsed characters are placed after the duration string.</param>
         private static void TryElapsedCharacters(MSProject.Task p_task, MSProject.PjField p_pjf, string sWeek, out string sElapsedBefore, out string sElapsedAfter)
         {
             sElapsedBefore = string.Empty;
@@ -537,7 +537,7 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// Tests if one duration iString is equal to 10080 minutes.
+        /// Tests if one duration string is equal to 10080 minutes.
         /// </summary>
         /// <param name="p_task">Task on which to test.</param>
         /// <param name="p_pjf">Field on which to test.</param>
@@ -700,9 +700,9 @@ namespace EvvoLix
         }
 
         /// <summary>
-        /// Extracts duration units following duration digit iString.
+        /// Extracts duration units following duration digit string.
         /// </summary>
-        /// <param name="p_sDuration">Length or work duration iString such as "10", "2 m", or "11 e".</param>
+        /// <param name="p_sDuration">Length or work duration string such as "10", "2 m", or "11 e".</param>
         public static string ExtractDurationUnits(string p_sDuration)
         {
             p_sDuration = p_sDuration.Trim();
