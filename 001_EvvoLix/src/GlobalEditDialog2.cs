@@ -50,13 +50,13 @@ namespace EvvoLix
 
         protected override void AddZenvilioControls()
         {
-            double x = 0.6;
+            double pictureLeft = 0.6;
             // The preview plot takes the right 40% of the client width at full height.
-            double pictureWidth = 1.0 - x;
+            double pictureWidth = 1.0 - pictureLeft;
             base.AddBottomLeftButton(this.m_buttonHelp);
             base.AddBottomRightButton(this.m_buttonOK);
             base.AddBottomRightButton(this.m_buttonCancel);
-            base.AddGeneral(this.pictureBox1, x, 0.0, pictureWidth, 1.0);
+            base.AddGeneral(this.pictureBox1, pictureLeft, 0.0, pictureWidth, 1.0);
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace EvvoLix
         private void DrawRotatedText(string text, int angle, float dX, float dY, Brush b, System.Drawing.Graphics g)
         {
             System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix();
-            matrix.Rotate((float) angle, System.Drawing.Drawing2D.MatrixOrder.Append);
+            matrix.Rotate(angle, System.Drawing.Drawing2D.MatrixOrder.Append);
             g.Transform = matrix;
             matrix.Dispose();
             // After a 90 degree rotation, a point (u, v) lands on screen at (-v, u). Drawing at
@@ -289,10 +289,10 @@ namespace EvvoLix
                     char first = value.ElementAt<char>(0);
                     // The new value takes the case of the existing first letter: upper case if it
                     // was A–Z, otherwise lower case. An empty field also gets lower case.
-                    upperCase = (('A' <= first) && (first <= 'Z')) ? true : false;
+                    upperCase = ('A' <= first) && (first <= 'Z');
                     // With the exclude option on, only tasks whose field is empty or starts with
                     // C/c (constant) are treated as having no risk data.
-                    skip = ((p_bExcludeAlreadySet && (first != 'C')) && (first != 'c')) ? true : false;
+                    skip = (p_bExcludeAlreadySet && (first != 'C')) && (first != 'c');
                 }
                 if (!skip)
                 {
@@ -433,11 +433,11 @@ namespace EvvoLix
                 else
                 {
                     // Blank rows in Project.Tasks come back as null.
-                    foreach (Microsoft.Office.Interop.MSProject.Task task2 in this.m_project.Tasks)
+                    foreach (Microsoft.Office.Interop.MSProject.Task task in this.m_project.Tasks)
                     {
-                        if ((task2 != null) && !Activity.IsForeign(task2))
+                        if ((task != null) && !Activity.IsForeign(task))
                         {
-                            this.GlobalEdit(task2, s, this.m_checkboxNoRiskDataOnly.Checked);
+                            this.GlobalEdit(task, s, this.m_checkboxNoRiskDataOnly.Checked);
                         }
                     }
                 }
@@ -446,9 +446,9 @@ namespace EvvoLix
                 // changed a task.
                 this.m_bSuccessfulUpdate |= this.m_nUpdateCount > 0;
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                TopLevelObject.ShowMessage(exception2.Message, "Global Edit OK Clicked");
+                TopLevelObject.ShowMessage(exception.Message, "Global Edit OK Clicked");
             }
             this.Cursor = Cursors.Default;
             this.m_dataAccess.FinishBulkUpdate();
@@ -557,17 +557,17 @@ namespace EvvoLix
                         Sampler.GetPercentilesFromConfidence(this.m_nConfidence, distribution[0], out lowerPercentile, out upperPercentile);
                         float lowerX = (float) (left + (((sampler.GetPercentile(lowerPercentile) - minX) * plotWidth) / (maxX - minX)));
                         float upperX = (float) (left + (((sampler.GetPercentile(upperPercentile) - minX) * plotWidth) / (maxX - minX)));
-                        e.Graphics.DrawLine(Pens.Black, lowerX, (float) top, lowerX, (float) baseline);
-                        e.Graphics.DrawLine(Pens.Black, upperX, (float) top, upperX, (float) baseline);
+                        e.Graphics.DrawLine(Pens.Black, lowerX, top, lowerX, baseline);
+                        e.Graphics.DrawLine(Pens.Black, upperX, top, upperX, baseline);
                         // A uniform distribution has no single peak, so no most likely line or
                         // label is drawn.
                         if ((distribution[0] != 'U') && (distribution[0] != 'u'))
                         {
-                            e.Graphics.DrawLine(Pens.Black, peakX, (float) top, peakX, (float) baseline);
+                            e.Graphics.DrawLine(Pens.Black, peakX, top, peakX, baseline);
                             this.DrawRotatedText(this.m_textboxGlobalMostLikelyDuration.Text, 90, peakX, baseline / 2, Brushes.Black, e.Graphics);
                         }
-                        this.DrawRotatedText(this.m_textboxGlobalOptimisticDuration.Text, 90, lowerX, (float) top, Brushes.Black, e.Graphics);
-                        this.DrawRotatedText(this.m_textboxGlobalPessimisticDuration.Text, 90, upperX, (float) top, Brushes.Black, e.Graphics);
+                        this.DrawRotatedText(this.m_textboxGlobalOptimisticDuration.Text, 90, lowerX, top, Brushes.Black, e.Graphics);
+                        this.DrawRotatedText(this.m_textboxGlobalPessimisticDuration.Text, 90, upperX, top, Brushes.Black, e.Graphics);
                     }
                 }
             }
