@@ -157,15 +157,15 @@ namespace EvvoLix
 
         // Each character encodes a small integer through CharToInt, so values must stay within 0
         // to 35.
-        string colorPrefs = pre[5];
-        if (colorPrefs.Length < 3) return false;
-        s_nHistogramType        = CharToInt(colorPrefs.ElementAt(0));
-        s_eConfidenceIntervals  = (ReportOptionsDialog.ConfidenceIntervals)CharToInt(colorPrefs.ElementAt(1));
-        s_eConfidencePosition   = (ReportOptionsDialog.ConfidencePosition)CharToInt(colorPrefs.ElementAt(2));
+        string codes = pre[5];
+        if (codes.Length < 3) return false;
+        s_nHistogramType        = CharToInt(codes.ElementAt(0));
+        s_eConfidenceIntervals  = (ReportOptionsDialog.ConfidenceIntervals)CharToInt(codes.ElementAt(1));
+        s_eConfidencePosition   = (ReportOptionsDialog.ConfidencePosition)CharToInt(codes.ElementAt(2));
         // The distribution type character is optional, so a three character field is still
         // accepted.
-        if (colorPrefs.Length > 3)
-          s_eDistType = (Sampler.DistributionTypeIndices)CharToInt(colorPrefs.ElementAt(3));
+        if (codes.Length > 3)
+          s_eDistType = (Sampler.DistributionTypeIndices)CharToInt(codes.ElementAt(3));
         // The color string may itself contain commas, so every field between the codes and the
         // last one, the sensitivity target, is joined back together.
         if (pre.Length >= 8)
@@ -220,11 +220,11 @@ namespace EvvoLix
       // The final flag is followed by the comma that ends the flag field.
       storedStrings.m_sPreferences += (s_bShowMessageLog                    ? "T" : "F") + ",";
 
-      string homeMade         =  IntToChar(s_nHistogramType).ToString()
+      string codes            =  IntToChar(s_nHistogramType).ToString()
                               +  IntToChar((int)s_eConfidenceIntervals).ToString()
                               +  IntToChar((int)s_eConfidencePosition).ToString()
                               +  IntToChar((int)s_eDistType).ToString();
-      storedStrings.m_sPreferences += homeMade + ",";
+      storedStrings.m_sPreferences += codes + ",";
 
       // This field ends with a comma, so an empty color string still gives a field and the
       // sensitivity target is always the last field.
