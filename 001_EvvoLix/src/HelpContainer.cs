@@ -37,7 +37,7 @@ namespace EvvoLix
         {
             // Unique IDs below 4194304 give no prefix; only IDs at or above it get the name of the
             // outline ancestor whose UniqueID is not above zero.
-            if (m_nUniqueID < 4194304)
+            if (m_nUniqueID < TopLevelObject.SUBPROJECT_OFFSET)
             {
                 return string.Empty;
             }
@@ -116,37 +116,37 @@ namespace EvvoLix
         }
         public void SetControlHelp(string p_sControlName, string p_sControlHelp)
         {
-            string feeHelp;
+            string sHelp;
             // The first help text for a control name is kept; later calls for the same name are
             // ignored.
-            if (!m_mapControlHelp.TryGetValue(p_sControlName, out feeHelp))
+            if (!m_mapControlHelp.TryGetValue(p_sControlName, out sHelp))
                 m_mapControlHelp.Add(p_sControlName, p_sControlHelp);
         }
         public void AddToLastHelp(string p_sControl, string p_sHelp)
         {
-            string feeHelp = string.Empty;
+            string sHelp = string.Empty;
             // An empty control name appends to the form help; a control name that was never set is
             // ignored.
             if (p_sControl == string.Empty)
             {
                 m_sFormHelp = m_sFormHelp + "\n\n" + p_sHelp;
             }
-            else if (m_mapControlHelp.TryGetValue(p_sControl, out feeHelp))
+            else if (m_mapControlHelp.TryGetValue(p_sControl, out sHelp))
             {
-                m_mapControlHelp[p_sControl] = feeHelp + "\n\n" + p_sHelp;
+                m_mapControlHelp[p_sControl] = sHelp + "\n\n" + p_sHelp;
             }
         }
         public bool ControlExists(string p_sControl)
         {
-            string feeHelp;
-            if (m_mapControlHelp.TryGetValue(p_sControl, out feeHelp))
+            string sHelp;
+            if (m_mapControlHelp.TryGetValue(p_sControl, out sHelp))
                 return true;
             return false;
         }
 
         public void LoadHelpProvider(Form p_form, HelpProvider p_helpProvider)
         {
-            string feeHelp;
+            string sHelp;
             foreach (Control c in p_form.Controls)
             {
                 // Labels never get help strings.
@@ -157,23 +157,23 @@ namespace EvvoLix
                 {
                     foreach (Control d in ((GroupBox)c).Controls)
                     {
-                        if (m_mapControlHelp.TryGetValue(d.Name, out feeHelp))
+                        if (m_mapControlHelp.TryGetValue(d.Name, out sHelp))
                         {
-                            feeHelp = feeHelp.Trim();
+                            sHelp = sHelp.Trim();
                             // Empty text, or text starting with '{' such as the "{enter control
                             // text here}" default, is shown as "Not available".
-                            if (feeHelp.Length < 1 || feeHelp[0] == '{')
-                                feeHelp = "Not available";
-                            p_helpProvider.SetHelpString(d, feeHelp);
+                            if (sHelp.Length < 1 || sHelp[0] == '{')
+                                sHelp = "Not available";
+                            p_helpProvider.SetHelpString(d, sHelp);
                         }
                     }
                 }
-                if (m_mapControlHelp.TryGetValue(c.Name, out feeHelp))
+                if (m_mapControlHelp.TryGetValue(c.Name, out sHelp))
                 {
-                    feeHelp = feeHelp.Trim();
-                    if (feeHelp.Length < 1 || feeHelp[0] == '{')
-                        feeHelp = "Not available";
-                    p_helpProvider.SetHelpString(c, feeHelp);
+                    sHelp = sHelp.Trim();
+                    if (sHelp.Length < 1 || sHelp[0] == '{')
+                        sHelp = "Not available";
+                    p_helpProvider.SetHelpString(c, sHelp);
                 }
             }
             // The form's help string is set as stored, without the trim or placeholder check used
@@ -187,9 +187,9 @@ namespace EvvoLix
         }
         public string GetControlHelp(Control c)
         {
-            string feeHelp;
-            if (m_mapControlHelp.TryGetValue(c.Name, out feeHelp))
-                return feeHelp;
+            string sHelp;
+            if (m_mapControlHelp.TryGetValue(c.Name, out sHelp))
+                return sHelp;
             return "{enter control text here}";
         }
 
@@ -201,21 +201,21 @@ namespace EvvoLix
         {
             p_tw.WriteLine("FORM " + m_sURL);
             p_tw.WriteLine(p_sName);
-            string Str;
+            string sLine;
             // Straight double quotes become a curly closing quote in the form text, keys and
             // values, so saved text never holds a '"'.
             string s = m_sFormHelp.Trim().Replace('"', '”');
             string[] tokens = s.Split(new char[] { '\n' });
             for (int i = 0; i < tokens.Length; i++)
             {
-                Str = tokens[i].Trim();
-                if (Str == string.Empty)
+                sLine = tokens[i].Trim();
+                if (sLine == string.Empty)
                     continue;
                 // A blank line goes before every non-empty paragraph except the first, so runs of
                 // empty lines collapse to one blank line.
                 if (i != 0)
                     p_tw.WriteLine(string.Empty);
-                p_tw.WriteLine(Str);
+                p_tw.WriteLine(sLine);
             }
             foreach (KeyValuePair<string, string> kv in m_mapControlHelp)
             {
