@@ -130,11 +130,11 @@ namespace EvvoLix
         public static void DoubleMultiplyTest(string s)
         {
             Double value = 11869405;
-            Double cube = value * value;
-            Double cubePow = Math.Pow(value, 2);
-            if (cube != cubePow)
+            Double square = value * value;
+            Double squarePow = Math.Pow(value, 2);
+            if (square != squarePow)
             {
-                MessageBox.Show(s + " Double multiply test 1 failed: " + cube + " !+ " + cubePow + " !!");
+                MessageBox.Show(s + " Double multiply test 1 failed: " + square + " !+ " + squarePow + " !!");
             }
             else
             {
@@ -853,13 +853,13 @@ namespace EvvoLix
                 if (GetProject(true))
                 {
                     MSPDataAccess.MappingStatus eMappingStatus;
-                    MSPDataAccess p_dataAccess = MSPDataAccess.GetDataAccess(m_project, out eMappingStatus);
-                    FieldMappingDialog f = new FieldMappingDialog(true, p_dataAccess);
+                    MSPDataAccess dataAccess = MSPDataAccess.GetDataAccess(m_project, out eMappingStatus);
+                    FieldMappingDialog f = new FieldMappingDialog(true, dataAccess);
                     f.Initialize();
                     if (f.ShowDialog() == DialogResult.OK)
                     {
-                        DataStrings data = new DataStrings(p_dataAccess, m_project, true);
-                        data.m_sMappings = p_dataAccess.GetMappingString();
+                        DataStrings data = new DataStrings(dataAccess, m_project, true);
+                        data.m_sMappings = dataAccess.GetMappingString();
                         data.SetSummaryDataStrings();
                         Calendar.SetStaticVariables(m_project);
                         Date.SetStaticVariables(m_project);
@@ -1291,15 +1291,15 @@ namespace EvvoLix
                     }
                     return true;
                 }
-                List<MappingData> unoccupiedFields = new List<MappingData>();
+                List<MappingData> populatedFields = new List<MappingData>();
                 foreach (KeyValuePair<string, MappingData> pair in map)
                 {
                     if (pair.Value.m_bPopulated)
                     {
-                        unoccupiedFields.Add(pair.Value);
+                        populatedFields.Add(pair.Value);
                     }
                 }
-                foreach (MappingData data in unoccupiedFields)
+                foreach (MappingData data in populatedFields)
                 {
                     switch (data.m_cDataType)
                     {
@@ -1370,9 +1370,9 @@ namespace EvvoLix
                         }
                     }
                 }
-                MSPDataAccess p_MSPDataAccess = new MSPDataAccess(new string(cDatafieldMappings), new string(cDurationfieldMappings),
+                MSPDataAccess proposedDataAccess = new MSPDataAccess(new string(cDatafieldMappings), new string(cDurationfieldMappings),
                     new string(cNumericfieldMappings), new string(cCostfieldMappings), new string(cTextfieldMappings));
-                FieldMappingDialog f = new FieldMappingDialog(false, p_MSPDataAccess);
+                FieldMappingDialog f = new FieldMappingDialog(false, proposedDataAccess);
                 f.Initialize();
                 if (f.ShowDialog() == DialogResult.OK)
                 {
@@ -2031,23 +2031,23 @@ namespace EvvoLix
 
         private static void ResetDemonstrationProject()
         {
-            String p_sName = "Full Monte Demonstration";
-            if (MessageBox.Show("If you or someone else has changed the project called " + p_sName + " you may want to reset it "
+            String sName = "Full Monte Demonstration";
+            if (MessageBox.Show("If you or someone else has changed the project called " + sName + " you may want to reset it "
                 + "to how it was when the software was installed.  This will make it easier to follow the Guided Tour but will lose "
-                + "any changes made unless these were saved under a different name.\n\r\n\r" + "Do you want to reset " + p_sName + "?",
+                + "any changes made unless these were saved under a different name.\n\r\n\r" + "Do you want to reset " + sName + "?",
                 "Reset Demonstration Data", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)
                 == DialogResult.No)
             {
                 return;
             }
-            p_sName += ".mpp";
+            sName += ".mpp";
             try
             {
                 String destDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\Zenvilio\\Full Monte\\";
                 Directory.CreateDirectory(destDir);
-                string destPath = System.IO.Path.Combine(destDir, p_sName);
-                File.Copy(System.IO.Path.Combine(TopLevelObject.s_sInstallDir, p_sName), destPath, true);
-                MessageBox.Show("A new copy of " + p_sName + " has been copied to " + destDir + ".");
+                string destPath = System.IO.Path.Combine(destDir, sName);
+                File.Copy(System.IO.Path.Combine(TopLevelObject.s_sInstallDir, sName), destPath, true);
+                MessageBox.Show("A new copy of " + sName + " has been copied to " + destDir + ".");
             }
             catch (System.Exception)
             {
@@ -2072,17 +2072,17 @@ namespace EvvoLix
 
         private static void OpenAdobeDocument(string p_sDocName)
         {
-            String p_sFilename = string.Empty;
+            String sFilename = string.Empty;
             try
             {
                 ProcessStartInfo startinfo = new ProcessStartInfo();
                 startinfo.FileName = System.IO.Path.Combine(TopLevelObject.s_sInstallDir, p_sDocName + ".pdf");
-                p_sFilename = startinfo.FileName;
+                sFilename = startinfo.FileName;
                 System.Diagnostics.Process.Start(startinfo);
             }
             catch (System.Exception e)
             {
-                ShowMessage(e.Message, "Open pdf " + p_sFilename);
+                ShowMessage(e.Message, "Open pdf " + sFilename);
             }
         }
         #endregion
