@@ -21,11 +21,11 @@ namespace EvvoLix
         /// <summary>
         /// Names the project being checked and sets the number of progress steps.
         /// </summary>
-        public void Initialize(MSP.Project p_project, int p_nPos)
+        public void Initialize(MSP.Project p_project, int p_nSteps)
         {
             this.labelText.Text = "Checking the risk analysis result fields for existing data in " + p_project.Name + "...";
             this.progressBar1.Minimum = 0;
-            this.progressBar1.Maximum = p_nPos;
+            this.progressBar1.Maximum = p_nSteps;
             this.progressBar1.Value = 0;
         }
 
