@@ -541,7 +541,7 @@ namespace EvvoLix
         /// </summary>
         /// <param name="p_task">Task on which to test.</param>
         /// <param name="p_pjf">Field on which to test.</param>
-        private static bool TryElapsedCharacter(MSProject.Task p_task, MSProject.PjField p_pjf, string p_s, char p_c, bool p_bAfter, out string p_sElapsedChars)
+        private static bool TryElapsedCharacter(MSProject.Task p_task, MSProject.PjField p_pjf, string p_sWeek, char p_c, bool p_bAfter, out string p_sElapsedChars)
         {
             string sTest;
             int iEquals = 0;
@@ -550,11 +550,11 @@ namespace EvvoLix
             {
                 if (p_bAfter)
                 {
-                    sTest = "1 " + p_s + p_c.ToString();
+                    sTest = "1 " + p_sWeek + p_c.ToString();
                 }
                 else
                 {
-                    sTest = "1 " + p_c.ToString() + p_s;
+                    sTest = "1 " + p_c.ToString() + p_sWeek;
                 }
 
                 p_task.SetField(p_pjf, sTest);
@@ -580,7 +580,7 @@ namespace EvvoLix
                 if (iEquals == 10080)
                 {
                     // Removing the digit and the week label leaves only the elapsed marker.
-                    p_sElapsedChars = sTest.Replace("1", "").Replace(p_s, "").Trim();
+                    p_sElapsedChars = sTest.Replace("1", "").Replace(p_sWeek, "").Trim();
                     return true;
                 }
             }
@@ -644,14 +644,14 @@ namespace EvvoLix
         /// <summary>
         /// Adds values to cache of duration values from language probe.
         /// </summary>
-        public static void AddDurationUnitstoMap(MSProject.Application p_my_App, MSProject.PjFormatUnit p_enum_PjFormatUnit)
+        public static void AddDurationUnitstoMap(MSProject.Application p_app, MSProject.PjFormatUnit p_eFormatUnit)
         {
             // The label for each unit is found by round-tripping a value through the application's
             // DurationFormat. The plural form ("2 ...") goes into slots 5–9, and the singular form
             // ("1 ...") goes into slots 0–4.
-            string sUnits = p_my_App.DurationFormat(0, p_enum_PjFormatUnit);
+            string sUnits = p_app.DurationFormat(0, p_eFormatUnit);
             sUnits = ExtractDurationUnits(sUnits);
-            sUnits = p_my_App.DurationFormat("2 " + sUnits, p_enum_PjFormatUnit);
+            sUnits = p_app.DurationFormat("2 " + sUnits, p_eFormatUnit);
             sUnits = ExtractDurationUnits(sUnits);
             if (sUnits.Contains("."))
             {
@@ -663,9 +663,9 @@ namespace EvvoLix
                 // The label is stored in upper case so lookups can ignore case. A second unit that
                 // has the same label throws here, and the catch below then skips the rest of the
                 // work for that unit.
-                Duration.s_mapDurationUnits.Add(sUnits.ToUpper(), p_enum_PjFormatUnit);
-                Duration.s_mapDurationeNums.Add(p_enum_PjFormatUnit, sUnits);
-                switch (p_enum_PjFormatUnit)
+                Duration.s_mapDurationUnits.Add(sUnits.ToUpper(), p_eFormatUnit);
+                Duration.s_mapDurationeNums.Add(p_eFormatUnit, sUnits);
+                switch (p_eFormatUnit)
                 {
                     case MSProject.PjFormatUnit.pjMinutes: Duration.sDurationUnits[5] = sUnits; break;
                     case MSProject.PjFormatUnit.pjHours: Duration.sDurationUnits[6] = sUnits; break;
@@ -674,19 +674,19 @@ namespace EvvoLix
                     case MSProject.PjFormatUnit.pjMonths: Duration.sDurationUnits[9] = sUnits; break;
                 }
 
-                sUnits = p_my_App.DurationFormat("1 " + sUnits, p_enum_PjFormatUnit);
+                sUnits = p_app.DurationFormat("1 " + sUnits, p_eFormatUnit);
                 sUnits = ExtractDurationUnits(sUnits);
 
                 try
                 {
                     // The singular label is often the same as the plural one, so a duplicate key
                     // is ignored here.
-                    Duration.s_mapDurationUnits.Add(sUnits.ToUpper(), p_enum_PjFormatUnit);
-                    Duration.s_mapDurationeNums.Add(p_enum_PjFormatUnit, sUnits);
+                    Duration.s_mapDurationUnits.Add(sUnits.ToUpper(), p_eFormatUnit);
+                    Duration.s_mapDurationeNums.Add(p_eFormatUnit, sUnits);
                 }
                 catch { }
 
-                switch (p_enum_PjFormatUnit)
+                switch (p_eFormatUnit)
                 {
                     case MSProject.PjFormatUnit.pjMinutes: Duration.sDurationUnits[0] = sUnits; break;
                     case MSProject.PjFormatUnit.pjHours: Duration.sDurationUnits[1] = sUnits; break;
