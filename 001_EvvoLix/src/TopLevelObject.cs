@@ -592,10 +592,10 @@ namespace EvvoLix
             }
 
 
-            int nOffset;
-            if (s_mapSubprojectToTaskId.TryGetValue(p_sSubproject, out nOffset))
+            int nTaskId;
+            if (s_mapSubprojectToTaskId.TryGetValue(p_sSubproject, out nTaskId))
             {
-                return nOffset;
+                return nTaskId;
             }
             return -1;
         }
