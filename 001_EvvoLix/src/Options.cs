@@ -30,7 +30,7 @@ namespace EvvoLix
     public static int          s_nHistogramType;
     public static ReportOptionsDialog.ConfidenceIntervals    s_eConfidenceIntervals;
     public static ReportOptionsDialog.ConfidencePosition      s_eConfidencePosition;
-    public static int          m_nSCurveConfidenceInterval;
+    public static int          s_nSCurveConfidenceInterval;
     public static string       s_sManualScalingString;
     public static double       s_dOptimistic;
     public static double       s_dMostLikely;
