@@ -333,7 +333,7 @@ namespace EvvoLix
                 // With no subproject prefix, the offset is the other task's ID rounded down to a
                 // multiple of 4194304, so the short UID resolves in that task's block. For
                 // example, 8388613 gives an offset of 8388608, and "5" becomes 8388613.
-                nUIDOffset = p_nOtherTaskId - (p_nOtherTaskId % 4194304);
+                nUIDOffset = p_nOtherTaskId - (p_nOtherTaskId % TopLevelObject.SUBPROJECT_OFFSET);
                 sUID = p_sRel;
             }
 
@@ -392,7 +392,7 @@ namespace EvvoLix
                 {
                     // With no subproject prefix, the UID is placed in the same 4194304-wide block
                     // as p_nUniqueId. For example, 4194310 gives an offset of 4194304.
-                    nUIDOffset = p_nUniqueId - (p_nUniqueId % 4194304);
+                    nUIDOffset = p_nUniqueId - (p_nUniqueId % TopLevelObject.SUBPROJECT_OFFSET);
                     sUID = p_sRel;
                 }
 

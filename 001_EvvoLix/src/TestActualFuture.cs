@@ -25,7 +25,7 @@ namespace EvvoLix
     {
       // Fixing dates can change the results of the tests behind these two masks, so they are rerun
       // after a fix.
-      return CheckerTest.s_testMasks[19] | CheckerTest.s_testMasks[8];
+      return CheckerTest.s_testMasks[(int)Tests.INVALID_ACTUAL] | CheckerTest.s_testMasks[(int)Tests.OUT_OF_SEQUENCE];
     }
 
     public override bool FixAll(Checker p_inspector)

@@ -209,9 +209,9 @@ namespace EvvoLix
             // then stay not-available. For example, 3 SS out of 40 links gives "7.50%".
             if (m_nTotal > 0)
             {
-                sSSPC = ((double)(m_nCountSS * 100.0 / m_nTotal)).ToString("F2") + "%";
-                sFFPC = ((double)(m_nCountFF * 100.0 / m_nTotal)).ToString("F2") + "%";
-                sSFPC = ((double)(m_nCountSF * 100.0 / m_nTotal)).ToString("F2") + "%";
+                sSSPC = (m_nCountSS * 100.0 / m_nTotal).ToString("F2") + "%";
+                sFFPC = (m_nCountFF * 100.0 / m_nTotal).ToString("F2") + "%";
+                sSFPC = (m_nCountSF * 100.0 / m_nTotal).ToString("F2") + "%";
             }
         }
 
