@@ -317,7 +317,7 @@ namespace EvvoLix
         {
             // This vertical-tab character is placed wherever a line break is wanted in the result
             // text.
-            string n = "\u000B";
+            string sLineBreak = "\u000B";
             _MSProject MSPApp = TopLevelObject.GetApplication();
             bool bExecuteCalc = false;
             MSPApp.ScreenUpdating = false;
@@ -367,7 +367,7 @@ namespace EvvoLix
 
             RichTextOutput oTraceResults = new RichTextOutput("Trace Logic Results");
             oTraceResults.AddRichText(
-                string.Concat("Project: ", m_project.Name, " Traced on: ", System.DateTime.Now.ToString("g"), n),
+                string.Concat("Project: ", m_project.Name, " Traced on: ", System.DateTime.Now.ToString("g"), sLineBreak),
                 true, false);
             oTraceResults.AddRichText(
                 string.Concat("Logic traced from task: ", oTraceFromTask.ID.ToString(), " (", oTraceFromTask.Name, ")"),
@@ -377,7 +377,7 @@ namespace EvvoLix
             if (checkBoxDrivingPathOnly.Checked && (oTraceFromTask.FreeSlack != 0))
             {
                 checkBoxDisplayTrace.Checked = true;
-                oTraceResults.AddRichText(n + "Driving Path Only is selected but Trace From Task has Free Slack > 0.", true, false);
+                oTraceResults.AddRichText(sLineBreak + "Driving Path Only is selected but Trace From Task has Free Slack > 0.", true, false);
             }
 
             if (checkBoxDisplayTrace.Checked)
@@ -385,14 +385,14 @@ namespace EvvoLix
                 oTraceResults.Show();
                 if (numericStepsToTrace.Value != 0)
                 {
-                    oTraceResults.AddRichText(n + "Tracing a maximum of " + numericStepsToTrace.Value.ToString() + " steps.", true, false);
+                    oTraceResults.AddRichText(sLineBreak + "Tracing a maximum of " + numericStepsToTrace.Value.ToString() + " steps.", true, false);
                 }
             }
             if (checkBoxPredecessors.Enabled && checkBoxPredecessors.Checked)
             {
                 if (checkBoxDisplayTrace.Checked)
                 {
-                    oTraceResults.AddRichText(n + "Predecessors" + n, true, false);
+                    oTraceResults.AddRichText(sLineBreak + "Predecessors" + sLineBreak, true, false);
                 }
                 // The depth is reset for each direction, so each pass counts steps from the start
                 // task.
@@ -404,7 +404,7 @@ namespace EvvoLix
             {
                 if (checkBoxDisplayTrace.Checked)
                 {
-                    oTraceResults.AddRichText(n + "Successors" + n, true, false);
+                    oTraceResults.AddRichText(sLineBreak + "Successors" + sLineBreak, true, false);
                 }
                 if (checkBoxPredecessors.Enabled && checkBoxPredecessors.Checked)
                 {
@@ -441,20 +441,20 @@ namespace EvvoLix
             // The key is the task's project as IndexMap was filled with it. A task of another
             // project gets the next position, so it has a done flag of its own.
             string sProj = pTask.Project;
-            int nDotPos;
-            int iiii = 0;
-            if (!IndexMap.TryGetValue(String.Concat(sProj, ".", pTask.ID), out iiii))
+            int nSlashPos;
+            int nIndex = 0;
+            if (!IndexMap.TryGetValue(String.Concat(sProj, ".", pTask.ID), out nIndex))
             {
-                IndexMap.Add(String.Concat(sProj, ".", pTask.ID), iiii = iTotalTasks++);
+                IndexMap.Add(String.Concat(sProj, ".", pTask.ID), nIndex = iTotalTasks++);
                 Array.Resize<bool>(ref ArrDone, iTotalTasks);
             }
-            if ((p_sLookingFor != "S") && (!ArrDone[iiii]))
+            if ((p_sLookingFor != "S") && (!ArrDone[nIndex]))
             {
                 //if we are not doing the lookahead for the parent summary task
                 //we only want to trace this task once.
                 //if we are doing the lookahead, we need to trace
                 //otherwise we may miss some of the info we want to capture.
-                ArrDone[iiii] = true;
+                ArrDone[nIndex] = true;
             }
             else if (p_sLookingFor != "S")
             {
@@ -513,11 +513,11 @@ namespace EvvoLix
                     //Deal with multiple predecessors
                     foreach (string sEntry in pTask.Predecessors.Split(Duration.cListSeparator))
                     {
-                        nDotPos = sEntry.LastIndexOf("\\");
-                        if (nDotPos > 0)
+                        nSlashPos = sEntry.LastIndexOf("\\");
+                        if (nSlashPos > 0)
                         {
-                            sPj = sEntry.Substring(0, nDotPos);
-                            iTaskId = GetPredID(sEntry.Substring(nDotPos + 1));
+                            sPj = sEntry.Substring(0, nSlashPos);
+                            iTaskId = GetPredID(sEntry.Substring(nSlashPos + 1));
                         }
                         else
                         {
@@ -538,7 +538,7 @@ namespace EvvoLix
                         }
                         catch
                         {
-                            if (nDotPos > 0)
+                            if (nSlashPos > 0)
                             {
                                 TopLevelObject.ShowMessage2("Linked Task Not Available", "Linked task " + sEntry + " is not available for tracing. Is the linked project open?");
                             }
@@ -669,13 +669,13 @@ namespace EvvoLix
                         // cannot carry over.
                         sPj = string.Empty;
                         iTaskId = 0;
-                        int nDotPos = sEntry.LastIndexOf("\\");
-                        if (nDotPos > 0)
+                        int nSlashPos = sEntry.LastIndexOf("\\");
+                        if (nSlashPos > 0)
                         {
-                            sPj = sEntry.Substring(0, nDotPos);
+                            sPj = sEntry.Substring(0, nSlashPos);
                             // Successor entries have the same layout as predecessor entries, so
                             // the same ID parser applies.
-                            iTaskId = GetPredID(sEntry.Substring(nDotPos + 1));
+                            iTaskId = GetPredID(sEntry.Substring(nSlashPos + 1));
                         }
                         else
                         {
@@ -693,7 +693,7 @@ namespace EvvoLix
                         }
                         catch
                         {
-                            if (nDotPos > 0)
+                            if (nSlashPos > 0)
                             {
                                 TopLevelObject.ShowMessage2("Linked Task Not Available", "Linked task " + sEntry + " is not available for tracing. Is the linked project open?");
                             }
