@@ -348,8 +348,6 @@ namespace EvvoLix
         {
             char ch;
             int i = 0;
-            int j = 0;
-            string s = string.Empty;
 
             // Examples: "15FS+2d" gives 15; a string starting with a non-digit gives 0.
             for (i = 0; i < (p_sPredString.Length); i++)
@@ -360,13 +358,11 @@ namespace EvvoLix
                     break;
                 }
             }
-            j = i;
 
-            if (j <= 0) 
+            if (i <= 0) 
                 return 0;
 
-            s = p_sPredString.Substring(0, j).Trim();
-            return int.Parse(s);
+            return int.Parse(p_sPredString.Substring(0, i).Trim());
         }
 
         /// <summary>
@@ -397,7 +393,7 @@ namespace EvvoLix
             int iLastIndex = -1;
             int iLastPred = -1;
             bool AlreadyListed = false;
-            string sProjectName = "\v";
+            string sLineBreak = "\v";
 
             string sProjectNamePar = string.Empty;
             string sProjectNamePred = string.Empty;
@@ -413,9 +409,9 @@ namespace EvvoLix
             {
                 dlg.Show();
 
-                dlg.AddRichText("Project: " + m_project.Name + " Traced on: " + DateTime.Now.ToString("g") + sProjectName, true, false);
+                dlg.AddRichText("Project: " + m_project.Name + " Traced on: " + DateTime.Now.ToString("g") + sLineBreak, true, false);
                 sResult = "  Total Slack: " + (iFreeSlack / (m_project.HoursPerDay * 60.0)).ToString() + " " + (Math.Abs(iFreeSlack) != m_project.HoursPerDay * 60 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2]);
-                dlg.AddRichText("Float traced from task: " + tskTrace.ID + " (" + tskTrace.Name + ")" + sResult + sProjectName, true, false);
+                dlg.AddRichText("Float traced from task: " + tskTrace.ID + " (" + tskTrace.Name + ")" + sResult + sLineBreak, true, false);
 
                 // If using Total Slack
                 if (radioButtonTotalSlack.Checked)
@@ -427,14 +423,14 @@ namespace EvvoLix
                         if (numericNumberOfPaths.Value == 0)
                         {
                             sResult = "Tracing all paths.";
-                            sResult += sProjectName;
+                            sResult += sLineBreak;
                             dlg.AddRichText(sResult, true, false);
                         }
                         // Trace the specified number of paths.
                         else
                         {
                             sResult = "Tracing a maximum of " + numericNumberOfPaths.Value;
-                            sResult = sResult + " path" + (numericNumberOfPaths.Value == 1 ? "." : "s.") + sProjectName;
+                            sResult = sResult + " path" + (numericNumberOfPaths.Value == 1 ? "." : "s.") + sLineBreak;
                             dlg.AddRichText(sResult, true, false);
                         }
                     }
@@ -443,13 +439,13 @@ namespace EvvoLix
                     {
                         sResult = "Tracing paths with less than or equal to " + numericNumberOfPaths.Value + " ";
                         sResult += numericNumberOfPaths.Value != 1 && numericNumberOfPaths.Value != -1 ? Duration.sDurationUnits[7] : Duration.sDurationUnits[2];
-                        sResult = sResult  + " slack" + sProjectName;
+                        sResult = sResult  + " slack" + sLineBreak;
                         dlg.AddRichText(sResult, true, false);
                     }
                 }
                 else
                 {
-                    dlg.AddRichText("Tracing driving path using Zero Free Slack." + sProjectName, true, false);
+                    dlg.AddRichText("Tracing driving path using Zero Free Slack." + sLineBreak, true, false);
                 }
             }
             
