@@ -651,7 +651,7 @@ namespace EvvoLix
                     return;
 
                 
-                int ef;
+                int datePred;
 
                 // Negative lag can only turn on the flag the link reads (bStarted for SS and SF).
                 // It does so once the lead-shifted predecessor date is on or before the status date.
@@ -663,41 +663,41 @@ namespace EvvoLix
                         case PjTaskLinkType.pjFinishToStart:
                             if (bFinished)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyFinish);
-                            if (!Date.IsValidMSPDate(ef))
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().EarlyFinish);
+                            if (!Date.IsValidMSPDate(datePred))
                                 return;
                             // AddLatest is used for links that set a start and AddEarliest for
                             // links that set a finish. The same split appears in the positive lag
                             // cases.
-                            if (m_actSucc.GetCalendar().AddLatest(ef, m_nLag) <= p_dateStatus)
+                            if (m_actSucc.GetCalendar().AddLatest(datePred, m_nLag) <= p_dateStatus)
                                 bFinished = true;
                             break;
                         case PjTaskLinkType.pjFinishToFinish:
                             if (bFinished)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyFinish);
-                            if (!Date.IsValidMSPDate(ef))
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().EarlyFinish);
+                            if (!Date.IsValidMSPDate(datePred))
                                 return;
-                            if (m_actSucc.GetCalendar().AddEarliest(ef, m_nLag) <= p_dateStatus)
+                            if (m_actSucc.GetCalendar().AddEarliest(datePred, m_nLag) <= p_dateStatus)
                                 bFinished = true;
                             break;
                         case PjTaskLinkType.pjStartToStart:
                             if (bStarted)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyStart);
-                            if (!Date.IsValidMSPDate(ef))
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().EarlyStart);
+                            if (!Date.IsValidMSPDate(datePred))
                                 return;
-                            if (m_actSucc.GetCalendar().AddLatest(ef, m_nLag) <= p_dateStatus)
+                            if (m_actSucc.GetCalendar().AddLatest(datePred, m_nLag) <= p_dateStatus)
                                 bStarted = true;
                             break;
                         case PjTaskLinkType.pjStartToFinish:
                             // can't determine since bs could be for planned or can't start for unavailable resource or constraint.
                             if (bStarted)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().EarlyStart);
-                            if (!Date.IsValidMSPDate(ef))
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().EarlyStart);
+                            if (!Date.IsValidMSPDate(datePred))
                                 return;
-                            if (m_actSucc.GetCalendar().AddEarliest(ef, m_nLag) <= p_dateStatus)
+                            if (m_actSucc.GetCalendar().AddEarliest(datePred, m_nLag) <= p_dateStatus)
                                 bStarted = true;
                             break;
                     }
@@ -714,39 +714,39 @@ namespace EvvoLix
                             // can't determine since we could start FS, but the actual start date was inside the lag.
                             if (!bFinished)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().ActualFinish);
-                            if (Date.IsValidMSPDate(ef))
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().ActualFinish);
+                            if (Date.IsValidMSPDate(datePred))
                             {
-                                if (m_actSucc.GetCalendar().AddLatest(ef, m_nLag) > p_dateStatus)
+                                if (m_actSucc.GetCalendar().AddLatest(datePred, m_nLag) > p_dateStatus)
                                     bFinished = false;
                             }
                             break;
                         case PjTaskLinkType.pjFinishToFinish:
                             if (!bFinished)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().ActualFinish);
-                            if (Date.IsValidMSPDate(ef))
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().ActualFinish);
+                            if (Date.IsValidMSPDate(datePred))
                             {
-                                if (m_actSucc.GetCalendar().AddEarliest(ef, m_nLag) > p_dateStatus)
+                                if (m_actSucc.GetCalendar().AddEarliest(datePred, m_nLag) > p_dateStatus)
                                     bFinished = false;
                             }
                             break;
                         case PjTaskLinkType.pjStartToStart:
                             if (!bStarted)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().ActualStart);
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().ActualStart);
                             // The actual start is not checked for validity here before the
                             // calendar is used.
-                            if (m_actSucc.GetCalendar().AddLatest(ef, m_nLag) > p_dateStatus)
+                            if (m_actSucc.GetCalendar().AddLatest(datePred, m_nLag) > p_dateStatus)
                                 bStarted = false;
                             break;
                         case PjTaskLinkType.pjStartToFinish:
                             if (!bStarted)
                                 return;
-                            ef = Date.DateTimeToDate(m_actPred.GetTask().ActualStart);
-                            if (Date.IsValidMSPDate(ef))
+                            datePred = Date.DateTimeToDate(m_actPred.GetTask().ActualStart);
+                            if (Date.IsValidMSPDate(datePred))
                             {
-                                if (m_actSucc.GetCalendar().AddEarliest(ef, m_nLag) > p_dateStatus)
+                                if (m_actSucc.GetCalendar().AddEarliest(datePred, m_nLag) > p_dateStatus)
                                     bStarted = false;
                             }
                             break;
