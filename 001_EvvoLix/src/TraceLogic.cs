@@ -495,13 +495,13 @@ namespace EvvoLix
                     // Only children whose finish matches the summary's finish are followed, each
                     // with "F".
                     int nFinishDate = Date.DateTimeToDate(pTask.Finish);
-                    foreach (Task oSuccTask in pTask.OutlineChildren)
+                    foreach (Task oChildTask in pTask.OutlineChildren)
                     {
-                        if (Date.DateTimeToDate(oSuccTask.Finish) == nFinishDate)
+                        if (Date.DateTimeToDate(oChildTask.Finish) == nFinishDate)
                         {
                             //Only the children that finish on the Summary Task's finish date are traced
-                            sPj = oSuccTask.Project;
-                            iTaskId = oSuccTask.ID;
+                            sPj = oChildTask.Project;
+                            iTaskId = oChildTask.ID;
                             TracePreds(m_projects[sPj].Tasks.get_Item(iTaskId), p_dlg, "F");
                         }
                     }
@@ -647,13 +647,13 @@ namespace EvvoLix
                     // Only children whose start matches the summary's start are followed, each
                     // with "S".
                     int nStartDate = Date.DateTimeToDate(pTask.Start);
-                    foreach (Task oSuccTask in pTask.OutlineChildren)
+                    foreach (Task oChildTask in pTask.OutlineChildren)
                     {
-                        if (Date.DateTimeToDate(oSuccTask.Start) == nStartDate)
+                        if (Date.DateTimeToDate(oChildTask.Start) == nStartDate)
                         {
                             //Only the children that start on the Summary Task's start date are traced
-                            sPj = oSuccTask.Project;
-                            iTaskId = oSuccTask.ID;
+                            sPj = oChildTask.Project;
+                            iTaskId = oChildTask.ID;
                             TraceSuccs(m_projects[sPj].Tasks.get_Item(iTaskId), p_dlg, "S");
                         }
                     }
