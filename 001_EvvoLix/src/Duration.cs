@@ -28,7 +28,7 @@ namespace EvvoLix
         /// </summary>
         public static Dictionary<string, MSP.PjFormatUnit> s_mapDurationUnits = new Dictionary<string, MSP.PjFormatUnit>();
 
-        public static Dictionary<MSP.PjFormatUnit, string> s_mapDurationeNums = new Dictionary<MSP.PjFormatUnit, string>();
+        public static Dictionary<MSP.PjFormatUnit, string> s_mapDurationEnums = new Dictionary<MSP.PjFormatUnit, string>();
 
         public static bool bAllowPeriodsInDurationUnits;
 
@@ -81,15 +81,15 @@ namespace EvvoLix
             s_sElapsedBefore = asParts[11];
             s_sElapsedAfter = asParts[12];
             s_mapDurationUnits.Clear();
-            s_mapDurationeNums.Clear();
+            s_mapDurationEnums.Clear();
             for (int i = 0; i < 10; i++)
             {
                 MSP.PjFormatUnit eUnits = s_arrUnits[i % 5];
                 MSP.PjFormatUnit eElapsed = eUnits + 1;
                 s_mapDurationUnits[sDurationUnits[i].ToUpper()] = eUnits;
                 s_mapDurationUnits[(s_sElapsedBefore + sDurationUnits[i] + s_sElapsedAfter).ToUpper()] = eElapsed;
-                s_mapDurationeNums[eUnits] = sDurationUnits[i];
-                s_mapDurationeNums[eElapsed] = s_sElapsedBefore + sDurationUnits[i] + s_sElapsedAfter;
+                s_mapDurationEnums[eUnits] = sDurationUnits[i];
+                s_mapDurationEnums[eElapsed] = s_sElapsedBefore + sDurationUnits[i] + s_sElapsedAfter;
             }
         }
 

@@ -615,7 +615,7 @@ namespace EvvoLix
             Duration.s_mapDurationUnits.Clear();
             // Both maps are cleared so the Add calls below do not throw on keys left from an
             // earlier run.
-            Duration.s_mapDurationeNums.Clear();
+            Duration.s_mapDurationEnums.Clear();
 
             AddDurationUnitstoMap(oAppCurrent, MSProject.PjFormatUnit.pjMinutes);
             AddDurationUnitstoMap(oAppCurrent, MSProject.PjFormatUnit.pjHours);
@@ -664,7 +664,7 @@ namespace EvvoLix
                 // has the same label throws here, and the catch below then skips the rest of the
                 // work for that unit.
                 Duration.s_mapDurationUnits.Add(sUnits.ToUpper(), p_eFormatUnit);
-                Duration.s_mapDurationeNums.Add(p_eFormatUnit, sUnits);
+                Duration.s_mapDurationEnums.Add(p_eFormatUnit, sUnits);
                 switch (p_eFormatUnit)
                 {
                     case MSProject.PjFormatUnit.pjMinutes: Duration.sDurationUnits[5] = sUnits; break;
@@ -682,7 +682,7 @@ namespace EvvoLix
                     // The singular label is often the same as the plural one, so a duplicate key
                     // is ignored here.
                     Duration.s_mapDurationUnits.Add(sUnits.ToUpper(), p_eFormatUnit);
-                    Duration.s_mapDurationeNums.Add(p_eFormatUnit, sUnits);
+                    Duration.s_mapDurationEnums.Add(p_eFormatUnit, sUnits);
                 }
                 catch { }
 
