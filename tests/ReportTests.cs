@@ -250,7 +250,7 @@ namespace Tests
             Form1 form = OpenReport("Default");
             Set(form, "m_RightMouseColumn", Column(form, "Name"));
             Set(form, "m_sPercentileDataCode", "P1");
-            Set(form, "m_bInsertPrecentileBefore", false);
+            Set(form, "m_bInsertPercentileBefore", false);
             foreach (string sPercent in new[] { "10%", "90%" })
             {
                 Call(form, "ToolStripPercentile_Clicked", null, new ToolStripItemClickedEventArgs(new ToolStripMenuItem(sPercent)));

@@ -180,7 +180,7 @@ namespace EvvoLix
 
         // for print options
         private string m_sPercentileDataCode;
-        private Boolean m_bInsertPrecentileBefore;
+        private Boolean m_bInsertPercentileBefore;
 
         private Boolean m_bIsCost;
 
@@ -1801,7 +1801,7 @@ namespace EvvoLix
                     default:
                         return;
                 }
-                int nDisplayIndex = m_RightMouseColumn.DisplayIndex + (m_bInsertPrecentileBefore ? 0 : 1);
+                int nDisplayIndex = m_RightMouseColumn.DisplayIndex + (m_bInsertPercentileBefore ? 0 : 1);
                 dataGridView1.Columns.Add(column);
                 LoadColumn(column);
                 column.Visible = true;
@@ -3494,12 +3494,12 @@ namespace EvvoLix
         private void InsertPercentile_DropDownOpening(object sender, EventArgs e)
         {
             m_sPercentileDataCode = ((ToolStripItem)sender).Tag.ToString();
-            m_bInsertPrecentileBefore = true;
+            m_bInsertPercentileBefore = true;
         }
         private void AddPercentile_DropDownOpening(object sender, EventArgs e)
         {
             m_sPercentileDataCode = ((ToolStripItem)sender).Tag.ToString();
-            m_bInsertPrecentileBefore = false;
+            m_bInsertPercentileBefore = false;
         }
 
         private void expandColumnToolStripMenuItem_Click(object sender, EventArgs e)
