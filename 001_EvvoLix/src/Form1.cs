@@ -1879,12 +1879,12 @@ namespace EvvoLix
         {
             // The clicked item's index comes from its vertical position, so all items must share
             // one height. Example: with 22 px items, a top of 44 gives index 2.
-            int n = e.ClickedItem.Bounds.Top / e.ClickedItem.Height;
-            if (n >= 0 && n < m_listDateFormats.Count)
+            int nIndex = e.ClickedItem.Bounds.Top / e.ClickedItem.Height;
+            if (nIndex >= 0 && nIndex < m_listDateFormats.Count)
             {
                 // m_sDateFormatBody is static, so the choice applies to every open report window.
                 // Only an Invalidate follows, so cells take up the format when they repaint.
-                m_sDateFormatBody = (string)(m_listDateFormats[n]);
+                m_sDateFormatBody = m_listDateFormats[nIndex];
                 dataGridView1.Invalidate();
                 m_bDirty = true;
             }
@@ -2049,8 +2049,8 @@ namespace EvvoLix
             // page. Example: 1000 px of regular columns in 600 px gives (1000 + 300) / 600 = 2.
             int nAllottedRegularWidth = m_rectPrint.Width - nFrozenWidth;
             int nMultiple = (nRegularWidth + (nAllottedRegularWidth / 2)) / nAllottedRegularWidth;
-            double adjustBarChart = 1.0;
-            double adjustRegular = 1.0;
+            double dAdjustBarChart = 1.0;
+            double dAdjustRegular = 1.0;
             // Bar charts absorb all the stretching, so the groups exactly fill nMultiple pages;
             // only when there is no bar chart are the ordinary columns scaled instead. Example:
             // 600 px allotted, 1000 px regular of which 400 px is bar chart, two pages. The bar
@@ -2058,11 +2058,11 @@ namespace EvvoLix
             // becomes 1200.
             if (nBarChartWidth > 0)
             {
-                adjustBarChart = (double)(nBarChartWidth + (nAllottedRegularWidth * nMultiple) - nRegularWidth) / (double)nBarChartWidth;
+                dAdjustBarChart = (double)(nBarChartWidth + (nAllottedRegularWidth * nMultiple) - nRegularWidth) / nBarChartWidth;
             }
             else if (nRegularWidth > 0)
             {
-                adjustRegular = (double)((double)nAllottedRegularWidth * nMultiple) / nRegularWidth;
+                dAdjustRegular = (double)nAllottedRegularWidth * nMultiple / nRegularWidth;
             }
 
             m_listOfLists = new List<ColumnListObject>();
@@ -2084,13 +2084,13 @@ namespace EvvoLix
                     // Each width is the scaled running total minus what was already handed out, so
                     // rounding errors never build up. Three 100 px columns at 1.333 give totals
                     // 133, 267 and 400, and widths 133, 134 and 133.
-                    nAdjustedWidth = (int)(((double)nBarChartWidth) * adjustBarChart + .5) - nRunningBarChartWidth;
+                    nAdjustedWidth = (int)(nBarChartWidth * dAdjustBarChart + .5) - nRunningBarChartWidth;
                     nRunningBarChartWidth += nAdjustedWidth;
                 }
                 else
                 {
                     nRegularWidth += column.Width;
-                    nAdjustedWidth = (int)((double)nRegularWidth * adjustRegular + .5) - nRunningRegularWidth;
+                    nAdjustedWidth = (int)(nRegularWidth * dAdjustRegular + .5) - nRunningRegularWidth;
                     nRunningRegularWidth += nAdjustedWidth;
                 }
 
@@ -2437,7 +2437,7 @@ namespace EvvoLix
                 report.SetOptionsFromString(m_sGraphOptions);
                 m_sGraphOptions = report.GetOptionString();
 
-                DataGridViewColumn column = (DataGridViewColumn)dataGridView1.Columns[e.ColumnIndex];
+                DataGridViewColumn column = dataGridView1.Columns[e.ColumnIndex];
                 report.ShowReport(this, Report.Mode.FROM_GRID, task, ((GraphButtonColumn)column).GetFieldNumber(), null, null, null, null);
                 string sGraphOptions = report.GetOptionString();
                 if (m_sGraphOptions != sGraphOptions)
