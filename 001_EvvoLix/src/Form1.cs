@@ -618,10 +618,10 @@ namespace EvvoLix
 
                 // The hidden column 0 carries each row's TaskCell, and the rest of the form finds
                 // a row's task there.
-                DataGridViewTextBoxColumn bad = new DataGridViewTextBoxColumn();
-                bad.ReadOnly = true;
-                bad.Visible = false;
-                dataGridView1.Columns.Add(bad);
+                DataGridViewTextBoxColumn columnTask = new DataGridViewTextBoxColumn();
+                columnTask.ReadOnly = true;
+                columnTask.Visible = false;
+                dataGridView1.Columns.Add(columnTask);
 
                 DataGridViewColumn column;
                 string sColumn;
@@ -1029,15 +1029,15 @@ namespace EvvoLix
         private ZenvilioColumn AddGraphColumn(string p_spec, int p_nWidth)
         {
             string sSpec = p_spec;
-            int n = sSpec.IndexOf('[');
-            if (n > 0)
+            int nOpen = sSpec.IndexOf('[');
+            if (nOpen > 0)
             {
-                sSpec = p_spec.Substring(0, n);
-                string s2 = p_spec.Substring(n + 1);
-                int n2 = s2.IndexOf(']');
-                if (n2 > n)
+                sSpec = p_spec.Substring(0, nOpen);
+                string sOptions = p_spec.Substring(nOpen + 1);
+                int nClose = sOptions.IndexOf(']');
+                if (nClose > nOpen)
                 {
-                    m_sGraphOptions = s2.Substring(0, n2);
+                    m_sGraphOptions = sOptions.Substring(0, nClose);
                 }
             }
             return AddColumn(sSpec[0], int.Parse(sSpec.Substring(1)), p_nWidth);
@@ -1495,9 +1495,9 @@ namespace EvvoLix
             if (m_listBarColumns.Count > 0)
             {
                 bAutoFilter = false;
-                foreach (BarchartColumn p in m_listBarColumns)
+                foreach (BarchartColumn column in m_listBarColumns)
                 {
-                    if (p.Visible)
+                    if (column.Visible)
                     {
                         bAutoFilter = true;
                     }
@@ -2324,19 +2324,19 @@ namespace EvvoLix
         private int CountPrintRows()
         {
             m_listPageStartRows = new List<int>();
-            int n2 = 0;
+            int nVisibleRows = 0;
             for (int n = 0; n < dataGridView1.Rows.Count; n++)
             {
                 if (dataGridView1.Rows[n].Visible)
                 {
-                    if ((n2 % m_nLinesPerPage) == 0)
+                    if ((nVisibleRows % m_nLinesPerPage) == 0)
                     {
                         m_listPageStartRows.Add(n);
                     }
-                    ++n2;
+                    ++nVisibleRows;
                 }
             }
-            return n2;
+            return nVisibleRows;
         }
 
         // map the display index (method of display) to the true index (location in the array class/datagridview class)
@@ -2749,7 +2749,7 @@ namespace EvvoLix
                             ++nVisibleColumns;
                         }
                     }
-                    int n2 = 0;
+                    int nPosition = 0;
                     int nFreezeMarker = 0;
                     int nSortMarker = 0;
                     int nDataGridIndex;
@@ -2759,15 +2759,15 @@ namespace EvvoLix
                         {
                             if (mapDisplayIndexToIndex.TryGetValue(n, out nDataGridIndex))
                             {
-                                ++n2;
+                                ++nPosition;
                                 column = dataGridView1.Columns[nDataGridIndex];
                                 if (column.Index == nSortColumn)
                                 {
-                                    nSortMarker = n2;
+                                    nSortMarker = nPosition;
                                 }
                                 if (column.Frozen)
                                 {
-                                    nFreezeMarker = n2;
+                                    nFreezeMarker = nPosition;
                                 }
                             }
                         }
@@ -3202,8 +3202,7 @@ namespace EvvoLix
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 BarchartColumn barColumn = dialog.m_column;
-                Calendar c5 = new Calendar(m_project.Calendar);
-                barColumn.m_calProject = c5;
+                barColumn.m_calProject = new Calendar(m_project.Calendar);
                 dataGridView1.Columns.Add(barColumn);
                 m_listBarColumns.Add(barColumn);
                 m_bBarFilterChanged = true;
@@ -3338,9 +3337,9 @@ namespace EvvoLix
         private Bitmap GetBitMap()
         {
             Graphics g = CreateGraphics();
-            Bitmap bFull = new Bitmap(Width, Height, g);
+            Bitmap bitmapFull = new Bitmap(Width, Height, g);
             g.Dispose();
-            DrawToBitmap(bFull, new System.Drawing.Rectangle(0, 0, Width, Height));
+            DrawToBitmap(bitmapFull, new System.Drawing.Rectangle(0, 0, Width, Height));
             Point pt = PointToScreen(new Point(0, 0));
             // The offset from the window corner to the client area is the border and title bar.
             // The crop also skips the menu strip, leaving only the grid area.
@@ -3350,13 +3349,13 @@ namespace EvvoLix
             int nHeight = (ClientSize.Height);
             nY += menuStrip1.Bottom;
             nHeight -= menuStrip1.Bottom;
-            Bitmap bNew = new Bitmap(nWidth, nHeight);
-            using (Graphics g2 = Graphics.FromImage(bNew))
+            Bitmap bitmapClient = new Bitmap(nWidth, nHeight);
+            using (Graphics g2 = Graphics.FromImage(bitmapClient))
             {
-                g2.DrawImage(bFull, 0, 0, new Rectangle(nX, nY, nWidth, nHeight), GraphicsUnit.Pixel);
+                g2.DrawImage(bitmapFull, 0, 0, new Rectangle(nX, nY, nWidth, nHeight), GraphicsUnit.Pixel);
             }
-            bFull.Dispose();
-            return bNew;
+            bitmapFull.Dispose();
+            return bitmapClient;
         }
 
         private void closeToolStripMenuItem_Click(object sender, EventArgs e)
@@ -3463,31 +3462,31 @@ namespace EvvoLix
                 m_bDirty = true;
             }
         }
-        private void CopyList(List<string> list1, List<string> list2)
+        private void CopyList(List<string> p_listFrom, List<string> p_listTo)
         {
-            list2.Clear();
-            list2.AddRange(list1);
+            p_listTo.Clear();
+            p_listTo.AddRange(p_listFrom);
         }
 
         private void contextMenuStrip1_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            int n = 0;
-            foreach (DataGridViewColumn c in dataGridView1.Columns)
+            int nVisibleColumns = 0;
+            foreach (DataGridViewColumn column in dataGridView1.Columns)
             {
-                if (c.Visible)
+                if (column.Visible)
                 {
-                    ++n;
+                    ++nVisibleColumns;
                 }
             }
-            Boolean barChartColumn = m_RightMouseColumn is BarchartColumn;
+            Boolean bBarChartColumn = m_RightMouseColumn is BarchartColumn;
             // At least one visible column must remain.
-            deleteColumnToolStripMenuItem.Enabled = (n > 1);
-            editBarChartToolStripMenuItem.Enabled = barChartColumn;
-            resizeColumnToFitDataToolStripMenuItem.Enabled = !barChartColumn;
-            findInColumnToolStripMenuItem.Enabled = !barChartColumn;
-            sortAscendingToolStripMenuItem.Enabled = !barChartColumn
+            deleteColumnToolStripMenuItem.Enabled = (nVisibleColumns > 1);
+            editBarChartToolStripMenuItem.Enabled = bBarChartColumn;
+            resizeColumnToFitDataToolStripMenuItem.Enabled = !bBarChartColumn;
+            findInColumnToolStripMenuItem.Enabled = !bBarChartColumn;
+            sortAscendingToolStripMenuItem.Enabled = !bBarChartColumn
                 || ((BarchartColumn)m_RightMouseColumn).m_eBarSort != BarchartColumn.BarSort.NONE;
-            sortDescendingToolStripMenuItem.Enabled = !barChartColumn
+            sortDescendingToolStripMenuItem.Enabled = !bBarChartColumn
                 || ((BarchartColumn)m_RightMouseColumn).m_eBarSort != BarchartColumn.BarSort.NONE;
         }
 
@@ -3524,25 +3523,25 @@ namespace EvvoLix
             {
                 return;
             }
-            string st = string.Empty;
+            string sText = string.Empty;
             if (m_sFindText != null)
             {
-                st = m_sFindText;
+                sText = m_sFindText;
             }
-            FormFind dialog = new FormFind(st);
+            FormFind dialog = new FormFind(sText);
 
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 // Searching for the same text again starts below the last hit and wraps to the
                 // top; new text starts at row 0.
-                int sX;
+                int nStartRow;
                 if (m_sFindText == dialog.textToFind)
                 {
-                    sX = m_nFindRow + 1;
+                    nStartRow = m_nFindRow + 1;
                 }
                 else
                 {
-                    sX = 0;
+                    nStartRow = 0;
                 }
 
                 Boolean bNumeric = false;
@@ -3566,14 +3565,14 @@ namespace EvvoLix
 
                 string sTest;
                 String sUpper = m_sFindText.ToUpper();
-                DataGridViewCell cellz;
+                DataGridViewCell cell;
                 object o;
-                for (int i = sX; i < dataGridView1.Rows.Count; i++)
+                for (int i = nStartRow; i < dataGridView1.Rows.Count; i++)
                 {
-                    cellz = dataGridView1.Rows[i].Cells[m_RightMouseColumn.Index];
-                    if (cellz.Value != null)
+                    cell = dataGridView1.Rows[i].Cells[m_RightMouseColumn.Index];
+                    if (cell.Value != null)
                     {
-                        o = cellz.Value;
+                        o = cell.Value;
                         if (dbValue != Double.NaN
                             && o is ZenvilioCell
                             && (((ZenvilioCell)o).GetDouble() == dbValue))
@@ -3593,12 +3592,12 @@ namespace EvvoLix
                         }
                     }
                 }
-                for (int i = 0; i < sX; i++)
+                for (int i = 0; i < nStartRow; i++)
                 {
-                    cellz = dataGridView1.Rows[i].Cells[m_RightMouseColumn.Index];
-                    if (cellz.Value != null)
+                    cell = dataGridView1.Rows[i].Cells[m_RightMouseColumn.Index];
+                    if (cell.Value != null)
                     {
-                        o = cellz.Value;
+                        o = cell.Value;
                         if (dbValue != Double.NaN
                             && o is ZenvilioCell
                             && (((ZenvilioCell)o).GetDouble() == dbValue))
