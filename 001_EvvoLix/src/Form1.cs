@@ -1204,7 +1204,7 @@ namespace EvvoLix
             bool bNoData = true;
             dataGridView1.Rows.Clear();
             List<TaskCell> taskCellHierarchy = new List<TaskCell>();
-            List<TaskCell> taskCellGarbage = new List<TaskCell>();
+            List<TaskCell> taskCellBlanks = new List<TaskCell>();
             m_taskCellSummary = new TaskCell(m_project.ProjectSummaryTask, 0);
             m_rowProjectSummary = LoadDataRow(m_taskCellSummary, m_bShowProjectSummary);
             taskCellHierarchy.Add(m_taskCellSummary);
@@ -1223,7 +1223,7 @@ namespace EvvoLix
                 if (task == null)
                 {
                     taskCell = new TaskCell(task, nLine);
-                    taskCellGarbage.Add(taskCell);
+                    taskCellBlanks.Add(taskCell);
                 }
                 else
                 {
@@ -1233,7 +1233,7 @@ namespace EvvoLix
                     // child of the current deepest cell and opens a new level.
                     if (nOutlineLevel > taskCellHierarchy.Count)
                     {
-                        taskCellHierarchy[taskCellHierarchy.Count - 1].AddChildren(taskCellGarbage);
+                        taskCellHierarchy[taskCellHierarchy.Count - 1].AddChildren(taskCellBlanks);
                         taskCell = taskCellHierarchy[taskCellHierarchy.Count - 1].AddChild(task, nLine);
                         taskCellHierarchy.Add(taskCell);
                     }
@@ -1243,7 +1243,7 @@ namespace EvvoLix
                         // and replaces the last cell at that depth.
                         if (nOutlineLevel == taskCellHierarchy.Count)
                         {
-                            taskCellHierarchy[nOutlineLevel - 2].AddChildren(taskCellGarbage);
+                            taskCellHierarchy[nOutlineLevel - 2].AddChildren(taskCellBlanks);
                             taskCell = taskCellHierarchy[nOutlineLevel - 2].AddChild(task, nLine);
                             taskCellHierarchy[nOutlineLevel - 1] = taskCell;
                         }
@@ -1252,13 +1252,13 @@ namespace EvvoLix
                             // The task is shallower. Buffered blanks go to the parent of the
                             // deepest open level, the task goes to the parent at its own level,
                             // and all deeper levels are dropped from the stack.
-                            taskCellHierarchy[taskCellHierarchy.Count - 2].AddChildren(taskCellGarbage);
+                            taskCellHierarchy[taskCellHierarchy.Count - 2].AddChildren(taskCellBlanks);
                             taskCell = taskCellHierarchy[nOutlineLevel - 2].AddChild(task, nLine);
                             taskCellHierarchy[nOutlineLevel - 1] = taskCell;
                             taskCellHierarchy.RemoveRange(nOutlineLevel, taskCellHierarchy.Count - nOutlineLevel);
                         }
                     }
-                    taskCellGarbage.Clear();
+                    taskCellBlanks.Clear();
                 }
                 LoadDataRow(taskCell, true);
             }
@@ -1998,7 +1998,7 @@ namespace EvvoLix
             m_nDelta = nUsable % dataGridView1.Rows[0].Height;
             m_rectPrint.Height = m_rectPrint.Height - m_nDelta;
             m_rectPrint.Location = new Point(m_rectPrint.Left, m_rectPrint.Top + (m_bPrintHeader ? m_header.GetSize().Height : 0));
-            // need way to map int column displays to actual indices
+            // map display positions to column indices
             CreateDisplayIndexMap();
 
             m_listFrozenColumns = new List<int>();
