@@ -124,7 +124,7 @@ namespace EvvoLix
         {
             int nWidth;
             int nHeight;
-            TimeSpan promise;
+            TimeSpan tsElapsed;
             double dblSeconds;
             int nSecondsRemaining;
             string sRemaining;
@@ -140,7 +140,7 @@ namespace EvvoLix
             // Compute the width of the progress bar
             Rectangle rect = new Rectangle(new Point(0, 0), Size);
             // Fill is proportional to Value: 25 of 100 on a 200-pixel control gives 50 pixels.
-            nWidth = Convert.ToInt32(((double)Value * rect.Width) / (double)Maximum);
+            nWidth = Convert.ToInt32(((double)Value * rect.Width) / Maximum);
             if (nWidth > 0)
             {
                 rect.Width = nWidth;
@@ -162,8 +162,8 @@ namespace EvvoLix
             e.Graphics.DrawRectangle(Pens.Black, rect);
 
             // Estimate the time remaining on the process
-            promise = System.DateTime.Now.Subtract(Start);
-            dblSeconds = promise.TotalSeconds;
+            tsElapsed = System.DateTime.Now.Subtract(Start);
+            dblSeconds = tsElapsed.TotalSeconds;
             // Value above zero guards the division below; estimates from under a second of elapsed
             // time are skipped.
             if ((dblSeconds > 1) && (Value > 0))
