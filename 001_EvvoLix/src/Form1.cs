@@ -1853,9 +1853,9 @@ namespace EvvoLix
         {
             m_listDateFormats = m_persister.GetDateFormatList();
             dateFormatToolStripMenuItem.DropDownItems.Clear();
-            foreach (string f in m_listDateFormats)
+            foreach (string sFormat in m_listDateFormats)
             {
-                dateFormatToolStripMenuItem.DropDownItems.Add(Date.FormatDate(System.DateTime.Now, f));
+                dateFormatToolStripMenuItem.DropDownItems.Add(Date.FormatDate(System.DateTime.Now, sFormat));
             }
         }
 
@@ -2868,9 +2868,9 @@ namespace EvvoLix
                 Directory.CreateDirectory(m_sReportSpecPath);
                 foreach (string file in Directory.EnumerateFiles(m_sReportSpecPath, "*.fmr"))
                 {
-                    string f = file.Substring(m_sReportSpecPath.Length + 1);
-                    f = f.Substring(0, f.IndexOf('.'));
-                    m_listFiles.Add(f);
+                    string sName = file.Substring(m_sReportSpecPath.Length + 1);
+                    sName = sName.Substring(0, sName.IndexOf('.'));
+                    m_listFiles.Add(sName);
                 }
 
                 m_listFiles.Sort();
