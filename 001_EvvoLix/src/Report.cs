@@ -304,13 +304,13 @@ namespace EvvoLix
             string sBins = arr[12];
             for (int i = 0; i + 1 < sBins.Length; i += 2)
             {
-                int n1 = Base36(sBins[i]);
-                int n2 = Base36(sBins[i + 1]);
-                if (n1 < 0 || n2 < 0)
+                int nHighDigit = Base36(sBins[i]);
+                int nLowDigit = Base36(sBins[i + 1]);
+                if (nHighDigit < 0 || nLowDigit < 0)
                 {
                     break;
                 }
-                list.Add((n1 * 36 + n2) / 10.0);
+                list.Add((nHighDigit * 36 + nLowDigit) / 10.0);
             }
             p_arrCumValues = list.ToArray();
             p_nHistCount = p_arrCumValues.Length;
